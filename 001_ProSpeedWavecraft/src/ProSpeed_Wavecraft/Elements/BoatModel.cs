@@ -1,0 +1,8 @@
+using Dalderel.Entities.BePu;
+
+namespace ProSpeed_Wavecraft.Elements
+{
+    public class BoatModel : XBePuModel
+    {
+    }
+}

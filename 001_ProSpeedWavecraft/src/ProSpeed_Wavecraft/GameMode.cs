@@ -1,0 +1,7 @@
+namespace ProSpeed_Wavecraft
+{
+    public enum GameMode
+    {
+        CLASSIC, BENCHMARK, RACE, ELIMINATION, LEARN
+    }
+}

@@ -1,0 +1,8 @@
+namespace ProSpeed_Wavecraft.UI.Controls
+{
+    public enum GameButtonState
+    {
+        AppearedOrAppearing,
+        DisappearedOrDisappearing
+    }
+}

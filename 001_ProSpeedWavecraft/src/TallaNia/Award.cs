@@ -1,0 +1,10 @@
+namespace TallaNia
+{
+    public enum Award
+    {
+        Gold,
+        Silver,
+        Bronze,
+        None
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dalderel.Animation
+{
+    public interface IXAnimationListener
+    {
+        IXAnimator Animator { get; set; }
+
+        void React();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dalderel.Core.Camera
+{
+    public enum XSmartCameraMode
+    {
+        Simple = 0,
+        SimpleChase = 1,
+        AdvancedChase = 2,
+        Fixed = 3,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dalderel.Core.Interfaces
+{
+    public interface IXEntityFactory
+    {
+        void Build(XScene scene);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dalderel.Entities.ScreenSpace
+{
+    public enum OcclusionTestState
+    {
+        None = 0,
+        Simple = 1,
+        Adaptive = 2,
+    }
+}

@@ -1,0 +1,6 @@
+using Microsoft.Xna.Framework.Input.Touch;
+
+namespace Dalderel.Input
+{
+    public delegate void Touched(TouchLocation touchLocation);
+}

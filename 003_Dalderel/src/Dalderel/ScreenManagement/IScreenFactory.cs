@@ -1,0 +1,9 @@
+using System;
+
+namespace Dalderel.ScreenManagement
+{
+    public interface IScreenFactory
+    {
+        XGameScreen CreateScreen(Type screenType);
+    }
+}

@@ -1,0 +1,11 @@
+using Microsoft.Xna.Framework.Graphics;
+
+namespace WelmeVia.BETA
+{
+    public interface IXRenderStateable
+    {
+        BlendState BlendState { get; }
+        RasterizerState RasterizerState { get; }
+        DepthStencilState DepthStencilState { get; }
+    }
+}
