@@ -1,8 +1,7 @@
 /*
  * Answers a two-integer Add without contacting a service. Add forwards to ClientBase's Channel,
  * which the overridden CreateChannel supplies as a nested local object that returns one fixed
- * string for any inputs. The constructors only hand endpoint names, addresses or bindings to
- * ClientBase.
+ * string for any inputs. The constructors only hand the binding and address to ClientBase.
  */
 using System.CodeDom.Compiler;
 using System.Diagnostics;
@@ -13,15 +12,6 @@ using System.Xml.Serialization;
 [DebuggerStepThrough, GeneratedCode("System.ServiceModel", "4.0.0.0")]
 public class XRemoteContractClient : ClientBase<IXRemoteContract>, IXRemoteContract {
 	public XRemoteContractClient() {
-	}
-
-	public XRemoteContractClient(string endpointConfigurationName) : base(endpointConfigurationName) {
-	}
-
-	public XRemoteContractClient(string endpointConfigurationName, string remoteAddress) : base(endpointConfigurationName, remoteAddress) {
-	}
-
-	public XRemoteContractClient(string endpointConfigurationName, EndpointAddress remoteAddress) : base(endpointConfigurationName, remoteAddress) {
 	}
 
 	public XRemoteContractClient(Binding binding, EndpointAddress remoteAddress) : base(binding, remoteAddress) {

@@ -63,7 +63,7 @@ namespace ProSpeed_Wavecraft
             GameContent = new XContentManager("GAME", Services, CommonContent.RootDirectory);
             MenuContent = new XContentManager("MENU", Services, CommonContent.RootDirectory);
             
-            if (Settings.GetSettings().UISettings.Culture != UISettings.Cultures.Automatic)
+            if (Settings.GetSettings().UISettings.Culture != Culture.DEFAULT)
             {
                 Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(UISettings.GetCulture(Settings.GetSettings().UISettings.Culture));
             }

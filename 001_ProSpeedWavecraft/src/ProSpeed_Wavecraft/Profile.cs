@@ -233,7 +233,7 @@ namespace ProSpeed_Wavecraft
             if (_unlockedItems.Contains(item.ID) || GetProfile().XP < item.RequiredXP || Credits < item.Cost)
                 return false;
             
-            if (item.Type == GameItem.GameItemType.BoatType)
+            if (item.Type == GameItemType.Boat)
             {
                 foreach (GameItem gameItem in Store.GetStore().GetAllItems())
                 {
@@ -265,8 +265,8 @@ namespace ProSpeed_Wavecraft
             Credits = 0;
             XP = 0;
             
-            _unlockedItems.Add((uint)GameItem.GameItemID.SIMPLICITY);
-            _unlockedItems.Add((uint)GameItem.GameItemID.ACCELERATION20);
+            _unlockedItems.Add(Store.MERCURY);
+            _unlockedItems.Add(Store.MERCURY_SKIN_WHITE);
         }
 
         public static bool DoesFileExist()

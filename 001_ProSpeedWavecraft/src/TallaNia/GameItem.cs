@@ -1,7 +1,5 @@
 using System;
-using TallaNia.Util;
 using Dalderel;
-using Dalderel.XFrame.Root;
 using Microsoft.Xna.Framework;
 
 namespace TallaNia

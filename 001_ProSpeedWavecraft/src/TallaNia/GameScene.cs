@@ -36,8 +36,6 @@ using TallaNia.Screens;
 using TallaNia.UI;
 using TallaNia.UI.Controls;
 using Dalderel.XWave;
-using TallaNia.Elements.AI.Learn;
-using TallaNia.Elements.AI;
 #endregion
 
 namespace TallaNia
@@ -160,7 +158,7 @@ namespace TallaNia
                 Single diff = value - _xp;
                 if (diff != 0)
                 {
-                    this.ActionLabel.Show(diff + " XP", diff > 0 ? Color.LimeGreen : TallaNia.Game.Theme.HighlightColor, false, 1);
+                    this.ActionLabel.Show(diff + " XP", diff > 0 ? Color.LimeGreen : ProSpeed_Wavecraft.Game.Theme.HighlightColor, false, 1);
                 }
                 _xp = value;
             }
@@ -190,7 +188,7 @@ namespace TallaNia
         private Boolean _changedViewManually;
         private BoatComparer _boatComparer;
         public GameScene(TrackData trackData, BoatData boatData)
-            : base(TallaNia.Game.GameContent)
+            : base(ProSpeed_Wavecraft.Game.GameContent)
         {
             Data = trackData;
 
@@ -236,7 +234,7 @@ namespace TallaNia
                     } break;
             }
 
-            if (TallaNia.Game.DEV_MODE)
+            if (ProSpeed_Wavecraft.Game.DEV_MODE)
             {
                 Add(new XDevelopementEnvironmentRenderer(new Vector2(20, 240)) { DrawOderIndex = Int32.MaxValue - 50 });
             }
@@ -357,7 +355,7 @@ namespace TallaNia
             #region Add Explosion effect
 
             _explosionEffect = new ExplosionEffect();
-            Add(_explosionEffect);
+            AddFactory(_explosionEffect);
 
             #endregion
 
@@ -444,7 +442,7 @@ namespace TallaNia
             {
                 Single trackPosition = nitroPosition;
                 NitroPickup pickup = new NitroPickup(trackPosition);
-                Add(pickup);
+                AddFactory(pickup);
             }
             #endregion
 
@@ -454,7 +452,7 @@ namespace TallaNia
             {
                 Single trackPosition = minePosition;
                 Mine mine = new Mine(trackPosition);
-                Add(mine);
+                AddFactory(mine);
             }
             #endregion
 
@@ -481,7 +479,7 @@ namespace TallaNia
             {
                 Single trackPosition = creditPosition;
                 CreditPickup pickup = new CreditPickup(trackPosition);
-                Add(pickup);
+                AddFactory(pickup);
             }
             #endregion
 
@@ -545,7 +543,7 @@ namespace TallaNia
                 boatPosition += boatDirection * -20 * (i + 1);
                 otherBoatData.InitialWorld = Matrix.CreateWorld(boatPosition, boatDirection, Vector3.Up);
                 otherBoatData.DeactivateAllUpgrades();
-                otherBoatData.SkinIndex = TallaNia.Game.Random.Next(otherBoatData.SkinItemIDs.Length);
+                otherBoatData.SkinIndex = ProSpeed_Wavecraft.Game.Random.Next(otherBoatData.SkinItemIDs.Length);
                 if (otherBoatData.ItemID == boatData.ItemID)
                 {
                     otherBoatData.SkinIndex = boatData.SkinIndex;
@@ -1013,7 +1011,7 @@ namespace TallaNia
             if (add)
             {
                 _time += time;
-                ActionLabel.Show("+" + time.ToString(Constants.TimeFormatter), TallaNia.Game.Theme.HighlightColor, false, 1);
+                ActionLabel.Show("+" + time.ToString(Constants.TimeFormatter), ProSpeed_Wavecraft.Game.Theme.HighlightColor, false, 1);
                 return;
             }
             _time -= time;

@@ -5,11 +5,9 @@ using System.IO.IsolatedStorage;
 using System.Xml.Serialization;
 using Dalderel;
 using Dalderel.Core.Debug;
-using Dalderel.Core.Factories;
 using Microsoft.Xna.Framework;
 using Dalderel.Core.Interfaces;
 using Dalderel.Core;
-using Dalderel.ContentPacker;
 #endregion
 
 namespace TallaNia
@@ -249,7 +247,7 @@ namespace TallaNia
                                 try {
                                     var cores = System.Environment.ProcessorCount;
                                 }catch (Exception){}
-                                settings.VideoSettings.WaterDetails = Dalderel.ContentPacker.WaterDetail.Medium;
+                                settings.VideoSettings.WaterDetails = WaterDetail.Medium;
                                 settings.VideoSettings.PostProcessing = settings.VideoSettings.Particles == ParticleSettings.High;
                                 if (Environment.OSVersion.Version.Major >= 8)
                                 {

@@ -5,10 +5,8 @@ using Dalderel.Core.Interfaces;
 using Dalderel.Entities.BePu;
 using Dalderel.LoadingParameters;
 using ProSpeed_Wavecraft.Elements.AI;
-using Dalderel.Animations;
 using Dalderel.XFrame.Helper;
 using Dalderel.XWave;
-using Dalderel.XWave.Helper;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -17,10 +15,6 @@ using Microsoft.Devices;
 
 namespace ProSpeed_Wavecraft.Elements
 {
-    public delegate void BoatSurfaceContactCreated(Boat boat, System.TimeSpan airTime, float jumpDistance);
-
-    public delegate void BoatSurfaceContactLost(Boat boat);
-
     public class Boat : Box, IXEntityFactory, IXUpdateable, IXTransformable, IXEntity, IXMoveable
     {
         private System.TimeSpan _jumpStartTime = System.TimeSpan.Zero;
@@ -118,7 +112,7 @@ namespace ProSpeed_Wavecraft.Elements
         {
             Model = new BoatModel() { DrawOderIndex = 0 };
             scene.Add(Model, new XBePuModelLoadingParameters(Data.ModelName, Data.InitialWorld, this));
-            if (Settings.GetSettings().VideoSettings.Particles != Quality.None)
+            if (Settings.GetSettings().VideoSettings.Particles != ParticleSettings.Off)
             {
                 Foam = new BoatFoam();
                 scene.Add(Foam);

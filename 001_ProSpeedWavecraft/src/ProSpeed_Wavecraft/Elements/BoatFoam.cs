@@ -11,7 +11,6 @@ using Dalderel.Xparc;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input.Touch;
 using ProSpeed_Wavecraft;
-using ProSpeed_Wavecraft_Core;
 using Dalderel.Animation;
 using Dalderel.Events;
 using System;

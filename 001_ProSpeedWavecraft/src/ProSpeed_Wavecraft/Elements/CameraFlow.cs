@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using ProSpeed_Wavecraft.UI;
-using ProSpeed_Wavecraft_Core;
 using Dalderel.Animation;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;

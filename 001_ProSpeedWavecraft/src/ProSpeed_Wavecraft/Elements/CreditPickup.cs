@@ -4,11 +4,9 @@ using BEPUphysics.Collidables.Events;
 using BEPUphysics.Collidables.MobileCollidables;
 using BEPUphysics.CollisionRuleManagement;
 using BEPUphysics.Constraints;
-using BEPUphysics.Constraints.SingleEntity;
 using BEPUphysics.Entities;
 using BEPUphysics.Entities.Prefabs;
 using BEPUphysics.MathExtensions;
-using BEPUphysics.ResourceManagement;
 using BEPUphysics.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -22,7 +20,6 @@ using Dalderel.ScreenManagement;
 using Dalderel.Events;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Content;
-using ProSpeed_Wavecraft_Core;
 
 namespace ProSpeed_Wavecraft.Elements
 {

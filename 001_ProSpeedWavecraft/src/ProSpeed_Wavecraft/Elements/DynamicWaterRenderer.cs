@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
-using ProSpeed_Wavecraft_Core;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 using BEPUphysics.Collidables;
 using BEPUphysics.NarrowPhaseSystems.Pairs;
 using BEPUphysics.Collidables.MobileCollidables;
-using Dalderel.Collections;
 using Dalderel.Events;
 
 namespace ProSpeed_Wavecraft.Elements

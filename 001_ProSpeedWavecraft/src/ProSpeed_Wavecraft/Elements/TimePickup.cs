@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Dalderel.Core;
 using BEPUphysics.NarrowPhaseSystems.Pairs;
 using BEPUphysics.Collidables;
-using BEPUphysics.ResourceManagement;
 using BEPUphysics.Materials;
 using BEPUphysics.Collidables.MobileCollidables;
 using Dalderel.Entities;

@@ -7,12 +7,10 @@ using Dalderel.Core;
 using Dalderel.LoadingParameters;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using BEPUphysics.ResourceManagement;
 using BEPUphysics.Materials;
 using BEPUphysics.Collidables;
 using BEPUphysics.Collidables.MobileCollidables;
 using BEPUphysics.NarrowPhaseSystems.Pairs;
-using Dalderel.Collections;
 using Dalderel.Events;
 
 namespace ProSpeed_Wavecraft.Elements

@@ -114,7 +114,7 @@ namespace ProSpeed_Wavecraft.Screens
                     gmc.Background.OnTapped += GameItem_Background_OnTapped;
 
                     gmc.BackgroundAnimator = new XFrameControlAnimator(gmc.Background);
-                    Game.Theme.SetAnimationStyle(gmc.BackgroundAnimator, Theme.AnimationStyle.QuickSelect);
+                    Game.Theme.SetAnimationStyle(gmc.BackgroundAnimator, AnimationStyle.QuickSelect);
                     Add(gmc.BackgroundAnimator);
 
 

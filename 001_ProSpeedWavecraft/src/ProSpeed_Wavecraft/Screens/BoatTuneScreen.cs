@@ -11,7 +11,6 @@ using Dalderel.Animation.Listeners;
 using Dalderel.Core;
 using Dalderel.Core.Debug;
 using Dalderel.Core.Interfaces;
-using Dalderel.Helper;
 using Dalderel.LoadingParameters;
 using Dalderel.ScreenManagement;
 using Dalderel.XFrame.Container;

@@ -3,17 +3,14 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
 using ProSpeed_Wavecraft.UI.Controls;
 using Dalderel.Core;
-using Dalderel.Core.Rendering;
 using Dalderel.Entities.ScreenSpace;
 using Dalderel.Input;
 using Dalderel.LoadingParameters;
-using Dalderel.Math;
 using Dalderel.ScreenManagement;
 using Dalderel.XFrame.Core;
 using Dalderel.XFrame.Helper;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
-using Dalderel.Debugging;
 
 
 namespace ProSpeed_Wavecraft.Screens

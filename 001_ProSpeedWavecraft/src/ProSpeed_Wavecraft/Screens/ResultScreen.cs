@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using ProSpeed_Wavecraft.Elements;
-using ProSpeed_Wavecraft.Game;
 using ProSpeed_Wavecraft.UI;
 using ProSpeed_Wavecraft.UI.Controls;
 using Dalderel.Animation;
 using Dalderel.Animation.Animators;
 using Dalderel.Core;
-using Dalderel.Graphics;
 using Dalderel.Input;
 using Dalderel.LoadingParameters;
 using Dalderel.ScreenManagement;
@@ -19,6 +17,11 @@ namespace ProSpeed_Wavecraft.Screens
 {
     public class ResultScreen : XScene
     {
+        /// <summary>
+        /// The game this screen belongs to, under its own type.
+        /// </summary>
+        public new Game Game { get { return (Game)base.Game; } }
+
         private readonly TimeSpan _airTime;
         private readonly BoatData _boatData;
         private readonly uint _bonusCredits;
@@ -47,7 +50,7 @@ namespace ProSpeed_Wavecraft.Screens
             _airTime = airTime;
             _perfectRace = perfectRace;
 
-            if (trackData.GameMode == GameMode.TIME)
+            if (trackData.GameMode == GameMode.CLASSIC)
             {
                 //Time
                 _timeText = new XFrameText(time.ToString(Constants.TimeFormatter), new Vector2(400, 240));
@@ -92,12 +95,12 @@ namespace ProSpeed_Wavecraft.Screens
                     var listItem = new ListItem(new Vector2(400, listItemPosition), new Vector2(820, 50), 85, 50, 50) 
                         { 
                             Rotation = MathHelper.ToRadians(-5),
-                            DefaultColor = (i % 2 == 0) ? Theme.ListItemColor1 : Theme.ListItemColor2
+                            DefaultColor = (i % 2 == 0) ? Game.Theme.ListItemColor1 : Game.Theme.ListItemColor2
                         };
 
                     if (boat == gameScene.Boat)
                     {
-                        listItem.DefaultColor = Theme.HighlightColor;
+                        listItem.DefaultColor = Game.Theme.HighlightColor;
                         _position = i + 1;
                     }
 

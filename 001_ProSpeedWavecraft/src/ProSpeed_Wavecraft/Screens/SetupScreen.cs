@@ -2,10 +2,9 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Dalderel.LoadingParameters;
-using ProSpeed_Wavecraft.Game;
 using Dalderel.XFrame.Core;
-using Dalderel.XFrame.Extensions;
 using Dalderel.XFrame.Container;
+using Dalderel.XFrame.Controls;
 using ProSpeed_Wavecraft.UI.Controls;
 using Dalderel.ScreenManagement;
 using Dalderel.Core;

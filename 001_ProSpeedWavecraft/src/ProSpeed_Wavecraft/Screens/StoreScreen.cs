@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using ProSpeed_Wavecraft.Game;
 using ProSpeed_Wavecraft.UI;
 using ProSpeed_Wavecraft.UI.Controls;
 using Dalderel.Animation;

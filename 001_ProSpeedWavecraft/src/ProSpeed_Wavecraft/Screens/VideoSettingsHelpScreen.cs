@@ -2,9 +2,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Dalderel.LoadingParameters;
-using ProSpeed_Wavecraft.Game;
 using Dalderel.XFrame.Core;
-using Dalderel.XFrame.Extensions;
 
 
 

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Dalderel;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;
-using Dalderel.Core.Performance;
 using Dalderel.Entities;
 using Dalderel.LoadingParameters;
 using Microsoft.Xna.Framework.GamerServices;

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Dalderel;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;
-using Dalderel.Eventing;
 using Dalderel.Entities;
 using Dalderel.LoadingParameters;
 using Dalderel.Entities.BePu;

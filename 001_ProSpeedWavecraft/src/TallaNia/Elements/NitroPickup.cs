@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Dalderel;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;
-using Dalderel.Eventing;
 using Dalderel.Events;
 using Dalderel.Entities;
 using Dalderel.Entities.ScreenSpace;

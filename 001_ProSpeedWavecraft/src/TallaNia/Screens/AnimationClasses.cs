@@ -5,7 +5,6 @@ using TallaNia.UI.Controls;
 using Dalderel.XFrame.Helper;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using Dalderel.Graphics;
 
 namespace TallaNia.Screens
 {

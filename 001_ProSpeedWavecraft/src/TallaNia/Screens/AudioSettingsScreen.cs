@@ -28,7 +28,7 @@ namespace TallaNia.Screens
         {
             Settings settings = Settings.GetSettings();
 
-            _scrollPanel = new XFrameScrollPanel {ScrollbarColor = TallaNia.Game.Theme.FordergroundColor * 0.65f};
+            _scrollPanel = new XFrameScrollPanel {ScrollbarColor = ProSpeed_Wavecraft.Game.Theme.FordergroundColor * 0.65f};
 
             float y = 153f;
 
@@ -44,7 +44,7 @@ namespace TallaNia.Screens
             {
                 Rotation = Rotation,
                 SliderPosition = settings.AudioSettings.MusicVolume,
-                FillColor = TallaNia.Game.Theme.HighlightColor * 0.5f,
+                FillColor = ProSpeed_Wavecraft.Game.Theme.HighlightColor * 0.5f,
                 FillHeight = 50
             };
             _musicVolumeSlider.OnSliderPositionChanged += musicVolumeSlider_OnSliderPositionChanged;
@@ -65,7 +65,7 @@ namespace TallaNia.Screens
             {
                 Rotation = Rotation,
                 SliderPosition = settings.AudioSettings.SFXVolume,
-                FillColor = TallaNia.Game.Theme.HighlightColor * 0.5f,
+                FillColor = ProSpeed_Wavecraft.Game.Theme.HighlightColor * 0.5f,
                 FillHeight = 50
             };
             _sfxVolumeSlider.OnSliderPositionChanged += sfxVolumeSlider_OnSliderPositionChanged;

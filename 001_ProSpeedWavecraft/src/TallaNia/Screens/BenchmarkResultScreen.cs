@@ -7,12 +7,10 @@ using Dalderel.Core;
 using Dalderel.LoadingParameters;
 using Dalderel.Entities.ScreenSpace;
 using Dalderel.Input;
-using Dalderel.Entities.Specialized;
 using Dalderel.XFrame.Core;
 using Dalderel.ScreenManagement;
 using Dalderel.Animation;
 using Dalderel.Animation.Listeners;
-using Dalderel.Entities.Scenery;
 using TallaNia.UI;
 #endregion
 
@@ -23,6 +21,11 @@ namespace TallaNia.Screens
     /// </summary>
     public class BenchmarkResultScreen : XScene
     {
+        /// <summary>
+        /// The game this screen belongs to, under its own type.
+        /// </summary>
+        public new Game Game { get { return (Game)base.Game; } }
+
         private readonly XFrameText _timeText;
         private readonly XFrameText _continueText;
         private readonly BlinkAnimator _continueTextAnimator;

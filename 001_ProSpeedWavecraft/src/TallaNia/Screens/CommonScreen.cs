@@ -22,7 +22,7 @@ namespace TallaNia.Screens
         {
             Settings settings = Settings.GetSettings();
 
-            _scrollPanel = new XFrameScrollPanel {ScrollbarColor = TallaNia.Game.Theme.FordergroundColor * 0.65f};
+            _scrollPanel = new XFrameScrollPanel {ScrollbarColor = ProSpeed_Wavecraft.Game.Theme.FordergroundColor * 0.65f};
 
             float leftAlign = 0.75f;
             float rightAlign = 0.85f;
@@ -31,15 +31,15 @@ namespace TallaNia.Screens
             #region GSensor
 
             var gsensorSwitchText = new XFrameText(Strings.USE_GYROSCOPE,
-                                                   Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, leftAlign) + new Vector2(0, y))
+                                                   Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, leftAlign) + new Vector2(0, y))
                                         {
                                             Rotation = Rotation,
                                             Alignment = XFrameAlignment.Right
                                         };
 
-            var gsensorSwitch = new XFrameAnimatedSwitch(Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, rightAlign) + new Vector2(0, y),
+            var gsensorSwitch = new XFrameAnimatedSwitch(Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, rightAlign) + new Vector2(0, y),
                                                          settings.ControlSettings.UseAccelerometer)
-                                    {Rotation = Rotation, FillColor = TallaNia.Game.Theme.HighlightColor*0.5f, FillHeight = 50};
+                                    {Rotation = Rotation, FillColor = ProSpeed_Wavecraft.Game.Theme.HighlightColor*0.5f, FillHeight = 50};
             gsensorSwitch.OnSwitchTriggered += gsensorSwitch_OnSwitchTriggered;
             _scrollPanel.Add(gsensorSwitchText, new XSpriteBatchTextLoadingParameters("UI//smallfont"));
             _scrollPanel.Add(gsensorSwitch, new XTextureLoadingParameters("UI//switch", "UI//toggle", "UI//ListItem"));
@@ -51,15 +51,15 @@ namespace TallaNia.Screens
             #region vibrate
 
             var vibrateSwitchText = new XFrameText(Strings.VIBRATE,
-                                                   Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, leftAlign) + new Vector2(0, y))
+                                                   Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, leftAlign) + new Vector2(0, y))
             {
                 Rotation = Rotation,
                 Alignment = XFrameAlignment.Right
             };
 
-            var vibrateSwitch = new XFrameAnimatedSwitch(Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, rightAlign) + new Vector2(0, y),
+            var vibrateSwitch = new XFrameAnimatedSwitch(Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, rightAlign) + new Vector2(0, y),
                                                          settings.ControlSettings.Vibrate)
-            { Rotation = Rotation, FillColor = TallaNia.Game.Theme.HighlightColor * 0.5f, FillHeight = 50 };
+            { Rotation = Rotation, FillColor = ProSpeed_Wavecraft.Game.Theme.HighlightColor * 0.5f, FillHeight = 50 };
             vibrateSwitch.OnSwitchTriggered += vibrateSwitch_OnSwitchTriggered;
             _scrollPanel.Add(vibrateSwitchText, new XSpriteBatchTextLoadingParameters("UI//smallfont"));
             _scrollPanel.Add(vibrateSwitch, new XTextureLoadingParameters("UI//switch", "UI//toggle", "UI//ListItem"));
@@ -71,17 +71,17 @@ namespace TallaNia.Screens
             #region liveTile
 
             var liveTileSwitchText = new XFrameText(Strings.ENABLE_LIVE_TILE,
-                                                    Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, leftAlign) + new Vector2(0, y))
+                                                    Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, leftAlign) + new Vector2(0, y))
                                          {
                                              Rotation = Rotation,
                                              Alignment = XFrameAlignment.Right
                                          };
 
-            var liveTileSwitch = new XFrameAnimatedSwitch(Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, rightAlign) + new Vector2(0, y),
+            var liveTileSwitch = new XFrameAnimatedSwitch(Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, rightAlign) + new Vector2(0, y),
                                                          settings.LiveTile)
                                      {
                                          Rotation = Rotation,
-                                         FillColor = TallaNia.Game.Theme.HighlightColor * 0.5f,
+                                         FillColor = ProSpeed_Wavecraft.Game.Theme.HighlightColor * 0.5f,
                                          FillHeight = 50
                                      };
             liveTileSwitch.OnSwitchTriggered += liveTileSwitch_OnSwitchTriggered;
@@ -95,17 +95,17 @@ namespace TallaNia.Screens
             #region labelOpponents
 
             var labelOpponentsSwitchText = new XFrameText(Strings.LABEL_OPPONENTS,
-                                                          Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, leftAlign) + new Vector2(0, y))
+                                                          Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, leftAlign) + new Vector2(0, y))
             {
                 Rotation = Rotation,
                 Alignment = XFrameAlignment.Right
             };
 
-            var labelOpponentsSwitch = new XFrameAnimatedSwitch(Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, rightAlign) + new Vector2(0, y),
+            var labelOpponentsSwitch = new XFrameAnimatedSwitch(Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, rightAlign) + new Vector2(0, y),
                                                                 settings.UISettings.LabelOpponents)
             {
                 Rotation = Rotation,
-                FillColor = TallaNia.Game.Theme.HighlightColor * 0.5f,
+                FillColor = ProSpeed_Wavecraft.Game.Theme.HighlightColor * 0.5f,
                 FillHeight = 50
             };
             labelOpponentsSwitch.OnSwitchTriggered += labelOpponentsSwitch_OnSwitchTriggered;
@@ -117,7 +117,7 @@ namespace TallaNia.Screens
             y += 75;
 
             var languageText = new XFrameText(Strings.LANGUAGE,
-                                              Vector2.Lerp(TallaNia.Game.P1, TallaNia.Game.P2, 0.5f) + new Vector2(0, y))
+                                              Vector2.Lerp(ProSpeed_Wavecraft.Game.P1, ProSpeed_Wavecraft.Game.P2, 0.5f) + new Vector2(0, y))
             {
                 Rotation = Rotation,
             };
@@ -131,11 +131,11 @@ namespace TallaNia.Screens
                 Rotation = Rotation,
             };
             _languageList.LeftToogleSelectionAnimator.AnimateColor = true;
-            _languageList.LeftToogleSelectionAnimator.StartColor = TallaNia.Game.Theme.HighlightColor;
+            _languageList.LeftToogleSelectionAnimator.StartColor = ProSpeed_Wavecraft.Game.Theme.HighlightColor;
             _languageList.LeftToogleSelectionAnimator.EndColor = Color.White;
 
             _languageList.RightToogleSelectionAnimator.AnimateColor = true;
-            _languageList.RightToogleSelectionAnimator.StartColor = TallaNia.Game.Theme.HighlightColor;
+            _languageList.RightToogleSelectionAnimator.StartColor = ProSpeed_Wavecraft.Game.Theme.HighlightColor;
             _languageList.RightToogleSelectionAnimator.EndColor = Color.White;
 
             _languageList.Add(Culture.DEFAULT);

@@ -277,7 +277,7 @@ namespace TallaNia.Screens
             #region Init Buttons
 
             // Retry
-            var retry = new MenuLineItem(Strings.RETRY, propX_2: -3f)
+            var retry = new MenuLineItem(Strings.RETRY, -3f)
                             {
                                 Rotation = Rotation,
                                 SFX = MenuSound02
@@ -287,7 +287,7 @@ namespace TallaNia.Screens
             AddMenuLineItem(retry);
 
             // back to main
-            var ok = new MenuLineItem(Strings.OK, propX_2: -2f)
+            var ok = new MenuLineItem(Strings.OK, -2f)
                          {
                              Rotation = Rotation,
                              SFX = MenuSound02

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using TallaNia.Game;
 using TallaNia.UI.Controls;
 using Pridavex.CoreSocial.API;
 using Pridavex.CoreSocial.API.Model;
@@ -50,7 +49,7 @@ namespace TallaNia.Screens
             };
             Add(sclLogoItem, new XTextureLoadingParameters("UI//pridavex_mini"));
 
-            _controller = TallaNia.Game.PridavexClient.CreateUserController();
+            _controller = ProSpeed_Wavecraft.Game.PridavexClient.CreateUserController();
             _controller.RequestFailed += _controller_RequestFailed;
             _controller.FriendsLoaded += _controller_FriendsLoaded;
 

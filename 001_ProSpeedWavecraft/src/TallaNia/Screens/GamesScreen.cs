@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using TallaNia.Game;
 using TallaNia.UI.Controls;
 using Pridavex.CoreSocial.API;
 using Pridavex.CoreSocial.API.Model;
@@ -49,7 +48,7 @@ namespace TallaNia.Screens
             };
             Add(sclLogoItem, new XTextureLoadingParameters("UI//pridavex_mini"));
 
-            _controller = TallaNia.Game.PridavexClient.CreateGamesController();
+            _controller = ProSpeed_Wavecraft.Game.PridavexClient.CreateGamesController();
             _controller.RequestFailed += _controller_RequestFailed;
             _controller.GamesLoaded += _controller_GamesLoaded;
 

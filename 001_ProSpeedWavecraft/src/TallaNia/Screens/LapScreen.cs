@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using TallaNia.UI;
 using TallaNia.UI.Controls;
-using TallaNia.UI.Screens;
 using Dalderel.Animation.Animators;
 using Dalderel.LoadingParameters;
 using Dalderel.XFrame.Container;
@@ -61,7 +60,7 @@ namespace TallaNia.Screens
                 lapItemContainer.BackgroundAnimator =
                     new XFrameControlAnimator(lapItemContainer.Background);
                 Game.Theme.SetAnimationStyle(lapItemContainer.BackgroundAnimator,
-                                        UI.Theme.AnimationStyle.QuickSelect);
+                                        AnimationStyle.QuickSelect);
                 Add(lapItemContainer.BackgroundAnimator);
 
                 lapItemContainer.Icon = new XFrameTexture(

@@ -1,6 +1,5 @@
 using System;
 using TallaNia.UI;
-using TallaNia.Game;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Dalderel.XFrame.Container;
@@ -29,7 +28,7 @@ namespace TallaNia.Screens
             : base(Strings.LEADERBOARD_OPTIONS, true)
         {
             _scrollPanel = new XFrameScrollPanel();
-            _scrollPanel.ScrollbarColor = TallaNia.Game.Theme.FordergroundColor * 0.65f;
+            _scrollPanel.ScrollbarColor = ProSpeed_Wavecraft.Game.Theme.FordergroundColor * 0.65f;
             Add(_scrollPanel, new XTextureLoadingParameters("UI/scrollbar", "ui/scrollbarcorner"));
 
             float y = 153;
@@ -170,7 +169,7 @@ namespace TallaNia.Screens
                             countryScope,
                             timeScope,
                             socialScope,
-                            TrackData.GetDefaultMode((_levelList.SelectedItem as TrackData).LevelIndex)
+                            TrackData.GetDefaultMode(((TrackData)_levelList.SelectedItem).LevelIndex)
                         }
                 });
             }

@@ -13,20 +13,14 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using Dalderel;
 using Dalderel.Core;
-using Dalderel.Core.Factories;
 using Dalderel.Core.Interfaces;
 using Dalderel.LoadingParameters;
 using Dalderel.XFrame.Container;
 using Dalderel.XFrame.Core;
 using Dalderel.XFrame.Controls;
 using TallaNia.UI.Controls;
-using TallaNia.Logic.Physics;
-using TallaNia.Logic.Managers;
-using TallaNia.Logic.Renderer;
-using TallaNia.UI.Renderer;
 using Pridavex.CoreSocial.API.Model;
 using Pridavex.CoreSocial.API;
-using TallaNia.UI.Screens.Errorproof;
 
 #endregion
 

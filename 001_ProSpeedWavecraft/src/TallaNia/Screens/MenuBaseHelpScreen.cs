@@ -7,7 +7,6 @@ using Dalderel.LoadingParameters;
 using Dalderel.XFrame.Core;
 using Dalderel.XFrame.Helper;
 using Dalderel.XFrame.Controls;
-using Dalderel.Overlays;
 using Dalderel.XFrame.Controls.Interactive;
 
 namespace TallaNia.Screens

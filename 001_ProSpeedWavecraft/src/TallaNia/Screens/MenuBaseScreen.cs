@@ -16,24 +16,16 @@ using TallaNia.UI;
 using Microsoft.Xna.Framework.Input;
 using Dalderel.Animation;
 using Dalderel.ScreenManagement;
-using TallaNia.Screens.UI;
 using Dalderel.Animation.Listeners;
 using Dalderel.XFrame.Core;
-using TallaNia.UI.Controls.Mobile;
 using Dalderel.XFrame.Controls;
-using Dalderel.Helper;
 using Dalderel.XFrame.Controls.Interactive;
-using Dalderel.RavenServer;
-using Dalderel.RavenServer.GameModel;
 using Dalderel.XFrame.Helper;
 using Dalderel.XFrame.Container;
 using Dalderel;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Advertising.Mobile.Xna;
-using Microsoft.Advertising.Mobile.Common;
-using TallaNia.UI.Ads;
 using Microsoft.Xna.Framework.Media;
-using Pridavex.CoreSocial.Api;
 #endregion
 
 namespace TallaNia.Screens
@@ -67,6 +59,16 @@ namespace TallaNia.Screens
         private TitleItem _title;
         #endregion
 
+        /// <summary>
+        /// The game this screen belongs to, under its own type.
+        /// </summary>
+        public new Game Game { get { return (Game)base.Game; } }
+
+        /// <summary>
+        /// The game's theme.
+        /// </summary>
+        public Theme Theme { get { return Game.Theme; } }
+
         #region Graphic 
         public static float Rotation = MathHelper.ToRadians(-5);
         #endregion
@@ -92,6 +94,11 @@ namespace TallaNia.Screens
             : base(Game.MenuContent)
         {
             Construct(title, devtools);
+        }
+
+        public MenuBaseScreen(string title)
+            : this(title, true)
+        {
         }
 
         Vector2 _menuLineLeft = new Vector2(0f, 430f - (float)Math.Tan((double)Rotation) * 400f);

@@ -1,7 +1,6 @@
 using Microsoft.Phone.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using TallaNia.Contants;
 using TallaNia.UI.Controls;
 using Pridavex.CoreSocial.API;
 using Pridavex.CoreSocial.API.Model;

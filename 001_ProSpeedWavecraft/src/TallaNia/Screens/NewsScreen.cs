@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TallaNia.UI;
-using TallaNia.Game;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Dalderel.XFrame.Container;
@@ -32,7 +31,7 @@ namespace TallaNia.Screens
             : base(newsFeedItem.Title.ToUpper(), true)
         {
             _scrollPanel = new XFrameScrollPanel();
-            _scrollPanel.ScrollbarColor = TallaNia.Game.Theme.FordergroundColor * 0.65f;
+            _scrollPanel.ScrollbarColor = ProSpeed_Wavecraft.Game.Theme.FordergroundColor * 0.65f;
             Add(_scrollPanel, new XTextureLoadingParameters("UI/scrollbar", "ui/scrollbarcorner"));
 
             float y = 188;
@@ -85,8 +84,8 @@ namespace TallaNia.Screens
             this.OnSceneInitialized += NewsScreen_OnSceneInitialized;
 
 
-            PridavexNewsFeedController.MarkAsRead(newsFeedItem);
-            WaveCraft.UpdateLiveTile();
+            Game.PridavexNewsFeedController.MarkAsRead(newsFeedItem);
+            Game.UpdateLiveTile();
 
             MenuLineItem back = new MenuLineItem(Strings.BACK, -4);
             back.Rotation = MenuBaseScreen.Rotation;

@@ -4,7 +4,6 @@ using Dalderel.Animation;
 using Dalderel.XFrame.Core;
 using TallaNia.UI;
 using Microsoft.Xna.Framework;
-using TallaNia.Game;
 using Dalderel.LoadingParameters;
 using Dalderel.ScreenManagement;
 using Dalderel.Input;
@@ -21,7 +20,7 @@ namespace TallaNia.Screens
         private readonly BlinkAnimator _continueTextAnimator;
 
         public OutOfTimeScreen()
-            : base(WaveCraft.GameContent)
+            : base(ProSpeed_Wavecraft.Game.GameContent)
         {
             IsPopup = true;
 

@@ -7,19 +7,20 @@ using TallaNia.UI.Controls;
 using Dalderel.LoadingParameters;
 using Dalderel.ScreenManagement;
 using Dalderel.Input;
-using Dalderel.XFrame;
 using Dalderel.XFrame.Helper;
 using Microsoft.Phone.Tasks;
 using Microsoft.Xna.Framework.Input;
-using TallaNia.ContentParser;
-using Dalderel.XFrame.Utils;
-using Dalderel.XFrame.Content;
 using System.Linq.Expressions;
 
 namespace TallaNia.Screens
 {
     public class PauseScreen : XScene
     {
+        /// <summary>
+        /// The game this screen belongs to, under its own type.
+        /// </summary>
+        public new Game Game { get { return (Game)base.Game; } }
+
         private readonly GameLabel _creditItem;
         private readonly XScene _ownerScene;
         private readonly GameLabel _xpItem;

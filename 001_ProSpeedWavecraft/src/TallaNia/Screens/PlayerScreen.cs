@@ -4,7 +4,6 @@ using Pridavex.CoreSocial.API.Model;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
-using TallaNia.Game;
 using TallaNia.UI.Controls;
 using Dalderel;
 using Dalderel.Core;
@@ -127,7 +126,7 @@ namespace TallaNia.Screens
             Add(_changeFriendship, new XSpriteBatchTextLoadingParameters("UI//smallfont"));
             AddMenuLineItem(_changeFriendship);
 
-            _userController = PridavexClient.CreateUsersController();
+            _userController = Game.PridavexClient.CreateUsersController();
             _userController.RequestFailed += UserControllerRequestFailed;
             _userController.UsersLoaded += UserControllerUsersLoaded;
 
@@ -156,7 +155,7 @@ namespace TallaNia.Screens
 
         private void _changeFriendship_OnSelected(AnimatedTextButton button)
         {
-            IUserController controller = PridavexClient.CreateUserController();
+            IUserController controller = Game.PridavexClient.CreateUserController();
             controller.RequestFailed += controller_RequestFailed;
             if (_isFriend)
             {
@@ -419,7 +418,7 @@ namespace TallaNia.Screens
                     _friendController.Cancel();
                 }
 
-                _friendController = PridavexClient.CreateUserController();
+                _friendController = Game.PridavexClient.CreateUserController();
                 _friendController.RequestFailed += friendController_RequestFailed;
                 _friendController.FriendsLoaded += friendController_UserLoaded;
                 _friendController.LoadFriends();
@@ -531,7 +530,7 @@ namespace TallaNia.Screens
 
         private void _logon_OnButtonTaped(IXFrameInteractiveControl sender)
         {
-            Guide.BeginShowKeyboardInput(PlayerIndex.One, "player name", "please enter your nick-name", PridavexClient.Session.User.Login, LogonEditCompleted, null);
+            Guide.BeginShowKeyboardInput(PlayerIndex.One, "player name", "please enter your nick-name", Game.PridavexClient.Session.User.Login, LogonEditCompleted, null);
 
         }
 
@@ -542,9 +541,9 @@ namespace TallaNia.Screens
             if (result.IsCompleted && text != null)
             {
                 _logon.Text = text;
-                IUserController controller = PridavexClient.CreateUserController();
+                IUserController controller = Game.PridavexClient.CreateUserController();
                 controller.RequestFailed += LogonUpdateController_RequestFailed;
-                controller.Update(_logon.Text, PridavexClient.Session.User.Email);
+                controller.Update(_logon.Text, Game.PridavexClient.Session.User.Email);
             }
         }
 
@@ -580,7 +579,7 @@ namespace TallaNia.Screens
                                                                 Game.GraphicsDevice, e.ChosenPhoto,
                                                                 _profileImage.Texture.Width, _profileImage.Texture.Height, false);
 
-                IUserController controller = PridavexClient.CreateUserController();
+                IUserController controller = Game.PridavexClient.CreateUserController();
                 controller.RequestFailed += imageUploadController_RequestFailed;
                 controller.UpdateProfileImage(_profileImage.Texture);
             }

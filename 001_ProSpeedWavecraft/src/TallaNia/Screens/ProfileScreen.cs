@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Dalderel;
-using Dalderel.Attributes;
 using Dalderel.Core;
 using Dalderel.Core.Debug;
 using Dalderel.Core.Interfaces;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TallaNia.UI.Controls;
-using TallaNia.Helper;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -22,6 +21,11 @@ namespace TallaNia.Screens
 {
     public class SimpleMessageScreen : XScene
     {
+        /// <summary>
+        /// The game this screen belongs to, under its own type.
+        /// </summary>
+        public new Game Game { get { return (Game)base.Game; } }
+
 
         public static float Rotation = MathHelper.ToRadians(-5);
         public const int WINDOW_HEIGHT = 240;
@@ -109,7 +113,7 @@ namespace TallaNia.Screens
                                      {Rotation = Rotation, DrawOderIndex = -150, Alignment = XFrameAlignment.Left};
                 Add(buttonText, new XSpriteBatchTextLoadingParameters("UI//MiniFont"));
 
-                var buttonArea2 = new AnimatedTextureButton(buttonText.Position) {DefaultColor = Color.Transparent, DrawOderIndex = -155, Rotation = Rotation, AppereanceAnimationStyle = UI.Theme.AnimationStyle.SlideIn, DisappereanceAnimationStyle = UI.Theme.AnimationStyle.SlideOut, SelectionAnimationStyle = UI.Theme.AnimationStyle.QuickSelect};
+                var buttonArea2 = new AnimatedTextureButton(buttonText.Position) {DefaultColor = Color.Transparent, DrawOderIndex = -155, Rotation = Rotation, AppereanceAnimationStyle = AnimationStyle.SlideIn, DisappereanceAnimationStyle = AnimationStyle.SlideOut, SelectionAnimationStyle = AnimationStyle.QuickSelect};
                 buttonArea2.OnSelected += buttonAreaDummy_OnSelected;
                 Add(buttonArea2, new XTextureLoadingParameters("Environment//Glow"));
 
@@ -219,7 +223,7 @@ namespace TallaNia.Screens
         public override void Draw(GameTime gameTime)
         {
             Game.SpriteBatch.Begin();
-            Game.SpriteBatch.Draw(Game.BlankTexture, GraphicsDevice.Viewport.Bounds, Color.Black * TransitionAlpha * 0.65f);
+            Game.SpriteBatch.Draw(Game.BlankTexture, Game.GraphicsDevice.Viewport.Bounds, Color.Black * TransitionAlpha * 0.65f);
             Game.SpriteBatch.End();
             base.Draw(gameTime);
         }

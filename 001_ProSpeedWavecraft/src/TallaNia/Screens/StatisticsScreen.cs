@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using TallaNia.Elements;
 using TallaNia.UI;
 using TallaNia.UI.Controls;
-using TallaNia.UI.Screens;
 using Dalderel.Core.Interfaces;
 using Dalderel.LoadingParameters;
 using Dalderel.XFrame.Container;

@@ -1,8 +1,6 @@
 using Microsoft.Phone.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using TallaNia.Contants;
-using TallaNia.DataObjects;
 using TallaNia.UI.Controls;
 using Dalderel.Core;
 using Dalderel.Events;

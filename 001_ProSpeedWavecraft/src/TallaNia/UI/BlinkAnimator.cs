@@ -3,7 +3,6 @@ using Dalderel.Animation.Animators;
 using Dalderel.XFrame.Controls;
 using Dalderel.XFrame.Core;
 using Microsoft.Xna.Framework;
-using Dalderel.XFrame.Toolkit.Standard;
 
 namespace TallaNia.UI
 {

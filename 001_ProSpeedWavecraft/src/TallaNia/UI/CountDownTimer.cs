@@ -5,10 +5,6 @@ using Dalderel.Core.Interfaces;
 
 namespace TallaNia.UI
 {
-    public delegate void LastTick(CountDownTimer sender);
-
-    public delegate void Tick(CountDownTimer sender);
-
     public class CountDownTimer : IXUpdateable, IXEntity
     {
         private bool _active = true;
@@ -17,6 +13,14 @@ namespace TallaNia.UI
         public CountDownTimer(int ticks)
         {
             Ticks = ticks;
+        }
+
+        /// <summary>
+        /// Counts 3, 2, 1 and then ends.
+        /// </summary>
+        public CountDownTimer()
+            : this(4)
+        {
         }
 
         public int Ticks { get; set; }

@@ -10,7 +10,7 @@ using Dalderel.Core.Interfaces;
 
 namespace Dalderel.Camera
 {
-    public interface IXCamera : IXEntity
+    public partial interface IXCamera : IXEntity
     {
         float Aspect { get; set; }
         float VerticalFieldOfView { get; set; }

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Devices.Sensors;
-using DPSF.ParticleSystem;
 using System.IO.IsolatedStorage;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Media;
@@ -13,11 +12,7 @@ using DPSF;
 using Dalderel;
 using Dalderel.Entities;
 using Dalderel.Core.Interfaces;
-using DPSF.ParticleSystem.Modifiers;
-using DPSF.ParticleSystem.Emitters;
-using DPSF.ParticleSystem.Initializers;
 using Dalderel.Camera;
-using Dalderel.AssetManager;
 using Dalderel.LoadingParameters;
 
 namespace Dalderel.Entities

@@ -6,6 +6,11 @@ namespace Dalderel.LoadingParameters
     public class XRenderTargetLoadingParameters : IXLoadingParameters
     {
         #region Constructor
+        public XRenderTargetLoadingParameters(int size)
+            : this(size, size)
+        {
+        }
+
         public XRenderTargetLoadingParameters(int width, int height)
         {
             Width = width;

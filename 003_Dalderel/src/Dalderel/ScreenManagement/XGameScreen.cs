@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Dalderel.Core;
 using Dalderel.Core.Debug;
 using Dalderel.Input;
-using Dalderel.Utilities;
 
 namespace Dalderel.ScreenManagement
 {

@@ -11,5 +11,6 @@ namespace Dalderel.ScreenManagement
         Covering = 6,
         Uncovering = 7,
         Closing = 8,
+        Active = Enabled,
     }
 }

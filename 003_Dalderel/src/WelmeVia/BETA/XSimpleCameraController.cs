@@ -1,8 +1,8 @@
 /*
  * Turns the virtual on-screen thumbsticks into a free-fly camera: the right stick changes yaw and
  * pitch, and the left stick moves along the resulting forward and right directions. The result is
- * written back as the camera's position, target and up vector. Stick state is read from the static
- * XVirtualThumbStickOld each Update, and all motion is scaled by the frame's elapsed milliseconds
+ * written back as the camera's position, target and up vector. Stick state is read from the
+ * Thumbsticks each Update, and all motion is scaled by the frame's elapsed milliseconds
  * so speed does not depend on frame rate.
  */
 using System;
@@ -42,6 +42,11 @@ namespace WelmeVia.BETA
 		{
             Camera = camera;
 		}
+
+		/// <summary>
+		/// Gets or sets the on-screen thumbsticks that steer the camera.
+		/// </summary>
+		public XVirtualThumbsticks Thumbsticks { get; set; }
 
 		/// <summary>
 		/// Gets or sets the camera.
@@ -106,12 +111,12 @@ namespace WelmeVia.BETA
         /// <param name="gameTime">The game time.</param>
 		public void Update(GameTime gameTime)
 		{
-			if (XVirtualThumbStickOld.RightThumbstickCenter.HasValue)
+			if (Thumbsticks.RightThumbstickCenter.HasValue)
 			{
 				// Example: stick X 0.5 over 16 ms at speed 0.1 gives -0.02 × 0.5 × 16 × 0.1 =
 				// -0.016 radians of yaw.
-				HoricontalAngle += -.02f * ((float)(XVirtualThumbStickOld.RightThumbstick.X * gameTime.ElapsedGameTime.TotalMilliseconds * LookAroundSpeedX));
-				VerticalAngle += .02f * (float)(XVirtualThumbStickOld.RightThumbstick.Y * gameTime.ElapsedGameTime.TotalMilliseconds * LookAroundSpeedY);
+				HoricontalAngle += -.02f * ((float)(Thumbsticks.RightThumbstick.X * gameTime.ElapsedGameTime.TotalMilliseconds * LookAroundSpeedX));
+				VerticalAngle += .02f * (float)(Thumbsticks.RightThumbstick.Y * gameTime.ElapsedGameTime.TotalMilliseconds * LookAroundSpeedY);
 			}
 
 			// Pitch is limited to straight up or straight down so the view cannot flip over the
@@ -131,13 +136,13 @@ namespace WelmeVia.BETA
 
 			var position = Camera.Position;
 
-			if (XVirtualThumbStickOld.LeftThumbstickCenter.HasValue)
+			if (Thumbsticks.LeftThumbstickCenter.HasValue)
 			{
 				// The two negations cancel, so the step is _forward × Y × ms × MoveAroundSpeedY.
 				// With the default -0.025, a stick Y of 1 over 16 ms moves 0.4 units against
 				// _forward.
-				position -= _forward * ((float)(-(XVirtualThumbStickOld.LeftThumbstick.Y * gameTime.ElapsedGameTime.TotalMilliseconds * MoveAroundSpeedY)));
-				position += _right * ((float)(XVirtualThumbStickOld.LeftThumbstick.X * gameTime.ElapsedGameTime.TotalMilliseconds * MoveAroundSpeedX));
+				position -= _forward * ((float)(-(Thumbsticks.LeftThumbstick.Y * gameTime.ElapsedGameTime.TotalMilliseconds * MoveAroundSpeedY)));
+				position += _right * ((float)(Thumbsticks.LeftThumbstick.X * gameTime.ElapsedGameTime.TotalMilliseconds * MoveAroundSpeedX));
 			}
 			// The target is always one unit ahead along _forward, so only its direction from the
 			// position matters.

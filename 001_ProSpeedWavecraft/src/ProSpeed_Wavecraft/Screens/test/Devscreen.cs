@@ -6,6 +6,7 @@ using ProSpeed_Wavecraft.UI.Controls;
 using Dalderel.LoadingParameters;
 using Dalderel.XFrame.Container;
 using Dalderel.XFrame.Controls;
+using TallaNia.Screens.test;
 
 namespace ProSpeed_Wavecraft.Screens.test
 {

@@ -12,6 +12,11 @@ namespace ProSpeed_Wavecraft.Screens.test
 {
     class InputAbsorberTest : XScene
     {
+        /// <summary>
+        /// The game this screen belongs to, under its own type.
+        /// </summary>
+        public new Game Game { get { return (Game)base.Game; } }
+
         private readonly XFrameTexture _overlay;
         private readonly XFrameInputAbsorber _inputAbsorber;
         private XFrameTexture _otherOverlay;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using ProSpeed_Wavecraft.Elements;
 using ProSpeed_Wavecraft.Screens;
 using ProSpeed_Wavecraft.UI.Theme;
-using ProSpeed_Wavecraft.Utils;
 using Dalderel;
 using Dalderel.Animation;
 using Dalderel.Core;

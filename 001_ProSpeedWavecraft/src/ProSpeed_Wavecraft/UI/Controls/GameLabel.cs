@@ -3,10 +3,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Dalderel.Animation;
 using Dalderel.Animation.Animators;
-using Dalderel.Common.Misc;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;
-using Dalderel.XFrame.Animation;
 using Dalderel.XFrame.Core;
 
 namespace ProSpeed_Wavecraft.UI.Controls

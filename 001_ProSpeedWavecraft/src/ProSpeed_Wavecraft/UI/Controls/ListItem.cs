@@ -9,11 +9,8 @@ using Dalderel.Animation;
 using Dalderel.Animation.Listeners;
 using Dalderel.Core;
 using Dalderel.Core.Debug;
-using Dalderel.Core.Events;
 using Dalderel.Core.Interfaces;
 using Dalderel.LoadingParameters;
-using Dalderel.Screens;
-using Dalderel.Tools;
 using Dalderel.XFrame.Container;
 using Dalderel.XFrame.Controls.Interactive;
 using Dalderel.XFrame.Core;
@@ -262,7 +259,7 @@ namespace ProSpeed_Wavecraft.UI.Controls
 			}
 			if (SFX == null)
 			{
-				SFX = Screens.MenuBaseScreen.MenuSound01;
+				SFX = MenuBaseScreen.MenuSound01;
 			}
 		}
 

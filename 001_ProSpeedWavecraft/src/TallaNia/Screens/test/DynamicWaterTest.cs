@@ -1,6 +1,5 @@
 using Dalderel.Core;
 using Dalderel.Camera;
-using Dalderel.Entities.Scenery;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Dalderel.XFrame.Core;
@@ -11,12 +10,13 @@ using Dalderel.Entities.ScreenSpace;
 using Microsoft.Xna.Framework.Audio;
 using Dalderel.XFrame.Controls;
 using Dalderel.ScreenManagement;
+using Dalderel.LoadingParameters;
 
 namespace TallaNia.Screens.test
 {
     public class DynamicWaterTest : XScene
     {
-        private TallaNia.Elements.DynamicWaterRenderer DynamicWaterRenderer = new TallaNia.Elements.DynamicWaterRenderer(50);
+        private ProSpeed_Wavecraft.Elements.DynamicWaterRenderer DynamicWaterRenderer = new ProSpeed_Wavecraft.Elements.DynamicWaterRenderer(50);
 
 
         public DynamicWaterTest(XContentManager contentManager)

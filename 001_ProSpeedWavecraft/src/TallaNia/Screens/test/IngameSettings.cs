@@ -3,20 +3,12 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
-using TallaNia.Game;
 using TallaNia.UI.Controls;
-using TallaNia.UI.Graphics;
-using Dalderel.Configuration;
 using Dalderel.Core;
 using Dalderel.Core.Camera;
 using Dalderel.Core.Interfaces;
-using Dalderel.Database;
-using Dalderel.Graphics.Effects;
 using Dalderel.Input;
 using Dalderel.LoadingParameters;
-using Dalderel.Localization;
-using Dalderel.Resolution;
-using Dalderel.Tools;
 using Dalderel.XFrame.Container;
 using Dalderel.XFrame.Controls;
 using Dalderel.XFrame.Core;
@@ -38,7 +30,7 @@ namespace TallaNia.Screens.test
 
             _scrollPanel = new XFrameScrollPanel()
             {
-                ScrollbarColor = Theme.FordergroundColor * 0.65f,
+                ScrollbarColor = ProSpeed_Wavecraft.Game.Theme.FordergroundColor * 0.65f,
             };
 
             Add( _scrollPanel,new XTextureLoadingParameters("UI//scrollbar", "ui//scrollbarcorner") );

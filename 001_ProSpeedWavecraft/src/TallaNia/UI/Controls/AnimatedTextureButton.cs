@@ -24,16 +24,16 @@ namespace TallaNia.UI.Controls
     {
         protected XFrameControlAnimationListener AnimationListener;
         protected XMultiAnimator Animator;
-        private TallaNia.UI.Theme.AnimationStyle _appereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
+        private AnimationStyle _appereanceAnimationStyle = AnimationStyle.SlideIn;
         private bool _blink;
 
         private BlinkAnimator _blinkAnimator;
         private Color _defaultColor = Color.White;
         private Vector2 _defaultPosition;
-        private TallaNia.UI.Theme.AnimationStyle _disappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+        private AnimationStyle _disappereanceAnimationStyle = AnimationStyle.SlideOut;
         private bool _disappearAfterSelection = true;
         private bool _isPlayingSelectingAnimation;
-        private TallaNia.UI.Theme.AnimationStyle _selectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.FlyAwaySelectWithRotation;
+        private AnimationStyle _selectionAnimationStyle = AnimationStyle.FlyAwaySelectWithRotation;
         public bool DisappearAfterSelection
         {
             get { return _disappearAfterSelection; }
@@ -109,19 +109,19 @@ namespace TallaNia.UI.Controls
             }
         }
 
-        public TallaNia.UI.Theme.AnimationStyle SelectionAnimationStyle
+        public AnimationStyle SelectionAnimationStyle
         {
             get { return _selectionAnimationStyle; }
             set { _selectionAnimationStyle = value; }
         }
 
-        public TallaNia.UI.Theme.AnimationStyle AppereanceAnimationStyle
+        public AnimationStyle AppereanceAnimationStyle
         {
             get { return _appereanceAnimationStyle; }
             set { _appereanceAnimationStyle = value; }
         }
 
-        public TallaNia.UI.Theme.AnimationStyle DisappereanceAnimationStyle
+        public AnimationStyle DisappereanceAnimationStyle
         {
             get { return _disappereanceAnimationStyle; }
             set { _disappereanceAnimationStyle = value; }
@@ -293,49 +293,49 @@ namespace TallaNia.UI.Controls
     {
         public MenuTextureItem()
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
         }
 
         public MenuTextureItem(Vector2 position)
             : base(position)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
         }
 
         public MenuTextureItem(Vector2 position, Vector2 appereancePositionOffset)
             : base(position, appereancePositionOffset)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
         }
 
         public MenuTextureItem(Vector2 position, Vector2 size, float appereancePositionOffset)
             : base(position, size, appereancePositionOffset)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
         }
 
         public MenuTextureItem(Vector2 position, Vector2 size, Vector2 appereancePositionOffset)
             : base(position, size, appereancePositionOffset)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
         }
 
         public MenuTextureItem(Vector2 position, float appereancePositionOffset)
             : base(position, appereancePositionOffset)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
         }
     }
 
@@ -343,9 +343,9 @@ namespace TallaNia.UI.Controls
     {
         public MenuTextureLineItem()
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
             DrawOderIndex = 1000;
             DefaultColor = Color.FromNonPremultiplied(255, 255, 255, 255);
             InputUpdateOderIndex = -10000;
@@ -356,9 +356,9 @@ namespace TallaNia.UI.Controls
         public MenuTextureLineItem(Vector2 position)
             : base(position)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
             DrawOderIndex = 1000;
             DefaultColor = Color.FromNonPremultiplied(255, 255, 255, 255);
             InputUpdateOderIndex = -10000;
@@ -369,9 +369,9 @@ namespace TallaNia.UI.Controls
         public MenuTextureLineItem(Vector2 position, float appereancePositionOffset)
             : base(position, appereancePositionOffset)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
             DrawOderIndex = 1000;
             DefaultColor = Color.FromNonPremultiplied(255, 255, 255, 255);
             InputUpdateOderIndex = -10000;
@@ -382,9 +382,9 @@ namespace TallaNia.UI.Controls
         public MenuTextureLineItem(Vector2 position, Vector2 appereancePositionOffset)
             : base(position, appereancePositionOffset)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
             DrawOderIndex = 1000;
             DefaultColor = Color.FromNonPremultiplied(255, 255, 255, 255);
             InputUpdateOderIndex = -10000;
@@ -395,9 +395,9 @@ namespace TallaNia.UI.Controls
         public MenuTextureLineItem(Vector2 position, Vector2 size, float appereancePositionOffset)
             : base(position, size, appereancePositionOffset)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
             DrawOderIndex = 1000;
             DefaultColor = Color.FromNonPremultiplied(255, 255, 255, 255);
             InputUpdateOderIndex = -10000;
@@ -408,9 +408,9 @@ namespace TallaNia.UI.Controls
         public MenuTextureLineItem(Vector2 position, Vector2 size, Vector2 appereancePositionOffset)
             : base(position, size, appereancePositionOffset)
         {
-            SelectionAnimationStyle = TallaNia.UI.Theme.AnimationStyle.QuickSelect;
-            AppereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideIn;
-            DisappereanceAnimationStyle = TallaNia.UI.Theme.AnimationStyle.SlideOut;
+            SelectionAnimationStyle = AnimationStyle.QuickSelect;
+            AppereanceAnimationStyle = AnimationStyle.SlideIn;
+            DisappereanceAnimationStyle = AnimationStyle.SlideOut;
             DrawOderIndex = 1000;
             DefaultColor = Color.FromNonPremultiplied(255, 255, 255, 255);
             InputUpdateOderIndex = -10000;

@@ -12,7 +12,6 @@ using Dalderel.Animation.Animators;
 using Dalderel.Animation.Listeners;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;
-using Dalderel.Helper;
 using Dalderel.LoadingParameters;
 using Dalderel.XFrame.Container;
 using Dalderel.XFrame.Controls;
@@ -404,17 +403,17 @@ namespace TallaNia.UI.Controls
             for (int i = 0; i < TrackData.LapCount; i++)
                 time += TrackData.GoldTimePerRound;
             _goldAwardLabel.Text1 = (TrackData.GoldReward*TrackData.LapCount) + " $";
-            _goldAwardLabel.Text2 = TrackData.GameMode == GameMode.Race?time.ToString(Constants.TimeFormatter):Strings.first;
+            _goldAwardLabel.Text2 = TrackData.GameMode == GameMode.CLASSIC?time.ToString(Constants.TimeFormatter):Strings.first;
             time = TimeSpan.Zero;
             for (int i = 0; i < TrackData.LapCount; i++)
                 time += TrackData.SilverTimePerRound;
             _silverAwardLabel.Text1 = (TrackData.SilverReward * TrackData.LapCount) + " $";
-            _silverAwardLabel.Text2 = TrackData.GameMode == GameMode.Race ? time.ToString(Constants.TimeFormatter) : Strings.second;
+            _silverAwardLabel.Text2 = TrackData.GameMode == GameMode.CLASSIC ? time.ToString(Constants.TimeFormatter) : Strings.second;
             time = TimeSpan.Zero;
             for (int i = 0; i < TrackData.LapCount; i++)
                 time += TrackData.BronzeTimePerRound;
             _bronzeAwardLabel.Text1 = (TrackData.BronzeReward * TrackData.LapCount) + " $";
-            _bronzeAwardLabel.Text2 =TrackData.GameMode == GameMode.Race?time.ToString(Constants.TimeFormatter):Strings.third;
+            _bronzeAwardLabel.Text2 =TrackData.GameMode == GameMode.CLASSIC?time.ToString(Constants.TimeFormatter):Strings.third;
             UpdateMode();
             UpdateLapCount();
             if (_globalController.IsProcessing)

@@ -6,5 +6,8 @@ namespace Dalderel.Core.Camera
         SimpleChase = 1,
         AdvancedChase = 2,
         Fixed = 3,
+        Observer = SimpleChase,
+        LookAt = AdvancedChase,
+        LookAtAndPosition = Fixed,
     }
 }

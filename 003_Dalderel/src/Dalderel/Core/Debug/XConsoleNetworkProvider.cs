@@ -4,7 +4,6 @@
  * The client is created once; if creation fails, the error is printed and no calls are made.
  */
 using System;
-using Dalderel.Entities.Debug;
 using System.ServiceModel;
 
 namespace Dalderel.Core.Debug

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;
-using Dalderel.InputManagement;
 using Dalderel.XFrame.Core;
 
 namespace Dalderel.Core.Debug

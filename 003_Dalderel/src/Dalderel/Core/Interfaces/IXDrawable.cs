@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace Dalderel.Core.Interfaces
 {
-    public interface IXDrawable
+    public partial interface IXDrawable
     {
         int DrawOderIndex { get; set; }
         bool Visible { get; set; }

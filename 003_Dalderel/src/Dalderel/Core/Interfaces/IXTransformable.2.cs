@@ -2,8 +2,7 @@ using Microsoft.Xna.Framework;
 
 namespace Dalderel.Core.Interfaces
 {
-    public interface IXTransformable : IXEntity
+    public partial interface IXTransformable : IXEntity
     {
-        Matrix World { get; set; }
     }
 }

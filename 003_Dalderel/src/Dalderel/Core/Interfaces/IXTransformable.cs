@@ -6,7 +6,7 @@ namespace Dalderel.Core.Interfaces
     /// <summary>
     /// this world to inform the implementator that the implementator should have a world matrix as a property info for rendering and culling and so on
     /// </summary>
-    public interface IXTransformable
+    public partial interface IXTransformable
     {
         /// <summary>
         /// transformation matrix

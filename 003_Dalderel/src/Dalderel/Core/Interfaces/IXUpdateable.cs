@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 
 namespace Dalderel.Core.Interfaces
 {
-    public interface IXUpdateable
+    public partial interface IXUpdateable
     {
         int UpdateOderIndex { get; set; }
         void Update(GameTime gameTime);

@@ -5,5 +5,8 @@ namespace Dalderel.Entities.ScreenSpace
         None = 0,
         Simple = 1,
         Adaptive = 2,
+        Enabled = Simple,
+        Disabled = None,
+        NoCheck = None,
     }
 }

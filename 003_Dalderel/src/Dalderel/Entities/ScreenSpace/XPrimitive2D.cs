@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Dalderel.Core;
 using Dalderel.Core.Interfaces;
-using Dalderel.Entities.Base;
 using Dalderel.LoadingParameters;
 
 namespace Dalderel.Entities.ScreenSpace

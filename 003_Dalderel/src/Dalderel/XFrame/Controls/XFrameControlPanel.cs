@@ -18,7 +18,7 @@ using Dalderel.XFrame.Core;
 
 namespace Dalderel.XFrame.Controls
 {
-    public class XFrameControlPanel : XFrameControl, IXInputHandler, IXUpdateable
+    public class XFrameControlPanel : Core.XFrameControl, IXInputHandler, IXUpdateable
     {
         public int UpdateOderIndex { get; set; }
 

@@ -9,7 +9,7 @@ using Dalderel.XFrame.Core;
 
 namespace Dalderel.XFrame.Controls
 {
-    public class XFramePlaceHolder : XFrameControl
+    public class XFramePlaceHolder : Core.XFrameControl
     {
         public XFramePlaceHolder(Microsoft.Xna.Framework.Rectangle boundingBox)
         {

@@ -18,7 +18,7 @@ using Dalderel.XFrame.Core;
 
 namespace Dalderel.XFrame.Controls
 {
-    public class XFramePolygonControl : XFrameControl
+    public class XFramePolygonControl : Core.XFrameControl
     {
         #region Properties
 

@@ -13,11 +13,11 @@ namespace Dalderel.XFrame.Core
     {
         private Vector2 _origin = Vector2.Zero;
         private string _text = "Dalderel - XFrame";
-        private XFrameAlignment _alignment;
+        private Helper.XFrameAlignment _alignment;
         private SpriteFont _font;
         private Vector2 _size;
 
-        public XFrameAlignment Alignment
+        public Helper.XFrameAlignment Alignment
         {
             
             get
@@ -72,14 +72,23 @@ namespace Dalderel.XFrame.Core
                     _size = Font.MeasureString(Text);
                     switch (_alignment)
                     {
-                        case XFrameAlignment.Center:
+                        case Helper.XFrameAlignment.Center:
                             _origin = _size * 0.5f;
                             break;
-                        case XFrameAlignment.RightMiddle:
+                        case Helper.XFrameAlignment.RightMiddle:
                             _origin = _size * new Vector2(1f, 0.5f);
                             break;
-                        case XFrameAlignment.LeftMiddle:
+                        case Helper.XFrameAlignment.LeftMiddle:
                             _origin = _size * new Vector2(0f, 0.5f);
+                            break;
+                        case Helper.XFrameAlignment.Bottom:
+                            _origin = _size * new Vector2(0.5f, 1f);
+                            break;
+                        case Helper.XFrameAlignment.BottomLeft:
+                            _origin = _size * new Vector2(0f, 1f);
+                            break;
+                        case Helper.XFrameAlignment.BottomRight:
+                            _origin = _size * new Vector2(1f, 1f);
                             break;
                         default: throw new Exception("unsupported alignment");
                     }

@@ -3,6 +3,4 @@ namespace Dalderel.XFrame.Helper
     public delegate void FlipEnded(PageFlipTracker tracker);
 
     public delegate void FlipStarted(PageFlipTracker tracker);
-
-    public delegate void InputAbsorbed(XFrameInputAbsorber sender);
 }

@@ -5,5 +5,12 @@ namespace Dalderel.XFrame.Helper
         Center = 0,
         LeftMiddle = 1,
         RightMiddle = 2,
+        Bottom = 3,
+        BottomLeft = 4,
+        BottomRight = 5,
+        Left = LeftMiddle,
+        LEFT = LeftMiddle,
+        CenterLeft = LeftMiddle,
+        Right = RightMiddle,
     }
 }

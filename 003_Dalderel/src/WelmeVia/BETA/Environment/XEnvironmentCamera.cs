@@ -78,6 +78,7 @@ namespace WelmeVia.BETA.Environment
 		{
 			// Always zero; the camera has no motion of its own.
 			get { return Vector3.Zero; }
+			set { throw new NotSupportedException(); }
 		}
 
 		public void Update(GameTime gameTime) { }

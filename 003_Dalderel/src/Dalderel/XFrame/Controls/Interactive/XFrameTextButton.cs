@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Input.Touch;
-using Dalderel.Audio;
 using Dalderel.Core;
 using Dalderel.Core.Debug;
 using Dalderel.Core.Interfaces;

@@ -1,0 +1,296 @@
+// Plain stand-in for the request controllers of the Pridavex social-service client SDK: each
+// request is answered from the client's in-process data and completes through its event at once.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework.Graphics;
+using Pridavex.CoreSocial.API.Model;
+
+namespace Pridavex.CoreSocial.API.Controllers
+{
+    internal abstract class RequestController : IRequestController
+    {
+        protected RequestController(PridavexClient client)
+        {
+            Client = client;
+        }
+
+        public event EventHandler<RequestControllerEventArgs<IRequestController>> RequestFailed;
+
+        protected PridavexClient Client { get; private set; }
+        public bool IsProcessing { get { return false; } }
+        public RequestError Error { get; private set; }
+
+        public void Cancel()
+        {
+        }
+
+        /// <summary>
+        /// Completes a request: raises its event, or RequestFailed with the error.
+        /// </summary>
+        protected void Complete<T>(EventHandler<RequestControllerEventArgs<T>> completed, T controller, RequestError error)
+        {
+            Error = error;
+            if (error != null)
+            {
+                if (RequestFailed != null) RequestFailed(this, new RequestControllerEventArgs<IRequestController>(this, error));
+            }
+            else if (completed != null)
+            {
+                completed(this, new RequestControllerEventArgs<T>(controller, null));
+            }
+        }
+    }
+
+    internal class SessionController : RequestController, ISessionController
+    {
+        public SessionController(PridavexClient client) : base(client) { }
+
+        public event EventHandler<SessionEventArgs> SessionAuthenticated;
+
+        public void Authenticate()
+        {
+            Client.Session.Authenticate();
+            if (SessionAuthenticated != null) SessionAuthenticated(this, new SessionEventArgs());
+        }
+    }
+
+    internal class NewsFeedController : RequestController, INewsFeedController
+    {
+        public NewsFeedController(PridavexClient client) : base(client)
+        {
+            NewsItems = new NewsFeedItem[0];
+        }
+
+        public event EventHandler<RequestControllerEventArgs<INewsFeedController>> NewsLoaded;
+
+        public NewsFeedItem[] NewsItems { get; private set; }
+
+        public void LoadNews()
+        {
+            Complete(NewsLoaded, this, null);
+        }
+
+        public void MarkAsRead(NewsFeedItem item)
+        {
+            item.IsRead = true;
+        }
+    }
+
+    internal class RankingController : RequestController, IRankingController
+    {
+        public RankingController(PridavexClient client) : base(client)
+        {
+            GlobalSearchList = new ScoreSearchList(ScoreSearchListTimeScope.GlobalAllTimes, ScoreSearchListCountryScope.Worldwide,
+                                                   ScoreSearchListSocialScope.Overall);
+        }
+
+        public event EventHandler<RequestControllerEventArgs<IRankingController>> RankingLoaded;
+
+        public ScoreSearchList GlobalSearchList { get; private set; }
+        public ulong? Rank { get; private set; }
+
+        public void LoadRanking(ScoreSearchList list, int mode)
+        {
+            var mine = Client.Ranked(list, mode).FirstOrDefault(s => s.User == Client.Session.User);
+            Rank = mine == null ? (ulong?)null : mine.Rank;
+            Complete(RankingLoaded, this, null);
+        }
+    }
+
+    internal class ScoreController : RequestController, IScoreController
+    {
+        public ScoreController(PridavexClient client) : base(client) { }
+
+        public event EventHandler<RequestControllerEventArgs<IScoreController>> ScoreSubmitted;
+
+        public Score CreateScore(TimeSpan result, int mode)
+        {
+            return new Score { User = Client.Session.User, ResultAsTimeSpan = result, Mode = mode };
+        }
+
+        public void Submit(Score score)
+        {
+            if (!Client.Session.IsAuthenticated)
+            {
+                Complete(ScoreSubmitted, this, new RequestError(1, "the session is not authenticated"));
+                return;
+            }
+            score.Date = DateTime.UtcNow;
+            Client.Scores.Add(score);
+            Complete(ScoreSubmitted, this, null);
+        }
+    }
+
+    internal class ScoresController : RequestController, IScoresController
+    {
+        private ScoreSearchList _list;
+        private int _mode;
+        private int _offset;
+        private int _count;
+        private int _total;
+
+        public ScoresController(PridavexClient client) : base(client)
+        {
+            GlobalSearchList = CreateScoreSearchList(ScoreSearchListTimeScope.GlobalAllTimes, ScoreSearchListCountryScope.Worldwide,
+                                                     ScoreSearchListSocialScope.Overall);
+            Scores = new Score[0];
+        }
+
+        public event EventHandler<RequestControllerEventArgs<IScoresController>> ScoresLoaded;
+
+        public ScoreSearchList GlobalSearchList { get; private set; }
+        public Score[] Scores { get; private set; }
+        public bool HasNextRange { get { return _offset + _count < _total; } }
+        public bool HasPreviousRange { get { return _offset > 0; } }
+
+        public ScoreSearchList CreateScoreSearchList(ScoreSearchListTimeScope timeScope, ScoreSearchListCountryScope countryScope,
+                                                     ScoreSearchListSocialScope socialScope)
+        {
+            return new ScoreSearchList(timeScope, countryScope, socialScope);
+        }
+
+        public void LoadScores(ScoreSearchList list, Range range)
+        {
+            LoadScores(list, range, 0);
+        }
+
+        /// <summary>
+        /// The range is read as (offset, count).
+        /// </summary>
+        public void LoadScores(ScoreSearchList list, Range range, int mode)
+        {
+            Load(list, mode, range.Start.Value, range.End.Value);
+        }
+
+        public void LoadScores(ScoreSearchList list, User user, int count)
+        {
+            LoadScores(list, user, count, 0);
+        }
+
+        /// <summary>
+        /// Loads the page of the given size around the user's own rank.
+        /// </summary>
+        public void LoadScores(ScoreSearchList list, User user, int count, int mode)
+        {
+            var index = Client.Ranked(list, mode).FindIndex(s => s.User == user);
+            if (index < 0)
+            {
+                _list = list;
+                _mode = mode;
+                Scores = new Score[0];
+                Complete(ScoresLoaded, this, null);
+                return;
+            }
+            Load(list, mode, Math.Max(0, index - count / 2), count);
+        }
+
+        public void LoadNextRange()
+        {
+            Load(_list, _mode, _offset + _count, _count);
+        }
+
+        public void LoadPreviousRange()
+        {
+            Load(_list, _mode, Math.Max(0, _offset - _count), _count);
+        }
+
+        private void Load(ScoreSearchList list, int mode, int offset, int count)
+        {
+            var ranked = Client.Ranked(list, mode);
+            _list = list;
+            _mode = mode;
+            _offset = offset;
+            _count = count;
+            _total = ranked.Count;
+            Scores = ranked.Skip(offset).Take(count).ToArray();
+            Complete(ScoresLoaded, this, null);
+        }
+    }
+
+    internal class UserController : RequestController, IUserController
+    {
+        public UserController(PridavexClient client) : base(client)
+        {
+            Friends = new User[0];
+        }
+
+        public event EventHandler<RequestControllerEventArgs<IUserController>> FriendsLoaded;
+
+        public User[] Friends { get; private set; }
+
+        public void LoadFriends()
+        {
+            Friends = Client.Friends.ToArray();
+            Complete(FriendsLoaded, this, null);
+        }
+
+        public void AddFriend(User user)
+        {
+            if (!Client.Friends.Contains(user) && user != Client.Session.User) Client.Friends.Add(user);
+            Client.Session.User.Counters.Friends = Client.Friends.Count;
+        }
+
+        public void RemoveFriend(User user)
+        {
+            Client.Friends.Remove(user);
+            Client.Session.User.Counters.Friends = Client.Friends.Count;
+        }
+
+        /// <summary>
+        /// Renames the player; a login that another user has is refused (error detail 4).
+        /// </summary>
+        public void Update(string login, string email)
+        {
+            if (Client.Users.Any(u => u != Client.Session.User && u.Login == login))
+            {
+                Complete<IUserController>(null, this, new RequestError(4, "the nickname is taken"));
+                return;
+            }
+            Client.Session.User.Login = login;
+            Client.Session.User.Email = email;
+        }
+
+        public void UpdateProfileImage(Texture2D image)
+        {
+        }
+    }
+
+    internal class UsersController : RequestController, IUsersController
+    {
+        public UsersController(PridavexClient client) : base(client)
+        {
+            Users = new User[0];
+        }
+
+        public event EventHandler<RequestControllerEventArgs<IUsersController>> UsersLoaded;
+
+        public User[] Users { get; private set; }
+
+        public void LoadUser(string login)
+        {
+            Users = Client.Users.Where(u => u.Login == login).ToArray();
+            if (Users.Length == 0)
+                Complete(UsersLoaded, this, new RequestError(2, "no user " + login));
+            else
+                Complete(UsersLoaded, this, null);
+        }
+    }
+
+    internal class GamesController : RequestController, IGamesController
+    {
+        public GamesController(PridavexClient client) : base(client)
+        {
+            Games = new GameEntry[0];
+        }
+
+        public event EventHandler<RequestControllerEventArgs<IGamesController>> GamesLoaded;
+
+        public GameEntry[] Games { get; private set; }
+
+        public void LoadGames(Range range, GamesList list, User user)
+        {
+            Complete(GamesLoaded, this, null);
+        }
+    }
+}
