@@ -3,6 +3,7 @@
  * screen, then the game runs until it exits.
  */
 using Microsoft.Xna.Framework.Input.Touch;
+using Stubs;
 
 namespace ProSpeed_Wavecraft
 {
@@ -10,10 +11,13 @@ namespace ProSpeed_Wavecraft
     {
         public static void Main()
         {
-            TouchPanel.EnableMouseTouchPoint = true;
-            TouchPanel.EnableMouseGestures = true;
             using (var game = new Game())
+            {
+                TouchPanel.EnableMouseTouchPoint = true;
+                TouchPanel.EnableMouseGestures = true;
+                game.Components.Add(new MouseTouchPoint(game));
                 game.Run();
+            }
         }
     }
 }

@@ -83,6 +83,8 @@ namespace Dalderel.Input
       LastGamePadState = CurrentGamePadState;
       // Only player one's pad is read; on the phone this is where the Back button is reported.
       CurrentGamePadState = GamePad.GetState(PlayerIndex.One);
+      // On the desktop the Escape key is the phone's Back button.
+      if(Keyboard.GetState().IsKeyDown(Keys.Escape)) CurrentGamePadState = new GamePadState(Vector2.Zero, Vector2.Zero, 0f, 0f, Buttons.Back);
 
       LastTouchCollection = CurrentTouchCollection;
       CurrentTouchCollection = TouchPanel.GetState();
