@@ -1,8 +1,6 @@
-// MonoGame's DesktopGL platform leaves TouchPanel.EnableMouseTouchPoint unused: this component hands
-// the left mouse button to the touch panel each frame, as the touch panel's own mouse events, so the
-// mouse is the phone's finger (touch points and gestures follow EnableMouseTouchPoint and
-// EnableMouseGestures).
-using System;
+// MonoGame's DesktopGL platform leaves TouchPanel.EnableMouseTouchPoint unused: Update hands the left
+// mouse button to the touch panel as the touch panel's own mouse events, so the mouse is the
+// phone's finger (touch points and gestures follow EnableMouseTouchPoint and EnableMouseGestures).
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -10,7 +8,7 @@ using Microsoft.Xna.Framework.Input.Touch;
 
 namespace Stubs
 {
-    public class MouseTouchPoint : GameComponent
+    public static class MouseTouchPoint
     {
         private const int TouchId = 1;
 
@@ -18,19 +16,17 @@ namespace Stubs
             "AddEvent", BindingFlags.NonPublic | BindingFlags.Static, null,
             new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2), typeof(bool) }, null);
 
-        private bool _pressed;
-        private Vector2 _position;
+        private static bool _pressed;
+        private static Vector2 _position;
 
-        public MouseTouchPoint(Game game)
-            : base(game)
-        {
-        }
-
-        public override void Update(GameTime gameTime)
+        /// <summary>
+        /// Called once a frame, before the touch panel is read.
+        /// </summary>
+        public static void Update()
         {
             var mouse = Mouse.GetState();
             var position = new Vector2(mouse.X, mouse.Y);
-            bool pressed = mouse.LeftButton == ButtonState.Pressed && Game.IsActive;
+            bool pressed = mouse.LeftButton == ButtonState.Pressed;
             if (pressed && !_pressed)
                 Send(TouchLocationState.Pressed, position);
             else if (pressed && position != _position)

@@ -3,7 +3,6 @@
  * screen, then the game runs until it exits.
  */
 using Microsoft.Xna.Framework.Input.Touch;
-using Stubs;
 
 namespace ProSpeed_Wavecraft
 {
@@ -15,7 +14,6 @@ namespace ProSpeed_Wavecraft
             {
                 TouchPanel.EnableMouseTouchPoint = true;
                 TouchPanel.EnableMouseGestures = true;
-                game.Components.Add(new MouseTouchPoint(game));
                 game.Run();
             }
         }

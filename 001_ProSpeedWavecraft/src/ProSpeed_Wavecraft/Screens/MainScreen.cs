@@ -159,9 +159,9 @@ namespace ProSpeed_Wavecraft.Screens
                     extras.Add(credits, new XTextureLoadingParameters("UI//credits"));
                 }
 
-                _tabbedPanel.Add(play);
-                _tabbedPanel.Add(extras);
                 _tabbedPanel.Add(settings);
+                _tabbedPanel.Add(extras);
+                _tabbedPanel.Add(play);
                 Add(_tabbedPanel);
 
                 //////////////////////////////////////////////////////////////////////////

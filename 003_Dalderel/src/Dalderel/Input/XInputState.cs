@@ -87,6 +87,8 @@ namespace Dalderel.Input
       if(Keyboard.GetState().IsKeyDown(Keys.Escape)) CurrentGamePadState = new GamePadState(Vector2.Zero, Vector2.Zero, 0f, 0f, Buttons.Back);
 
       LastTouchCollection = CurrentTouchCollection;
+      // On the desktop the mouse is the finger on the phone's touch screen.
+      Stubs.MouseTouchPoint.Update();
       CurrentTouchCollection = TouchPanel.GetState();
 
       // Cleared first so tap queries see only gestures read in this frame; the loop empties the
