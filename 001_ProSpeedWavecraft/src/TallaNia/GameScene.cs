@@ -355,7 +355,7 @@ namespace TallaNia
             #region Add Explosion effect
 
             _explosionEffect = new ExplosionEffect();
-            AddFactory(_explosionEffect);
+            Add(_explosionEffect);
 
             #endregion
 
@@ -442,7 +442,7 @@ namespace TallaNia
             {
                 Single trackPosition = nitroPosition;
                 NitroPickup pickup = new NitroPickup(trackPosition);
-                AddFactory(pickup);
+                Add(pickup);
             }
             #endregion
 
@@ -452,7 +452,7 @@ namespace TallaNia
             {
                 Single trackPosition = minePosition;
                 Mine mine = new Mine(trackPosition);
-                AddFactory(mine);
+                Add(mine);
             }
             #endregion
 
@@ -479,7 +479,7 @@ namespace TallaNia
             {
                 Single trackPosition = creditPosition;
                 CreditPickup pickup = new CreditPickup(trackPosition);
-                AddFactory(pickup);
+                Add(pickup);
             }
             #endregion
 

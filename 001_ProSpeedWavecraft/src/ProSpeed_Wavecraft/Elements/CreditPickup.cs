@@ -23,7 +23,7 @@ using Microsoft.Xna.Framework.Content;
 
 namespace ProSpeed_Wavecraft.Elements
 {
-    public class CreditPickup : Sphere, IXEntityFactory
+    public class CreditPickup : Sphere, IXEntityFactory, IXUpdateable
     {
         public delegate void BoatEnteredCreditPickup(CreditPickup creditPickup, Boat boat);
 

@@ -14,7 +14,7 @@ using Dalderel.ScreenManagement;
 
 namespace TallaNia.Elements
 {
-    public class ExplosionEffect : IXEntityFactory
+    public class ExplosionEffect : IXEntityFactory, IXEntity
     {
         private XMultiAnimator _animator;
         private BasicEffect _effect;

@@ -22,7 +22,7 @@ using Dalderel.ScreenManagement;
 
 namespace TallaNia.Elements
 {
-    internal class Mine : Sphere, IXEntityFactory
+    internal class Mine : Sphere, IXEntityFactory, IXEntity
     {
         public delegate void BoatEnteredMine(Mine mine, Boat boat);
         public event BoatEnteredMine OnBoatEnteredMine;

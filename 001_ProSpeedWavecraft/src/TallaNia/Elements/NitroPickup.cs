@@ -18,7 +18,7 @@ namespace TallaNia.Elements
     /// <summary>
     /// A spray nitro pickup
     /// </summary>
-    public class NitroPickup : Sphere, IXEntityFactory
+    public class NitroPickup : Sphere, IXEntityFactory, IXUpdateable
     {
         #region Fields
         private bool _active = true;
