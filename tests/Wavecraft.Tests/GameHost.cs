@@ -1,0 +1,171 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Dalderel.Core;
+using Dalderel.ScreenManagement;
+using Dalderel.XFrame.Core;
+using Dalderel.XFrame.Container;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input.Touch;
+using Xunit;
+
+namespace Wavecraft.Tests
+{
+    /// <summary>
+    /// Runs the one game of the test run on a thread of its own (as the program runs it), frame by
+    /// frame, with its isolated storage in a fresh folder. Touches reach it through the touch panel.
+    /// </summary>
+    public sealed class GameHost
+    {
+        private static readonly Lazy<GameHost> Lazy = new Lazy<GameHost>(() => new GameHost());
+        private static readonly MethodInfo AddTouchEvent = typeof(TouchPanel).GetMethod(
+            "AddEvent", BindingFlags.NonPublic | BindingFlags.Static, null,
+            new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2), typeof(bool) }, null);
+
+        private readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
+
+        [ModuleInitializer]
+        internal static void UseFreshStorage()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "wavecraft-tests-" + Environment.ProcessId);
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+        }
+
+        private GameHost()
+        {
+            var ready = new ManualResetEventSlim();
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    Game = new ProSpeed_Wavecraft.Game();
+                    Game.RunOneFrame();
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+                ready.Set();
+                foreach (var action in _work.GetConsumingEnumerable())
+                    action();
+            }) { IsBackground = true };
+            thread.Start();
+            ready.Wait();
+            if (failure != null)
+                throw failure;
+            WaitFor(() => !(Game.GetScreens().Last() is XLoadingScreen));
+            FirstScreen = Do(() => Game.GetScreens().Last().GetType());
+        }
+
+        public static GameHost Instance { get { return Lazy.Value; } }
+
+        public ProSpeed_Wavecraft.Game Game { get; private set; }
+
+        /// <summary>The screen the game opened with.</summary>
+        public Type FirstScreen { get; private set; }
+
+        public XGameScreen TopScreen { get { return Do(() => Game.GetScreens().Last()); } }
+
+        public T Do<T>(Func<T> function)
+        {
+            T result = default(T);
+            Exception failure = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                _work.Add(() =>
+                {
+                    try { result = function(); }
+                    catch (Exception e) { failure = e; }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (failure != null)
+                throw new InvalidOperationException("the game failed", failure);
+            return result;
+        }
+
+        public void Do(Action action)
+        {
+            Do(() => { action(); return 0; });
+        }
+
+        public void Frames(int count)
+        {
+            Do(() => { for (int i = 0; i < count; i++) Game.RunOneFrame(); });
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after the given number.</summary>
+        public void WaitFor(Func<bool> condition, int maxFrames = 600)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (Do(condition))
+                    return;
+                Frames(1);
+            }
+            Assert.Fail("the game did not reach the expected state");
+        }
+
+        public T WaitForScreen<T>(int maxFrames = 600) where T : XGameScreen
+        {
+            WaitFor(() => Game.GetScreens().Last() is T && Game.GetScreens().Last().ScreenState == XScreenState.Enabled, maxFrames);
+            return (T)TopScreen;
+        }
+
+        /// <summary>Puts a finger down on the screen, lifts it and lets the game play on.</summary>
+        public void Tap(Vector2 position, int framesAfter = 60)
+        {
+            Touch(TouchLocationState.Pressed, position);
+            Frames(3);
+            Touch(TouchLocationState.Released, position);
+            Frames(framesAfter);
+        }
+
+        public void Touch(TouchLocationState state, Vector2 position)
+        {
+            Do(() => AddTouchEvent.Invoke(null, new object[] { 7, state, position, false }));
+        }
+
+        /// <summary>Taps the middle of the visible control of the top screen that shows the text.</summary>
+        public void TapText(string text, int framesAfter = 60)
+        {
+            var control = Do(() => Controls(Game.GetScreens().Last()).OfType<XFrameText>()
+                                       .First(c => c.Visible && c.Text == text));
+            Tap(Do(() => new Vector2(control.BoundingBox.Center.X, control.BoundingBox.Center.Y)), framesAfter);
+        }
+
+        /// <summary>Every screen control, inside containers too.</summary>
+        public static IEnumerable<IXFrameControl> Controls(XGameScreen screen)
+        {
+            var scene = screen as XScene;
+            if (scene == null)
+                return Enumerable.Empty<IXFrameControl>();
+            return scene.GetAllDrawables().OfType<IXFrameControl>().SelectMany(Expand).ToList();
+        }
+
+        private static IEnumerable<IXFrameControl> Expand(IXFrameControl control)
+        {
+            yield return control;
+            var container = control as XFrameContainer;
+            if (container == null)
+                yield break;
+            var children = (IEnumerable)typeof(XFrameContainer).GetField("XFrameControls", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(container);
+            foreach (IXFrameControl child in children.Cast<IXFrameControl>().SelectMany(Expand))
+                yield return child;
+        }
+    }
+
+    [CollectionDefinition("game")]
+    public class GameCollection
+    {
+    }
+}

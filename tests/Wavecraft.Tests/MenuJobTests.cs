@@ -1,0 +1,27 @@
+using System.IO.IsolatedStorage;
+using Dalderel.XFrame.Core;
+using ProSpeed_Wavecraft;
+using ProSpeed_Wavecraft.Screens;
+using TallaNia;
+using Xunit;
+
+namespace Wavecraft.Tests
+{
+    [Collection("game")]
+    public class MenuJobTests
+    {
+        private readonly GameHost _host = GameHost.Instance;
+
+        [Fact]
+        public void FirstRunSetupSavesTheHighPresetAndOpensTheMainScreen()
+        {
+            Assert.Equal(typeof(SetupScreen), _host.FirstScreen);
+            _host.Do(() => _host.Game.AddScreen(new SetupScreen()));
+            _host.WaitForScreen<SetupScreen>();
+            _host.TapText("HIGH");
+            _host.WaitForScreen<MainScreen>();
+            Assert.True(Settings.DoesFileExist());
+            Assert.Equal(TextureQuality.High, Settings.GetSettings().VideoSettings.TextureQuality);
+        }
+    }
+}
