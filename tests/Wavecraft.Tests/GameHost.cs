@@ -30,6 +30,20 @@ namespace Wavecraft.Tests
 
         private readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
 
+        /// <summary>The game, which runs the tests' work at the end of each of its updates.</summary>
+        private class HostedGame : ProSpeed_Wavecraft.Game
+        {
+            public GameHost Host;
+
+            protected override void Update(GameTime gameTime)
+            {
+                base.Update(gameTime);
+                Action action;
+                while (Host._work.TryTake(out action))
+                    action();
+            }
+        }
+
         [ModuleInitializer]
         internal static void UseFreshStorage()
         {
@@ -40,28 +54,16 @@ namespace Wavecraft.Tests
 
         private GameHost()
         {
-            var ready = new ManualResetEventSlim();
-            Exception failure = null;
             var thread = new Thread(() =>
             {
-                try
-                {
-                    Game = new ProSpeed_Wavecraft.Game();
-                    Game.RunOneFrame();
-                }
-                catch (Exception e)
-                {
-                    failure = e;
-                }
-                ready.Set();
-                foreach (var action in _work.GetConsumingEnumerable())
-                    action();
+                var game = new HostedGame { Host = this };
+                Game = game;
+                TouchPanel.EnableMouseTouchPoint = true;
+                TouchPanel.EnableMouseGestures = true;
+                game.Run();
             }) { IsBackground = true };
             thread.Start();
-            ready.Wait();
-            if (failure != null)
-                throw failure;
-            WaitFor(() => !(Game.GetScreens().Last() is XLoadingScreen));
+            WaitFor(() => Game.GetScreens().Length > 0 && !(Game.GetScreens().Last() is XLoadingScreen));
             FirstScreen = Do(() => Game.GetScreens().Last().GetType());
         }
 
@@ -86,7 +88,8 @@ namespace Wavecraft.Tests
                     catch (Exception e) { failure = e; }
                     done.Set();
                 });
-                done.Wait();
+                if (!done.Wait(TimeSpan.FromMinutes(1)))
+                    throw new TimeoutException("the game did not answer");
             }
             if (failure != null)
                 throw new InvalidOperationException("the game failed", failure);
@@ -98,9 +101,11 @@ namespace Wavecraft.Tests
             Do(() => { action(); return 0; });
         }
 
+        /// <summary>Lets the game play the given number of frames.</summary>
         public void Frames(int count)
         {
-            Do(() => { for (int i = 0; i < count; i++) Game.RunOneFrame(); });
+            for (int i = 0; i < count; i++)
+                Do(() => { });
         }
 
         /// <summary>Runs frames until the condition holds; fails after the given number.</summary>
@@ -112,13 +117,35 @@ namespace Wavecraft.Tests
                     return;
                 Frames(1);
             }
-            Assert.Fail("the game did not reach the expected state");
+            Assert.Fail("the game did not reach the expected state; its screens: " +
+                        Do(() => string.Join(", ", Game.GetScreens().Select(screen => screen.GetType().Name + " " + screen.ScreenState))));
         }
 
         public T WaitForScreen<T>(int maxFrames = 600) where T : XGameScreen
         {
             WaitFor(() => Game.GetScreens().Last() is T && Game.GetScreens().Last().ScreenState == XScreenState.Enabled, maxFrames);
             return (T)TopScreen;
+        }
+
+        /// <summary>
+        /// Answers the first-run setup (the first screen of a fresh start) with the HIGH preset.
+        /// </summary>
+        public void CompleteSetup()
+        {
+            if (Do(() => Game.GetScreens().Any(screen => screen is ProSpeed_Wavecraft.Screens.SetupScreen)))
+            {
+                WaitForScreen<ProSpeed_Wavecraft.Screens.SetupScreen>();
+                TapText("HIGH");
+            }
+            WaitForScreen<ProSpeed_Wavecraft.Screens.MainScreen>();
+        }
+
+        /// <summary>Goes back to a new main screen, as QUIT does.</summary>
+        public ProSpeed_Wavecraft.Screens.MainScreen Home()
+        {
+            CompleteSetup();
+            Do(() => ProSpeed_Wavecraft.Screens.LoadingScreen.Load(Game, true, new InstanceParameters { Type = typeof(ProSpeed_Wavecraft.Screens.MainScreen) }));
+            return WaitForScreen<ProSpeed_Wavecraft.Screens.MainScreen>();
         }
 
         /// <summary>Puts a finger down on the screen, lifts it and lets the game play on.</summary>

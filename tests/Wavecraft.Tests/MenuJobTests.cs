@@ -16,10 +16,7 @@ namespace Wavecraft.Tests
         public void FirstRunSetupSavesTheHighPresetAndOpensTheMainScreen()
         {
             Assert.Equal(typeof(SetupScreen), _host.FirstScreen);
-            _host.Do(() => _host.Game.AddScreen(new SetupScreen()));
-            _host.WaitForScreen<SetupScreen>();
-            _host.TapText("HIGH");
-            _host.WaitForScreen<MainScreen>();
+            _host.CompleteSetup();
             Assert.True(Settings.DoesFileExist());
             Assert.Equal(TextureQuality.High, Settings.GetSettings().VideoSettings.TextureQuality);
         }

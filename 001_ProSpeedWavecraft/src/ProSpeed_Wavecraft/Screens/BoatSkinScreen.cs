@@ -243,6 +243,8 @@ namespace ProSpeed_Wavecraft.Screens
                             if (id == i1.GameItem.ID)
                             {
                                 _boatData.SkinIndex = i;
+                                Profile.GetProfile().BoatActiveSkins[_boatData.ItemID] = i;
+                                Profile.GetProfile().Serialize();
                                 SetModel();
                                 break;
                             }
@@ -273,6 +275,8 @@ namespace ProSpeed_Wavecraft.Screens
                     if (id == (screen as PopupPurchaseScreen).GameItem.ID)
                     {
                         _boatData.SkinIndex = i;
+                        Profile.GetProfile().BoatActiveSkins[_boatData.ItemID] = i;
+                        Profile.GetProfile().Serialize();
                         SetModel();
                         break;
                     }

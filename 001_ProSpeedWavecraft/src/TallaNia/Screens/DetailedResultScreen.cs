@@ -116,8 +116,12 @@ namespace TallaNia.Screens
                     break;
             }
 
+            // Udate for multiple laps
+            xp += (uint)((xp) * (trackData.LapCount - 1) * 0.05f);
+            credits += (uint)((credits) * (trackData.LapCount - 1) * 0.05f);
+
             // Store
-            var newUnlocks = Store.GetStore().NewItemsUnlocked(xp, credits);
+            var newUnlocks = Store.GetStore().NewItemsUnlocked(credits, xp);
 
             // Profile
             profile.XP += xp;
@@ -237,10 +241,6 @@ namespace TallaNia.Screens
                                                        StartPosition = startPos
                                                    });
             }
-
-            // Udate for multiple laps
-            xp += (uint)((xp) * (trackData.LapCount - 1) * 0.05f);
-            credits += (uint)((credits) * (trackData.LapCount - 1) * 0.05f);
 
             _timeAnimator = new TimeAnimator(TimeSpan.Zero, time, _timeText);
             Add(_timeAnimator);

@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using Dalderel.Core;
+using Dalderel.ScreenManagement;
+using Microsoft.Xna.Framework;
+using ProSpeed_Wavecraft;
+using ProSpeed_Wavecraft.Elements;
+using ProSpeed_Wavecraft.Screens;
+using TallaNia;
+using TallaNia.Screens;
+using Xunit;
+
+namespace Wavecraft.Tests
+{
+    [Collection("game")]
+    public class RaceJobTests
+    {
+        private readonly GameHost _host = GameHost.Instance;
+
+        private GameScene StartRace(GameMode mode, int laps)
+        {
+            _host.Home();
+            _host.Do(() => Settings.GetSettings().VideoSettings.SetLowDefaults());
+            var track = Constants.GetAllTracks()[0];
+            track.GameMode = mode;
+            track.LapCount = laps;
+            var boat = Constants.GetAllBoats()[0];
+            _host.Do(() => LoadingScreen.Load(_host.Game, true, new InstanceParameters { Type = typeof(GameScene), Parameters = new object[] { track, boat } }));
+            return _host.WaitForScreen<GameScene>();
+        }
+
+        /// <summary>Puts the player's boat on its target gate and lets the physics see it pass.</summary>
+        private void PassTargetGate(GameScene scene)
+        {
+            _host.Do(() =>
+            {
+                var gate = scene.Boat.TargetGate.Value;
+                scene.Boat.WorldTransform = Matrix.CreateWorld(gate.Position, gate.WorldTransform.Forward, Vector3.Up);
+                scene.Boat.LinearVelocity = Vector3.Zero;
+            });
+            _host.Frames(2);
+        }
+
+        [Fact]
+        public void ClassicRaceFromTheStartToTheResultsPaysTheProfile()
+        {
+            var scene = StartRace(GameMode.CLASSIC, 1);
+            _host.Frames(120);
+            float height = _host.Do(() => scene.Boat.Position.Y);
+            Assert.InRange(height, -2f, 1.5f);
+
+            _host.Tap(new Vector2(400, 240), 10);
+            _host.WaitFor(() => scene.Boat.InputActive);
+
+            var profile = Profile.GetProfile();
+            uint xpBefore = profile.XP, gamesBefore = profile.PlayedGames;
+            int gates = 0;
+            while (!(_host.TopScreen is ResultScreen) && gates++ < 200)
+                PassTargetGate(scene);
+            _host.WaitForScreen<ResultScreen>();
+
+            _host.Tap(new Vector2(400, 240));
+            _host.WaitForScreen<DetailedResultScreen>();
+            Assert.Equal(gamesBefore + 1, profile.PlayedGames);
+            Assert.True(profile.XP > xpBefore);
+            Assert.True(profile.PlayedTracks[scene.Data.LevelIndex] >= 1);
+        }
+    }
+}
