@@ -128,17 +128,21 @@ namespace Wavecraft.Tests
         }
 
         /// <summary>
-        /// Answers the first-run setup (the first screen of a fresh start) with the HIGH preset.
+        /// Answers the first-run setup (the first screen of a fresh start) with the HIGH preset,
+        /// once, and notes what it led to.
         /// </summary>
         public void CompleteSetup()
         {
-            if (Do(() => Game.GetScreens().Any(screen => screen is ProSpeed_Wavecraft.Screens.SetupScreen)))
-            {
-                WaitForScreen<ProSpeed_Wavecraft.Screens.SetupScreen>();
-                TapText("HIGH");
-            }
+            if (SetupResult != null)
+                return;
+            WaitForScreen<ProSpeed_Wavecraft.Screens.SetupScreen>();
+            TapText("HIGH");
             WaitForScreen<ProSpeed_Wavecraft.Screens.MainScreen>();
+            SetupResult = Do(() => TallaNia.Settings.DoesFileExist() + " " + TallaNia.Settings.GetSettings().VideoSettings.TextureQuality);
         }
+
+        /// <summary>Whether the settings were saved after the setup, and the texture quality it chose.</summary>
+        public string SetupResult { get; private set; }
 
         /// <summary>Goes back to a new main screen, as QUIT does.</summary>
         public ProSpeed_Wavecraft.Screens.MainScreen Home()

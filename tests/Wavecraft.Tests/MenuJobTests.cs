@@ -17,8 +17,7 @@ namespace Wavecraft.Tests
         {
             Assert.Equal(typeof(SetupScreen), _host.FirstScreen);
             _host.CompleteSetup();
-            Assert.True(Settings.DoesFileExist());
-            Assert.Equal(TextureQuality.High, Settings.GetSettings().VideoSettings.TextureQuality);
+            Assert.Equal("True High", _host.SetupResult);
         }
     }
 }
