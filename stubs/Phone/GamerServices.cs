@@ -52,17 +52,17 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// The dialog's result carries the caller's state and completes, then calls back, once the
-        /// console has answered.
+        /// The dialog's result carries the caller's state and completes, then calls back on the
+        /// game's thread, once the console has answered.
         /// </summary>
         private static IAsyncResult Complete(Task<object> question, AsyncCallback callback, object state)
         {
             var result = new TaskCompletionSource<object>(state);
-            question.ContinueWith(answer =>
+            question.ContinueWith(answer => PhoneHost.Answer(() =>
             {
                 result.SetResult(answer.Result);
                 if (callback != null) callback(result.Task);
-            });
+            }));
             return result.Task;
         }
     }

@@ -76,7 +76,7 @@ namespace Microsoft.Phone.Tasks
                     result.TaskResult = TaskResult.OK;
                     result.ChosenPhoto = File.OpenRead(path.Trim());
                 }
-                if (Completed != null) Completed(this, result);
+                PhoneHost.Answer(() => { if (Completed != null) Completed(this, result); });
             });
         }
     }

@@ -92,7 +92,7 @@ namespace Wavecraft.Tests
                     throw new TimeoutException("the game did not answer");
             }
             if (failure != null)
-                throw new InvalidOperationException("the game failed", failure);
+                throw new InvalidOperationException("the game failed: " + failure, failure);
             return result;
         }
 
@@ -152,6 +152,30 @@ namespace Wavecraft.Tests
             return WaitForScreen<ProSpeed_Wavecraft.Screens.MainScreen>();
         }
 
+        /// <summary>Presses the phone's Back button for the top screen, as the game reads it.</summary>
+        public void Back(int framesAfter = 60)
+        {
+            Do(() =>
+            {
+                Game.Input.LastGamePadState = new Microsoft.Xna.Framework.Input.GamePadState();
+                Game.Input.CurrentGamePadState = new Microsoft.Xna.Framework.Input.GamePadState(Vector2.Zero, Vector2.Zero, 0f, 0f, Microsoft.Xna.Framework.Input.Buttons.Back);
+                Game.GetScreens().Last().HandleInput(Game.Input);
+            });
+            Frames(framesAfter);
+        }
+
+        /// <summary>Taps the middle of a control of the top screen.</summary>
+        public void TapControl(IXFrameControl control, int framesAfter = 60)
+        {
+            Tap(Do(() => new Vector2(control.BoundingBox.Center.X, control.BoundingBox.Center.Y)), framesAfter);
+        }
+
+        /// <summary>The visible text controls of the top screen.</summary>
+        public List<XFrameText> Texts()
+        {
+            return Do(() => Controls(Game.GetScreens().Last()).OfType<XFrameText>().Where(c => c.Visible).ToList());
+        }
+
         /// <summary>Puts a finger down on the screen, lifts it and lets the game play on.</summary>
         public void Tap(Vector2 position, int framesAfter = 60)
         {
@@ -169,29 +193,30 @@ namespace Wavecraft.Tests
         /// <summary>Taps the middle of the visible control of the top screen that shows the text.</summary>
         public void TapText(string text, int framesAfter = 60)
         {
-            var control = Do(() => Controls(Game.GetScreens().Last()).OfType<XFrameText>()
-                                       .First(c => c.Visible && c.Text == text));
-            Tap(Do(() => new Vector2(control.BoundingBox.Center.X, control.BoundingBox.Center.Y)), framesAfter);
+            TapControl(Texts().First(c => c.Text == text), framesAfter);
         }
 
-        /// <summary>Every screen control, inside containers too.</summary>
-        public static IEnumerable<IXFrameControl> Controls(XGameScreen screen)
+        /// <summary>Every screen control and container, inside containers too.</summary>
+        public static IEnumerable<object> Controls(XGameScreen screen)
         {
             var scene = screen as XScene;
             if (scene == null)
-                return Enumerable.Empty<IXFrameControl>();
-            return scene.GetAllDrawables().OfType<IXFrameControl>().SelectMany(Expand).ToList();
+                return Enumerable.Empty<object>();
+            return scene.GetAllDrawables().SelectMany(Expand).ToList();
         }
 
-        private static IEnumerable<IXFrameControl> Expand(IXFrameControl control)
+        private static IEnumerable<object> Expand(object control)
         {
             yield return control;
-            var container = control as XFrameContainer;
-            if (container == null)
+            for (var type = control.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField("XFrameControls", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (field == null)
+                    continue;
+                foreach (object child in ((IEnumerable)field.GetValue(control)).Cast<object>().SelectMany(Expand))
+                    yield return child;
                 yield break;
-            var children = (IEnumerable)typeof(XFrameContainer).GetField("XFrameControls", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(container);
-            foreach (IXFrameControl child in children.Cast<IXFrameControl>().SelectMany(Expand))
-                yield return child;
+            }
         }
     }
 

@@ -1,8 +1,15 @@
-using System.IO.IsolatedStorage;
-using Dalderel.XFrame.Core;
+using System;
+using System.IO;
+using System.Linq;
+using Dalderel.XFrame.Container;
+using Dalderel.XFrame.Controls.Interactive;
+using Microsoft.Xna.Framework;
 using ProSpeed_Wavecraft;
 using ProSpeed_Wavecraft.Screens;
+using ProSpeed_Wavecraft.UI.Controls;
+using ProSpeed_Wavecraft.Screens.test;
 using TallaNia;
+using TallaNia.Screens;
 using Xunit;
 
 namespace Wavecraft.Tests
@@ -12,12 +19,142 @@ namespace Wavecraft.Tests
     {
         private readonly GameHost _host = GameHost.Instance;
 
+        /// <summary>The extras page's tiles: store, statistics, three apps, messages, help, rating, unlock, credits.</summary>
+        private static Vector2 Tile(int index)
+        {
+            var row = index < 5 ? new Vector2(-5, -60) : new Vector2(5, 60);
+            return Vector2.Lerp(new Vector2(0, 275), new Vector2(800, 205), (index % 5 + 1) / 6f) + row;
+        }
+
+        private void OpenTile(int index)
+        {
+            _host.Home();
+            _host.TapText("EXTRAS");
+            _host.Tap(Tile(index));
+        }
+
+        private XFrameAnimatedSwitch SwitchBeside(string label)
+        {
+            var text = _host.Texts().First(t => t.Text == label);
+            return _host.Do(() => GameHost.Controls(_host.Game.GetScreens().Last()).OfType<XFrameAnimatedSwitch>()
+                                          .OrderBy(s => Math.Abs(s.Position.Y - text.Position.Y)).First());
+        }
+
         [Fact]
         public void FirstRunSetupSavesTheHighPresetAndOpensTheMainScreen()
         {
             Assert.Equal(typeof(SetupScreen), _host.FirstScreen);
             _host.CompleteSetup();
             Assert.Equal("True High", _host.SetupResult);
+        }
+
+        [Fact]
+        public void MainHubFlipsToItsPagesAndBackFlipsToTheFirst()
+        {
+            var main = _host.Home();
+            var panel = _host.Do(() => GameHost.Controls(main).OfType<XFrameTabbedPanel>().Single());
+            Assert.Equal(2, _host.Do(() => panel.Tracker.CurrentPage));
+            _host.TapText("EXTRAS");
+            Assert.Equal(1, _host.Do(() => panel.Tracker.CurrentPage));
+            _host.Back();
+            Assert.Equal(2, _host.Do(() => panel.Tracker.CurrentPage));
+            Assert.Contains(_host.Texts(), t => t.Text == "PLAY");
+        }
+
+        [Fact]
+        public void StoreSellsAnAffordableItemThroughThePurchasePopup()
+        {
+            var store = Store.GetStore();
+            var profile = Profile.GetProfile();
+            var item = store.GetGameItem(Store.MERCURY_SKIN_YELLOW).Value;
+            profile.UnlockedItems.Remove(item.ID);
+            profile.Credits = item.Cost + 5;
+            profile.XP = Math.Max(profile.XP, item.RequiredXP);
+
+            OpenTile(0);
+            _host.WaitForScreen<StoreScreen>();
+            _host.TapText(item.Name);
+            _host.WaitForScreen<PopupPurchaseScreen>();
+            _host.TapText("OK");
+            _host.WaitForScreen<StoreScreen>();
+            Assert.True(profile.IsItemUnlocked(item.ID));
+            Assert.Equal(5u, profile.Credits);
+        }
+
+        [Fact]
+        public void StatisticsShowTheProfileFigures()
+        {
+            Profile.GetProfile().Credits = 4321;
+            OpenTile(1);
+            _host.WaitForScreen<StatisticsScreen>();
+            Assert.Contains(_host.Do(() => GameHost.Controls(_host.Game.GetScreens().Last()).OfType<ListItem>().ToList()), item => item.RightText == "4321 $");
+        }
+
+        [Fact]
+        public void RedeemCodeTypedOnTheConsoleSwitchesDeveloperModeAndOpensTheDeveloperMenu()
+        {
+            bool before = ProSpeed_Wavecraft.Game.DEV_MODE;
+            var console = new StringWriter();
+            Console.SetOut(console);
+            Console.SetIn(new StringReader("devmodeone\n0\n"));
+            OpenTile(8);
+            _host.WaitForScreen<UnlockScreen>();
+            _host.TapText("ENTER REDEEM CODE");
+            _host.WaitFor(() => !(_host.Game.GetScreens().Last() is UnlockScreen), 900);
+            Assert.Equal(!before, ProSpeed_Wavecraft.Game.DEV_MODE);
+            Assert.Contains("the code has been applied", console.ToString());
+
+            if (!ProSpeed_Wavecraft.Game.DEV_MODE)
+                Store.GetStore().UseUnlockCode("DEVMODEONE");
+            _host.Home();
+            _host.TapText("DEVMODE");
+            _host.WaitForScreen<Devscreen>();
+        }
+
+        [Fact]
+        public void MarketplaceTilesOpenTheMarketplace()
+        {
+            var console = new StringWriter();
+            Console.SetOut(console);
+            OpenTile(2);
+            OpenTile(7);
+            Assert.Contains("[marketplace] details of", console.ToString());
+            Assert.Contains("[marketplace] review", console.ToString());
+        }
+
+        [Fact]
+        public void HelpAndCreditsOpen()
+        {
+            OpenTile(6);
+            _host.WaitForScreen<HelpScreen>();
+            OpenTile(9);
+            _host.WaitForScreen<CreditScreen>();
+        }
+
+        [Fact]
+        public void CommonSettingsSwitchIsSavedToSettingsXml()
+        {
+            _host.Home();
+            _host.TapText("SETTINGS");
+            _host.TapText("COMMON");
+            _host.WaitForScreen<CommonScreen>();
+            bool before = Settings.GetSettings().ControlSettings.Vibrate;
+            _host.TapControl(SwitchBeside("VIBRATE"));
+            Assert.Equal(!before, Settings.DeserializeOrSetDefaults().ControlSettings.Vibrate);
+        }
+
+        [Fact]
+        public void VideoSettingsSwitchIsAppliedAndSaved()
+        {
+            _host.Home();
+            _host.TapText("SETTINGS");
+            _host.TapText("VIDEO");
+            _host.WaitForScreen<VideoSettingsScreen>();
+            bool before = Settings.GetSettings().VideoSettings.VerticalSync;
+            _host.TapControl(SwitchBeside("VSYNC"));
+            _host.Back();
+            Assert.Equal(!before, _host.Do(() => _host.Game.Graphics.SynchronizeWithVerticalRetrace));
+            Assert.Equal(!before, Settings.DeserializeOrSetDefaults().VideoSettings.VerticalSync);
         }
     }
 }

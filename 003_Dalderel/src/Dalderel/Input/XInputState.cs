@@ -87,8 +87,8 @@ namespace Dalderel.Input
       if(Keyboard.GetState().IsKeyDown(Keys.Escape)) CurrentGamePadState = new GamePadState(Vector2.Zero, Vector2.Zero, 0f, 0f, Buttons.Back);
 
       LastTouchCollection = CurrentTouchCollection;
-      // On the desktop the mouse is the finger on the phone's touch screen.
-      Stubs.MouseTouchPoint.Update();
+      // On the desktop the phone host hands over the mouse as the finger and the dialogs' answers.
+      Stubs.PhoneHost.Update();
       CurrentTouchCollection = TouchPanel.GetState();
 
       // Cleared first so tap queries see only gestures read in this frame; the loop empties the

@@ -1,7 +1,8 @@
 /*
  * Loading parameters for controls that draw up to three textures: Initialize loads each named
- * texture through the scene's content manager (or the one assigned) unless it was set already; an
- * empty or missing name leaves its texture null.
+ * texture through the scene's content manager (or the one assigned) unless it was set already. A
+ * missing name leaves its texture null; an empty name (no picture) gives the game's transparent
+ * texture.
  */
 using System;
 using Microsoft.Xna.Framework.Graphics;
@@ -41,14 +42,16 @@ namespace Dalderel.LoadingParameters
         public virtual void Initialize(XScene scene)
         {
             XContentManager contentManager = ContentManager ?? scene.Content;
-            Texture = Texture ?? Load(contentManager, TextureName);
-            Texture2 = Texture2 ?? Load(contentManager, TextureName2);
-            Texture3 = Texture3 ?? Load(contentManager, TextureName3);
+            Texture = Texture ?? Load(scene, contentManager, TextureName);
+            Texture2 = Texture2 ?? Load(scene, contentManager, TextureName2);
+            Texture3 = Texture3 ?? Load(scene, contentManager, TextureName3);
         }
 
-        private static Texture2D Load(XContentManager contentManager, String textureName)
+        private static Texture2D Load(XScene scene, XContentManager contentManager, String textureName)
         {
-            return String.IsNullOrEmpty(textureName) ? null : contentManager.Load<Texture2D>(textureName);
+            if (textureName == null)
+                return null;
+            return textureName.Length == 0 ? scene.Game.TransparentTexture : contentManager.Load<Texture2D>(textureName);
         }
 
         public void Dispose()
