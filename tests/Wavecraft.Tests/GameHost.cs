@@ -176,6 +176,20 @@ namespace Wavecraft.Tests
             return Do(() => Controls(Game.GetScreens().Last()).OfType<XFrameText>().Where(c => c.Visible).ToList());
         }
 
+        /// <summary>Drags a finger across the screen, as a swipe between pages.</summary>
+        public void Swipe(Vector2 from, Vector2 to, int framesAfter = 90)
+        {
+            Touch(TouchLocationState.Pressed, from);
+            Frames(2);
+            for (int i = 1; i <= 8; i++)
+            {
+                Touch(TouchLocationState.Moved, Vector2.Lerp(from, to, i / 8f));
+                Frames(1);
+            }
+            Touch(TouchLocationState.Released, to);
+            Frames(framesAfter);
+        }
+
         /// <summary>Puts a finger down on the screen, lifts it and lets the game play on.</summary>
         public void Tap(Vector2 position, int framesAfter = 60)
         {
