@@ -173,7 +173,18 @@ namespace Wavecraft.Tests
         /// <summary>The visible text controls of the top screen.</summary>
         public List<XFrameText> Texts()
         {
-            return Do(() => Controls(Game.GetScreens().Last()).OfType<XFrameText>().Where(c => c.Visible).ToList());
+            return Do(() => VisibleTexts());
+        }
+
+        /// <summary>Runs frames until the top screen shows a text that fits.</summary>
+        public void WaitForText(Func<string, bool> fits)
+        {
+            WaitFor(() => VisibleTexts().Any(t => fits(t.Text)));
+        }
+
+        private List<XFrameText> VisibleTexts()
+        {
+            return Controls(Game.GetScreens().Last()).OfType<XFrameText>().Where(c => c.Visible).ToList();
         }
 
         /// <summary>Drags a finger across the screen, as a swipe between pages.</summary>

@@ -64,6 +64,33 @@ namespace Wavecraft.Tests
             Assert.Equal(gamesBefore + 1, profile.PlayedGames);
             Assert.True(profile.XP > xpBefore);
             Assert.True(profile.PlayedTracks[scene.Data.LevelIndex] >= 1);
+
+            // The score went to the social service and came back ranked.
+            _host.WaitForText(text => text.StartsWith("RANK: #"));
+            _host.TapText("OK");
+            _host.WaitForScreen<MainScreen>();
+        }
+
+        [Fact]
+        public void RaceModeHasThreeOpponentsAndThePauseScreenResumesRestartsAndQuits()
+        {
+            var scene = StartRace(GameMode.RACE, 1);
+            Assert.Equal(3, _host.Do(() => scene.Opponents.Count));
+
+            _host.Back();
+            _host.WaitForScreen<PauseScreen>();
+            _host.TapText("RESUME");
+            Assert.Same(scene, _host.WaitForScreen<GameScene>());
+
+            _host.Back();
+            _host.WaitForScreen<PauseScreen>();
+            _host.TapText("RESTART");
+            _host.WaitFor(() => _host.Game.GetScreens().Last() is GameScene && _host.Game.GetScreens().Last() != scene);
+
+            _host.Back();
+            _host.WaitForScreen<PauseScreen>();
+            _host.TapText("QUIT");
+            _host.WaitForScreen<MainScreen>();
         }
     }
 }

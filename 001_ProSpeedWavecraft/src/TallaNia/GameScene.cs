@@ -186,7 +186,7 @@ namespace TallaNia
         private DynamicWaterRenderer DynamicWaterRenderer;
         private Int32 _credits;
         private Boolean _changedViewManually;
-        private BoatComparer _boatComparer;
+        private BoatComparer _boatComparer = new BoatComparer();
         public GameScene(TrackData trackData, BoatData boatData)
             : base(ProSpeed_Wavecraft.Game.GameContent)
         {
