@@ -35,8 +35,11 @@ namespace Wavecraft.Tests
         {
             public GameHost Host;
 
+            public GameTime LastTime = new GameTime();
+
             protected override void Update(GameTime gameTime)
             {
+                LastTime = new GameTime(gameTime.TotalGameTime, gameTime.ElapsedGameTime);
                 base.Update(gameTime);
                 Action action;
                 while (Host._work.TryTake(out action))
@@ -118,12 +121,14 @@ namespace Wavecraft.Tests
                 Frames(1);
             }
             Assert.Fail("the game did not reach the expected state; its screens: " +
-                        Do(() => string.Join(", ", Game.GetScreens().Select(screen => screen.GetType().Name + " " + screen.ScreenState))));
+                        Do(() => string.Join(", ", Game.GetScreens().Select(screen => screen.GetType().Name + " " + screen.ScreenState + " " + screen.TransitionPosition)) + " at " + ((HostedGame)Game).LastTime.TotalGameTime + " +" + ((HostedGame)Game).LastTime.ElapsedGameTime));
         }
 
         public T WaitForScreen<T>(int maxFrames = 600) where T : XGameScreen
         {
             WaitFor(() => Game.GetScreens().Last() is T && Game.GetScreens().Last().ScreenState == XScreenState.Enabled, maxFrames);
+            // Lets the screen's controls finish appearing, as a player's eye would.
+            Frames(45);
             return (T)TopScreen;
         }
 
@@ -218,6 +223,7 @@ namespace Wavecraft.Tests
         /// <summary>Taps the middle of the visible control of the top screen that shows the text.</summary>
         public void TapText(string text, int framesAfter = 60)
         {
+            WaitForText(shown => shown == text);
             TapControl(Texts().First(c => c.Text == text), framesAfter);
         }
 
