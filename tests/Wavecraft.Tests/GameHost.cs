@@ -111,24 +111,37 @@ namespace Wavecraft.Tests
                 Do(() => { });
         }
 
-        /// <summary>Runs frames until the condition holds; fails after the given number.</summary>
-        public void WaitFor(Func<bool> condition, int maxFrames = 600)
+        private TimeSpan GameTimeNow
         {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (Do(condition))
-                    return;
-                Frames(1);
-            }
-            Assert.Fail("the game did not reach the expected state; its screens: " +
-                        Do(() => string.Join(", ", Game.GetScreens().Select(screen => screen.GetType().Name + " " + screen.ScreenState + " " + screen.TransitionPosition)) + " at " + ((HostedGame)Game).LastTime.TotalGameTime + " +" + ((HostedGame)Game).LastTime.ElapsedGameTime));
+            get { return Do(() => ((HostedGame)Game).LastTime.TotalGameTime); }
         }
 
-        public T WaitForScreen<T>(int maxFrames = 600) where T : XGameScreen
+        /// <summary>Lets the game play on for the given game time (its frames are not of fixed length).</summary>
+        public void Wait(double seconds)
         {
-            WaitFor(() => Game.GetScreens().Last() is T && Game.GetScreens().Last().ScreenState == XScreenState.Enabled, maxFrames);
+            var end = GameTimeNow + TimeSpan.FromSeconds(seconds);
+            while (GameTimeNow < end)
+                Frames(1);
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after the given game time.</summary>
+        public void WaitFor(Func<bool> condition, double seconds = 20)
+        {
+            var end = GameTimeNow + TimeSpan.FromSeconds(seconds);
+            while (!Do(condition))
+            {
+                if (GameTimeNow > end)
+                    Assert.Fail("the game did not reach the expected state; its screens: " +
+                                Do(() => string.Join(", ", Game.GetScreens().Select(screen => screen.GetType().Name + " " + screen.ScreenState))));
+                Frames(1);
+            }
+        }
+
+        public T WaitForScreen<T>() where T : XGameScreen
+        {
+            WaitFor(() => Game.GetScreens().Last() is T && Game.GetScreens().Last().ScreenState == XScreenState.Enabled);
             // Lets the screen's controls finish appearing, as a player's eye would.
-            Frames(45);
+            Wait(0.75);
             return (T)TopScreen;
         }
 
@@ -158,7 +171,7 @@ namespace Wavecraft.Tests
         }
 
         /// <summary>Presses the phone's Back button for the top screen, as the game reads it.</summary>
-        public void Back(int framesAfter = 60)
+        public void Back(double secondsAfter = 1)
         {
             Do(() =>
             {
@@ -166,13 +179,13 @@ namespace Wavecraft.Tests
                 Game.Input.CurrentGamePadState = new Microsoft.Xna.Framework.Input.GamePadState(Vector2.Zero, Vector2.Zero, 0f, 0f, Microsoft.Xna.Framework.Input.Buttons.Back);
                 Game.GetScreens().Last().HandleInput(Game.Input);
             });
-            Frames(framesAfter);
+            Wait(secondsAfter);
         }
 
         /// <summary>Taps the middle of a control of the top screen.</summary>
-        public void TapControl(IXFrameControl control, int framesAfter = 60)
+        public void TapControl(IXFrameControl control, double secondsAfter = 1)
         {
-            Tap(Do(() => new Vector2(control.BoundingBox.Center.X, control.BoundingBox.Center.Y)), framesAfter);
+            Tap(Do(() => new Vector2(control.BoundingBox.Center.X, control.BoundingBox.Center.Y)), secondsAfter);
         }
 
         /// <summary>The visible text controls of the top screen.</summary>
@@ -193,26 +206,26 @@ namespace Wavecraft.Tests
         }
 
         /// <summary>Drags a finger across the screen, as a swipe between pages.</summary>
-        public void Swipe(Vector2 from, Vector2 to, int framesAfter = 90)
+        public void Swipe(Vector2 from, Vector2 to, double secondsAfter = 1.5)
         {
             Touch(TouchLocationState.Pressed, from);
-            Frames(2);
+            Wait(0.03);
             for (int i = 1; i <= 8; i++)
             {
                 Touch(TouchLocationState.Moved, Vector2.Lerp(from, to, i / 8f));
-                Frames(1);
+                Wait(0.03);
             }
             Touch(TouchLocationState.Released, to);
-            Frames(framesAfter);
+            Wait(secondsAfter);
         }
 
         /// <summary>Puts a finger down on the screen, lifts it and lets the game play on.</summary>
-        public void Tap(Vector2 position, int framesAfter = 60)
+        public void Tap(Vector2 position, double secondsAfter = 1)
         {
             Touch(TouchLocationState.Pressed, position);
-            Frames(3);
+            Wait(0.05);
             Touch(TouchLocationState.Released, position);
-            Frames(framesAfter);
+            Wait(secondsAfter);
         }
 
         public void Touch(TouchLocationState state, Vector2 position)
@@ -221,10 +234,10 @@ namespace Wavecraft.Tests
         }
 
         /// <summary>Taps the middle of the visible control of the top screen that shows the text.</summary>
-        public void TapText(string text, int framesAfter = 60)
+        public void TapText(string text, double secondsAfter = 1)
         {
             WaitForText(shown => shown == text);
-            TapControl(Texts().First(c => c.Text == text), framesAfter);
+            TapControl(Texts().First(c => c.Text == text), secondsAfter);
         }
 
         /// <summary>Every screen control and container, inside containers too.</summary>

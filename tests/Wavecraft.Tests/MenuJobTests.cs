@@ -100,7 +100,7 @@ namespace Wavecraft.Tests
             OpenTile(8);
             _host.WaitForScreen<UnlockScreen>();
             _host.TapText("ENTER REDEEM CODE");
-            _host.WaitFor(() => !(_host.Game.GetScreens().Last() is UnlockScreen), 900);
+            _host.WaitFor(() => !(_host.Game.GetScreens().Last() is UnlockScreen));
             Assert.Equal(!before, ProSpeed_Wavecraft.Game.DEV_MODE);
             Assert.Contains("the code has been applied", console.ToString());
 

@@ -45,11 +45,11 @@ namespace Wavecraft.Tests
         public void ClassicRaceFromTheStartToTheResultsPaysTheProfile()
         {
             var scene = StartRace(GameMode.CLASSIC, 1);
-            _host.Frames(120);
+            _host.Wait(2);
             float height = _host.Do(() => scene.Boat.Position.Y);
             Assert.InRange(height, -2f, 1.5f);
 
-            _host.Tap(new Vector2(400, 240), 10);
+            _host.Tap(new Vector2(400, 240), 0.2);
             _host.WaitFor(() => scene.Boat.InputActive);
 
             var profile = Profile.GetProfile();
