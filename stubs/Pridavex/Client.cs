@@ -1,7 +1,7 @@
 // Plain stand-in for the Pridavex social-service client SDK, with no server: the session
 // authenticates the player as a local user, submitted scores are kept for the running program and
 // ranked per mode, friends added are kept, and the news feed is empty. Each request completes
-// through its event before the call returns, on the caller's (the game's) thread.
+// through its event in the game's next frame, on the game's thread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -119,10 +119,9 @@ namespace Pridavex.CoreSocial.API
         public Version Version { get; private set; }
         public Session Session { get; private set; }
 
-        /// <summary>
-        /// Requests complete before they return, so none is ever pending.
-        /// </summary>
-        public bool IsProcessing { get { return false; } }
+        public bool IsProcessing { get { return Pending > 0; } }
+
+        internal int Pending { get; set; }
 
         internal List<User> Users { get; private set; }
         internal List<Score> Scores { get; private set; }

@@ -1,5 +1,6 @@
 // Plain stand-in for the request controllers of the Pridavex social-service client SDK: each
-// request is answered from the client's in-process data and completes through its event at once.
+// request is answered from the client's in-process data and completes through its event in the
+// game's next frame, on the game's thread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,27 +19,39 @@ namespace Pridavex.CoreSocial.API.Controllers
         public event EventHandler<RequestControllerEventArgs<IRequestController>> RequestFailed;
 
         protected PridavexClient Client { get; private set; }
-        public bool IsProcessing { get { return false; } }
+        public bool IsProcessing { get; private set; }
         public RequestError Error { get; private set; }
 
         public void Cancel()
         {
+            IsProcessing = false;
         }
 
         /// <summary>
-        /// Completes a request: raises its event, or RequestFailed with the error.
+        /// Answers a request in the game's next frame: the work gives the error, or null, and then
+        /// the request's event is raised, or RequestFailed with the error. A cancelled request
+        /// raises nothing.
         /// </summary>
-        protected void Complete<T>(EventHandler<RequestControllerEventArgs<T>> completed, T controller, RequestError error)
+        protected void Request<T>(Func<RequestError> work, Func<EventHandler<RequestControllerEventArgs<T>>> completed, T controller)
         {
-            Error = error;
-            if (error != null)
+            IsProcessing = true;
+            Client.Pending++;
+            Stubs.PhoneHost.Answer(() =>
             {
-                if (RequestFailed != null) RequestFailed(this, new RequestControllerEventArgs<IRequestController>(this, error));
-            }
-            else if (completed != null)
-            {
-                completed(this, new RequestControllerEventArgs<T>(controller, null));
-            }
+                Client.Pending--;
+                if (!IsProcessing)
+                    return;
+                IsProcessing = false;
+                Error = work();
+                if (Error != null)
+                {
+                    if (RequestFailed != null) RequestFailed(this, new RequestControllerEventArgs<IRequestController>(this, Error));
+                }
+                else if (completed() != null)
+                {
+                    completed()(this, new RequestControllerEventArgs<T>(controller, null));
+                }
+            });
         }
     }
 
@@ -50,8 +63,12 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         public void Authenticate()
         {
-            Client.Session.Authenticate();
-            if (SessionAuthenticated != null) SessionAuthenticated(this, new SessionEventArgs());
+            Request<ISessionController>(() =>
+            {
+                Client.Session.Authenticate();
+                if (SessionAuthenticated != null) SessionAuthenticated(this, new SessionEventArgs());
+                return null;
+            }, () => null, this);
         }
     }
 
@@ -68,7 +85,7 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         public void LoadNews()
         {
-            Complete(NewsLoaded, this, null);
+            Request(() => null, () => NewsLoaded, (INewsFeedController)this);
         }
 
         public void MarkAsRead(NewsFeedItem item)
@@ -92,9 +109,12 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         public void LoadRanking(ScoreSearchList list, int mode)
         {
-            var mine = Client.Ranked(list, mode).FirstOrDefault(s => s.User == Client.Session.User);
-            Rank = mine == null ? (ulong?)null : mine.Rank;
-            Complete(RankingLoaded, this, null);
+            Request(() =>
+            {
+                var mine = Client.Ranked(list, mode).FirstOrDefault(s => s.User == Client.Session.User);
+                Rank = mine == null ? (ulong?)null : mine.Rank;
+                return null;
+            }, () => RankingLoaded, (IRankingController)this);
         }
     }
 
@@ -111,14 +131,12 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         public void Submit(Score score)
         {
-            if (!Client.Session.IsAuthenticated)
+            Request(() =>
             {
-                Complete(ScoreSubmitted, this, new RequestError(1, "the session is not authenticated"));
-                return;
-            }
-            score.Date = DateTime.UtcNow;
-            Client.Scores.Add(score);
-            Complete(ScoreSubmitted, this, null);
+                score.Date = DateTime.UtcNow;
+                Client.Scores.Add(score);
+                return null;
+            }, () => ScoreSubmitted, (IScoreController)this);
         }
     }
 
@@ -174,15 +192,7 @@ namespace Pridavex.CoreSocial.API.Controllers
         public void LoadScores(ScoreSearchList list, User user, int count, int mode)
         {
             var index = Client.Ranked(list, mode).FindIndex(s => s.User == user);
-            if (index < 0)
-            {
-                _list = list;
-                _mode = mode;
-                Scores = new Score[0];
-                Complete(ScoresLoaded, this, null);
-                return;
-            }
-            Load(list, mode, Math.Max(0, index - count / 2), count);
+            Load(list, mode, Math.Max(0, index - count / 2), index < 0 ? 0 : count);
         }
 
         public void LoadNextRange()
@@ -197,14 +207,17 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         private void Load(ScoreSearchList list, int mode, int offset, int count)
         {
-            var ranked = Client.Ranked(list, mode);
-            _list = list;
-            _mode = mode;
-            _offset = offset;
-            _count = count;
-            _total = ranked.Count;
-            Scores = ranked.Skip(offset).Take(count).ToArray();
-            Complete(ScoresLoaded, this, null);
+            Request(() =>
+            {
+                var ranked = Client.Ranked(list, mode);
+                _list = list;
+                _mode = mode;
+                _offset = offset;
+                _count = count;
+                _total = ranked.Count;
+                Scores = ranked.Skip(offset).Take(count).ToArray();
+                return null;
+            }, () => ScoresLoaded, (IScoresController)this);
         }
     }
 
@@ -221,8 +234,11 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         public void LoadFriends()
         {
-            Friends = Client.Friends.ToArray();
-            Complete(FriendsLoaded, this, null);
+            Request(() =>
+            {
+                Friends = Client.Friends.ToArray();
+                return null;
+            }, () => FriendsLoaded, (IUserController)this);
         }
 
         public void AddFriend(User user)
@@ -242,13 +258,14 @@ namespace Pridavex.CoreSocial.API.Controllers
         /// </summary>
         public void Update(string login, string email)
         {
-            if (Client.Users.Any(u => u != Client.Session.User && u.Login == login))
+            Request<IUserController>(() =>
             {
-                Complete<IUserController>(null, this, new RequestError(4, "the nickname is taken"));
-                return;
-            }
-            Client.Session.User.Login = login;
-            Client.Session.User.Email = email;
+                if (Client.Users.Any(u => u != Client.Session.User && u.Login == login))
+                    return new RequestError(4, "the nickname is taken");
+                Client.Session.User.Login = login;
+                Client.Session.User.Email = email;
+                return null;
+            }, () => null, this);
         }
 
         public void UpdateProfileImage(Texture2D image)
@@ -269,11 +286,11 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         public void LoadUser(string login)
         {
-            Users = Client.Users.Where(u => u.Login == login).ToArray();
-            if (Users.Length == 0)
-                Complete(UsersLoaded, this, new RequestError(2, "no user " + login));
-            else
-                Complete(UsersLoaded, this, null);
+            Request(() =>
+            {
+                Users = Client.Users.Where(u => u.Login == login).ToArray();
+                return Users.Length == 0 ? new RequestError(2, "no user " + login) : null;
+            }, () => UsersLoaded, (IUsersController)this);
         }
     }
 
@@ -290,7 +307,7 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         public void LoadGames(Range range, GamesList list, User user)
         {
-            Complete(GamesLoaded, this, null);
+            Request(() => null, () => GamesLoaded, (IGamesController)this);
         }
     }
 }
