@@ -1,10 +1,15 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Dalderel.XFrame.Core;
+using Pridavex.CoreSocial.API;
 using Pridavex.CoreSocial.API.Model;
 using ProSpeed_Wavecraft.Screens;
 using ProSpeed_Wavecraft.UI.Controls;
 using TallaNia.Screens;
+using TallaNia.UI.Controls;
 using Xunit;
 
 namespace Wavecraft.Tests
@@ -25,12 +30,15 @@ namespace Wavecraft.Tests
             var board = _host.WaitForScreen<LeaderboardScreen>();
 
             var login = _host.Do(() => ProSpeed_Wavecraft.Game.PridavexClient.Session.User.Login);
-            var row = _host.Do(() => GameHost.Controls(board).OfType<ListItem>().First(item => item.Visible && item.LeftText.StartsWith("#1 ")));
+            ListItem row = null;
+            _host.WaitFor(() => (row = GameHost.Controls(board).OfType<ListItem>().FirstOrDefault(item => item.Visible && item.LeftText.StartsWith("#1 "))) != null);
             Assert.Contains(login.ToUpper().Substring(0, 1), _host.Do(() => row.LeftText.ToUpper()));
 
+            _host.Wait(1);
             _host.TapControl(row);
             var player = _host.WaitForScreen<PlayerScreen>();
             _host.WaitForText(text => text == "friends: 0");
+            _host.Wait(1);
 
             // The local player has no friends yet: the friends list says so and closes.
             var console = new StringWriter();
@@ -48,6 +56,45 @@ namespace Wavecraft.Tests
             _host.TapText("EXTRAS");
             _host.Tap(Microsoft.Xna.Framework.Vector2.Lerp(new Microsoft.Xna.Framework.Vector2(0, 275), new Microsoft.Xna.Framework.Vector2(800, 205), 1 / 6f) + new Microsoft.Xna.Framework.Vector2(5, 60));
             _host.WaitForScreen<MessagesScreen>();
+        }
+
+        [Fact]
+        public void TheTrackPreviewOpensThatTracksLeaderboard()
+        {
+            _host.Home();
+            _host.TapText("PLAY");
+            var tracks = _host.WaitForScreen<TrackScreen>();
+            var preview = _host.Do(() => GameHost.Controls(tracks).OfType<TrackTab>()
+                .Select(tab => (IXFrameControl)typeof(TrackTab).GetField("_preview", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab))
+                .First(control => control.Visible && new Microsoft.Xna.Framework.Rectangle(0, 0, 800, 480).Contains(control.BoundingBox.Center)));
+            _host.TapControl(preview);
+            _host.WaitFor(() => _host.Game.GetScreens().Any(screen => screen is LeaderboardScreen));
+        }
+
+        [Fact]
+        public void OwnLoginIsChangedOnTheKeyboardAndALoginThatIsTakenIsRefused()
+        {
+            var client = ProSpeed_Wavecraft.Game.PridavexClient;
+            // Another player of the service goes by "Rival".
+            var users = (List<User>)typeof(PridavexClient).GetProperty("Users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+            _host.Do(() => { if (!users.Any(user => user.Login == "Rival")) users.Add(new User { Login = "Rival" }); });
+
+            _host.Home();
+            var login = _host.Do(() => client.Session.User.Login);
+            _host.TapText(login);
+            _host.WaitForScreen<PlayerScreen>();
+            var console = new StringWriter();
+            Console.SetOut(console);
+            Console.SetIn(new StringReader("Wave Rider\n"));
+            _host.WaitForText(text => text == login);
+            _host.Wait(1);
+            _host.TapText(login);
+            _host.WaitFor(() => client.Session.User.Login == "Wave Rider", 10);
+
+            Console.SetIn(new StringReader("Rival\n0\n"));
+            _host.TapText("Wave Rider");
+            _host.WaitFor(() => console.ToString().Contains("The profile name could not be changed"));
+            Assert.Equal("Wave Rider", _host.Do(() => client.Session.User.Login));
         }
     }
 }
