@@ -76,5 +76,25 @@ namespace Wavecraft.Tests
             Assert.NotNull(Microsoft.Advertising.Mobile.Xna.AdGameComponent.Current);
             Assert.True(_host.Do(() => ProSpeed_Wavecraft.Game.PridavexClient.Session.IsAuthenticated));
         }
+
+        [Fact]
+        public void LearningRaceRecordsItsTimeAndStartsTheNextSimulation()
+        {
+            DeveloperMode();
+            _host.Home();
+            _host.Do(() => Settings.GetSettings().VideoSettings.SetLowDefaults());
+            int learned = LearnPatternSet.DeserializeOrSetDefaults().Patterns.Count(pattern => pattern.ResultTime > 0);
+            var track = Constants.GetAllTracks()[0];
+            track.GameMode = GameMode.LEARN;
+            _host.Do(() => LoadingScreen.Load(_host.Game, true, new Dalderel.Core.InstanceParameters { Type = typeof(GameScene), Parameters = new object[] { track, Constants.GetAllBoats()[0] } }));
+            var scene = _host.WaitForScreen<GameScene>();
+            // The scene taps its own start; the AI drives, and the boat is put on each gate.
+            _host.WaitFor(() => scene.Boat.InputActive);
+            int gates = 0;
+            while (_host.TopScreen == scene && gates++ < 300)
+                RaceJobTests.PassTargetGate(_host, scene);
+            _host.WaitFor(() => _host.Game.GetScreens().Last() is GameScene && _host.Game.GetScreens().Last() != scene, 60);
+            Assert.Equal(learned + 1, LearnPatternSet.DeserializeOrSetDefaults().Patterns.Count(pattern => pattern.ResultTime > 0));
+        }
     }
 }

@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Dalderel.XFrame.Container;
 using Dalderel.XFrame.Controls.Interactive;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input.Touch;
 using ProSpeed_Wavecraft;
 using ProSpeed_Wavecraft.Screens;
 using ProSpeed_Wavecraft.UI.Controls;
@@ -155,6 +157,61 @@ namespace Wavecraft.Tests
             _host.Back();
             Assert.Equal(!before, _host.Do(() => _host.Game.Graphics.SynchronizeWithVerticalRetrace));
             Assert.Equal(!before, Settings.DeserializeOrSetDefaults().VideoSettings.VerticalSync);
+        }
+
+        [Fact]
+        public void LanguageChangeAsksForARestartAndIsSaved()
+        {
+            _host.Home();
+            _host.TapText("SETTINGS");
+            _host.TapText("COMMON");
+            var screen = _host.WaitForScreen<CommonScreen>();
+            // The language list lies below the screen's edge: the panel is scrolled up to it.
+            _host.Swipe(new Vector2(400, 420), new Vector2(400, 170));
+            var list = _host.Do(() => GameHost.Controls(screen).OfType<XFrameListBox>().Single());
+            var before = _host.Do(() => (Culture)list.SelectedItem);
+            bool last = _host.Do(() => list.ItemIndex == 2);
+            var toggle = (XFrameTextureButton)typeof(XFrameListBox).GetField(last ? "_leftToggle" : "_rightToggle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+            var panel = _host.Do(() => GameHost.Controls(screen).OfType<XFrameScrollPanel>().Single());
+            _host.Tap(_host.Do(() => new Vector2(toggle.BoundingBox.Center.X, toggle.BoundingBox.Center.Y) + panel.ScrollOffset));
+            var after = _host.Do(() => (Culture)list.SelectedItem);
+            Assert.NotEqual(before, after);
+
+            var console = new StringWriter();
+            Console.SetOut(console);
+            _host.Back();
+            Assert.Contains("[message] Please restart the game", console.ToString());
+            Assert.Equal(after, Settings.DeserializeOrSetDefaults().UISettings.Culture);
+        }
+
+        [Fact]
+        public void AudioSliderSetsTheMusicVolumeAndBackSavesIt()
+        {
+            _host.Home();
+            _host.TapText("SETTINGS");
+            _host.TapText("AUDIO");
+            var screen = _host.WaitForScreen<AudioSettingsScreen>();
+            var music = _host.Do(() => GameHost.Controls(screen).OfType<XFrameSlider>().OrderBy(slider => slider.Position.Y).First());
+            var quarter = _host.Do(() => Vector2.Lerp(music.LeftSliderPosition, music.RightSliderPosition, 0.25f));
+            _host.Touch(TouchLocationState.Pressed, quarter);
+            _host.Wait(0.1);
+            _host.Touch(TouchLocationState.Released, quarter);
+            _host.Wait(0.5);
+            _host.Back();
+            Assert.InRange(Settings.DeserializeOrSetDefaults().AudioSettings.MusicVolume, 0.2f, 0.3f);
+        }
+
+        [Fact]
+        public void RedeemCodeHelpSurvivesAFailedDownload()
+        {
+            OpenTile(8);
+            _host.WaitForScreen<UnlockScreen>();
+            _host.TapText("HELP");
+            _host.WaitForScreen<RedeemCodeHelpScreen>();
+            // downloads.example does not answer: the screen keeps waiting, and Back still leaves it.
+            _host.Wait(3);
+            _host.TapText("BACK");
+            _host.WaitForScreen<UnlockScreen>();
         }
     }
 }

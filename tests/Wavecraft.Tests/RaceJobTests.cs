@@ -30,15 +30,15 @@ namespace Wavecraft.Tests
         }
 
         /// <summary>Puts the player's boat on its target gate and lets the physics see it pass.</summary>
-        private void PassTargetGate(GameScene scene)
+        internal static void PassTargetGate(GameHost host, GameScene scene)
         {
-            _host.Do(() =>
+            host.Do(() =>
             {
                 var gate = scene.Boat.TargetGate.Value;
                 scene.Boat.WorldTransform = Matrix.CreateWorld(gate.Position, gate.WorldTransform.Forward, Vector3.Up);
                 scene.Boat.LinearVelocity = Vector3.Zero;
             });
-            _host.Frames(2);
+            host.Frames(2);
         }
 
         [Fact]
@@ -56,7 +56,7 @@ namespace Wavecraft.Tests
             uint xpBefore = profile.XP, gamesBefore = profile.PlayedGames;
             int gates = 0;
             while (!(_host.TopScreen is ResultScreen) && gates++ < 200)
-                PassTargetGate(scene);
+                PassTargetGate(_host, scene);
             _host.WaitForScreen<ResultScreen>();
 
             _host.Tap(new Vector2(400, 240));
