@@ -132,7 +132,8 @@ namespace Wavecraft.Tests
             {
                 if (GameTimeNow > end)
                     Assert.Fail("the game did not reach the expected state; its screens: " +
-                                Do(() => string.Join(", ", Game.GetScreens().Select(screen => screen.GetType().Name + " " + screen.ScreenState))));
+                                Do(() => string.Join(", ", Game.GetScreens().Select(screen => screen.GetType().Name + " " + screen.ScreenState)) +
+                                        "; its texts: " + string.Join(" | ", VisibleTexts().Select(text => text.Text))));
                 Frames(1);
             }
         }

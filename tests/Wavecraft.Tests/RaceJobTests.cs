@@ -59,14 +59,17 @@ namespace Wavecraft.Tests
                 PassTargetGate(_host, scene);
             _host.WaitForScreen<ResultScreen>();
 
+            var console = new System.IO.StringWriter();
+            Console.SetOut(console);
             _host.Tap(new Vector2(400, 240));
             _host.WaitForScreen<DetailedResultScreen>();
             Assert.Equal(gamesBefore + 1, profile.PlayedGames);
             Assert.True(profile.XP > xpBefore);
             Assert.True(profile.PlayedTracks[scene.Data.LevelIndex] >= 1);
 
-            // The score went to the social service and came back ranked.
+            // The score went to the social service and came back ranked, on the live tile too.
             _host.WaitForText(text => text.StartsWith("RANK: #"));
+            _host.WaitFor(() => console.ToString().Contains("[live tile] PS:Wavecraft (0) tile.png | " + ProSpeed_Wavecraft.Game.PridavexClient.Session.User.Login + " global: #"));
             _host.TapText("OK");
             _host.WaitForScreen<MainScreen>();
         }
