@@ -26,7 +26,7 @@ namespace Wavecraft.Tests
         }
 
         [Fact]
-        public void DeveloperMenuSendsAndClearsTheLearnedDataSet()
+        public void DeveloperMenuSendsAndClearsTheLearnedDataSetAndOpensTheWaterTest()
         {
             DeveloperMode();
             LearnPatternSet.DeserializeOrSetDefaults();
@@ -44,6 +44,11 @@ namespace Wavecraft.Tests
             _host.TapText("clear AI learned dataset");
             using (var storage = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication())
                 Assert.False(storage.FileExists(Constants.DirectoryName + "\\AI.xml"));
+
+            _host.TapText("Dynamic Water Test");
+            _host.WaitForScreen<DynamicWaterTest>();
+            _host.Back();
+            _host.WaitForScreen<Devscreen>();
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace TallaNia.Screens.test
 
             Add(Camera);
 
-            Add(DynamicWaterRenderer);
+            Add(DynamicWaterRenderer, new ProSpeed_Wavecraft.Elements.DynamicWaterRendererLoadingParameters { TrackData = Constants.GetAllTracks()[0], SunPosition = Vector3.Up });
 
             OnSceneInitialized += new SceneInitialized(DynamicWaterTest_OnSceneInitialized);
 
