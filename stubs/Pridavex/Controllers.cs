@@ -1,7 +1,6 @@
 // Plain stand-in for the request controllers of the Pridavex social-service client SDK: each
-// request is answered from the client's in-process data and completes through its event on the
-// game's thread, a second later, as an answer over the phone's network would (screens start
-// requests in their constructors and handle the answer once they are loaded).
+// request is answered from the client's in-process data and completes through its event in the
+// game's next frame, on the game's thread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +28,7 @@ namespace Pridavex.CoreSocial.API.Controllers
         }
 
         /// <summary>
-        /// Answers a request a second later, on the game's thread: the work gives the error, or null, and then
+        /// Answers a request in the game's next frame: the work gives the error, or null, and then
         /// the request's event is raised, or RequestFailed with the error. A cancelled request
         /// raises nothing.
         /// </summary>
@@ -37,7 +36,7 @@ namespace Pridavex.CoreSocial.API.Controllers
         {
             IsProcessing = true;
             Client.Pending++;
-            System.Threading.Tasks.Task.Delay(Latency).ContinueWith(delay => Stubs.PhoneHost.Answer(() =>
+            Stubs.PhoneHost.Answer(() =>
             {
                 Client.Pending--;
                 if (!IsProcessing)
@@ -52,10 +51,8 @@ namespace Pridavex.CoreSocial.API.Controllers
                 {
                     completed()(this, new RequestControllerEventArgs<T>(controller, null));
                 }
-            }));
+            });
         }
-
-        private static readonly TimeSpan Latency = TimeSpan.FromSeconds(1);
     }
 
     internal class SessionController : RequestController, ISessionController

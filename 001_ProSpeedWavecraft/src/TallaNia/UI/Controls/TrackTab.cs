@@ -277,7 +277,7 @@ namespace TallaNia.UI.Controls
 
         private void _preview_OnSelected(AnimatedTextureButton button)
         {
-            Scene.Game.AddScreen(new LeaderboardScreen(TrackData.GetMode()));
+            XLoadingScreen.Load(Scene.Game, false, new InstanceParameters { Type = typeof(LeaderboardScreen), Parameters = new object[] { TrackData.GetMode() } });
         }
 
         private void _lapText_OnSelected(AnimatedTextButton button)
