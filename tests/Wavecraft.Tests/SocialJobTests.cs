@@ -50,6 +50,40 @@ namespace Wavecraft.Tests
         }
 
         [Fact]
+        public void LeaderboardShowsTwentyRowsAPageAndTurnsThePages()
+        {
+            var client = ProSpeed_Wavecraft.Game.PridavexClient;
+            // 25 slower players on the overall list: the local player's 2-hour start score and 25 more make two pages.
+            var users = (List<User>)typeof(PridavexClient).GetProperty("Users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+            var scores = (List<Score>)typeof(PridavexClient).GetProperty("Scores", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+            _host.Do(() =>
+            {
+                for (int i = users.Any(user => user.Login == "Rider 1") ? 26 : 1; i <= 25; i++)
+                {
+                    var rider = new User { Login = "Rider " + i };
+                    users.Add(rider);
+                    scores.Add(new Score { User = rider, Mode = 0, ResultAsTimeSpan = TimeSpan.FromHours(3) + TimeSpan.FromSeconds(i), Date = DateTime.UtcNow });
+                }
+            });
+
+            _host.Home();
+            _host.TapText("LEADERBOARDS");
+            _host.WaitForScreen<LeaderboardOptionsScreen>();
+            _host.TapText("VIEW");
+            var board = _host.WaitForScreen<LeaderboardScreen>();
+            Func<string, bool> shows = rank => GameHost.Controls(board).OfType<ListItem>().Any(item => item.Visible && item.LeftText.StartsWith(rank));
+            _host.WaitFor(() => shows("#20 "));
+            Assert.False(_host.Do(() => shows("#21 ")));
+
+            _host.Wait(1);
+            _host.TapText("NEXT");
+            _host.WaitFor(() => shows("#26 ") && !shows("#1 "));
+            _host.Wait(1);
+            _host.TapText("PREVIOUS");
+            _host.WaitFor(() => shows("#1 ") && !shows("#21 "));
+        }
+
+        [Fact]
         public void EmptyNewsFeedOpensTheMessagesScreen()
         {
             _host.Home();
@@ -59,16 +93,30 @@ namespace Wavecraft.Tests
         }
 
         [Fact]
-        public void TheTrackPreviewOpensThatTracksLeaderboard()
+        public void TheTrackPreviewOpensThatTracksLeaderboardAndAnEmptyOneCloses()
         {
             _host.Home();
             _host.TapText("PLAY");
             var tracks = _host.WaitForScreen<TrackScreen>();
-            var preview = _host.Do(() => GameHost.Controls(tracks).OfType<TrackTab>()
-                .Select(tab => (IXFrameControl)typeof(TrackTab).GetField("_preview", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab))
-                .First(control => control.Visible && new Microsoft.Xna.Framework.Rectangle(0, 0, 800, 480).Contains(control.BoundingBox.Center)));
-            _host.TapControl(preview);
-            _host.WaitFor(() => _host.Game.GetScreens().Any(screen => screen is LeaderboardScreen));
+            var tab = _host.Do(() => GameHost.Controls(tracks).OfType<TrackTab>()
+                .First(each => GetPreview(each).Visible && new Microsoft.Xna.Framework.Rectangle(0, 0, 800, 480).Contains(GetPreview(each).BoundingBox.Center)));
+            // Nobody has a score on this track's leaderboard.
+            var mode = _host.Do(() => tab.TrackData.GetMode());
+            var scores = (List<Score>)typeof(PridavexClient).GetProperty("Scores", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ProSpeed_Wavecraft.Game.PridavexClient);
+            _host.Do(() => scores.RemoveAll(score => score.Mode == mode));
+
+            var console = new StringWriter();
+            Console.SetOut(console);
+            Console.SetIn(new StringReader("0\n"));
+            _host.TapControl(_host.Do(() => GetPreview(tab)));
+            _host.WaitFor(() => _host.Game.GetScreens().OfType<LeaderboardScreen>().Any(board => (int)typeof(LeaderboardScreen).GetField("_mode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board) == mode));
+            _host.WaitFor(() => console.ToString().Contains("No entries"));
+            _host.WaitFor(() => _host.Game.GetScreens().Last() == tracks);
+        }
+
+        private static IXFrameControl GetPreview(TrackTab tab)
+        {
+            return (IXFrameControl)typeof(TrackTab).GetField("_preview", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab);
         }
 
         [Fact]
