@@ -69,8 +69,10 @@ namespace Microsoft.Devices.Sensors
             double x = 0, y = 0;
             if (keyboard.IsKeyDown(Keys.Up)) x -= Tilt;
             if (keyboard.IsKeyDown(Keys.Down)) x += Tilt;
-            if (keyboard.IsKeyDown(Keys.Left)) y += Tilt;
-            if (keyboard.IsKeyDown(Keys.Right)) y -= Tilt;
+            // The desktop screen is not reported as LandscapeLeft, so the game reads the handset as held
+            // landscape right (its top to the right): tilting it to the left lowers its bottom, a negative Y.
+            if (keyboard.IsKeyDown(Keys.Left)) y -= Tilt;
+            if (keyboard.IsKeyDown(Keys.Right)) y += Tilt;
             if (ReadingChanged != null) ReadingChanged(this, new AccelerometerReadingEventArgs(x, y, -1));
         }
     }

@@ -229,9 +229,10 @@ namespace Wavecraft.Tests
             Wait(secondsAfter);
         }
 
-        public void Touch(TouchLocationState state, Vector2 position)
+        /// <summary>Moves a finger; a second finger at once takes another id.</summary>
+        public void Touch(TouchLocationState state, Vector2 position, int finger = 7)
         {
-            Do(() => AddTouchEvent.Invoke(null, new object[] { 7, state, position, false }));
+            Do(() => AddTouchEvent.Invoke(null, new object[] { finger, state, position, false }));
         }
 
         /// <summary>Taps the middle of the visible control of the top screen that shows the text.</summary>

@@ -3,9 +3,12 @@ using System.Linq;
 using Dalderel.Core;
 using Dalderel.ScreenManagement;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
 using ProSpeed_Wavecraft;
 using ProSpeed_Wavecraft.Elements;
 using ProSpeed_Wavecraft.Screens;
+using Dalderel.Entities;
 using TallaNia;
 using TallaNia.Screens;
 using Xunit;
@@ -17,11 +20,11 @@ namespace Wavecraft.Tests
     {
         private readonly GameHost _host = GameHost.Instance;
 
-        private GameScene StartRace(GameMode mode, int laps)
+        private GameScene StartRace(GameMode mode, int laps, int trackIndex = 0)
         {
             _host.Home();
             _host.Do(() => Settings.GetSettings().VideoSettings.SetLowDefaults());
-            var track = Constants.GetAllTracks()[0];
+            var track = Constants.GetAllTracks()[trackIndex];
             track.GameMode = mode;
             track.LapCount = laps;
             var boat = Constants.GetAllBoats()[0];
@@ -75,12 +78,142 @@ namespace Wavecraft.Tests
         }
 
         [Fact]
+        public void TheBoatAcceleratesSteersByTheThumbstickAndBurnsItsNitro()
+        {
+            var scene = StartRace(GameMode.CLASSIC, 1);
+            _host.Tap(new Vector2(400, 240), 0.2);
+            _host.WaitFor(() => scene.Boat.InputActive);
+            _host.Wait(1);
+            var boat = scene.Boat;
+            Func<Vector2> center = () => new Vector2(scene.AccelerateButton.BoundingBox.Center.X, scene.AccelerateButton.BoundingBox.Center.Y);
+
+            // The accelerate button, held, drives the boat forward.
+            var accelerate = _host.Do(center);
+            _host.Touch(TouchLocationState.Pressed, accelerate, 8);
+            _host.Wait(2);
+            Assert.True(_host.Do(() => Vector3.Dot(boat.LinearVelocity, boat.WorldTransform.Forward)) > 1);
+
+            // A second finger drags the thumbstick to the left: the boat turns left.
+            _host.Touch(TouchLocationState.Pressed, new Vector2(200, 300), 9);
+            for (int i = 1; i <= 5; i++)
+            {
+                _host.Touch(TouchLocationState.Moved, new Vector2(200 - i * 20, 300), 9);
+                _host.Frames(1);
+            }
+            _host.Wait(0.3);
+            Assert.True(_host.Do(() => boat.AngularVelocity.Y) > 0);
+            _host.Touch(TouchLocationState.Released, new Vector2(100, 300), 9);
+            _host.Touch(TouchLocationState.Released, accelerate, 8);
+
+            // A nitro pickup fills half the tank; the nitro button burns it.
+            var nitroPickup = _host.Do(() => scene.Space.Entities.OfType<TallaNia.Elements.NitroPickup>().First());
+            PlaceBoat(scene, nitroPickup.Position);
+            Assert.Equal(0.5f, _host.Do(() => boat.Nitro), 3);
+            _host.Wait(1);
+            _host.Touch(TouchLocationState.Pressed, _host.Do(() => new Vector2(scene.NitroButton.BoundingBox.Center.X, scene.NitroButton.BoundingBox.Center.Y)), 8);
+            _host.Wait(1);
+            Assert.InRange(_host.Do(() => boat.Nitro), 0.01f, 0.49f);
+            _host.Touch(TouchLocationState.Released, Vector2.Zero, 8);
+        }
+
+        [Fact]
+        public void WithTheGyroscopeOnTiltSteersTheBoat()
+        {
+            // The arrow keys tilt the handset in the accelerometer stand-in.
+            var keys = (System.Collections.Generic.List<Keys>)typeof(Keyboard).GetField("_keys", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            _host.Do(() => Settings.GetSettings().ControlSettings.UseAccelerometer = true);
+            try
+            {
+                var scene = StartRace(GameMode.CLASSIC, 1);
+                Assert.Null(scene.VirtualThumbsticks);
+                _host.Tap(new Vector2(400, 240), 0.2);
+                _host.WaitFor(() => scene.Boat.InputActive);
+                _host.Wait(1);
+                var accelerate = _host.Do(() => new Vector2(scene.AccelerateButton.BoundingBox.Center.X, scene.AccelerateButton.BoundingBox.Center.Y));
+                _host.Touch(TouchLocationState.Pressed, accelerate);
+                _host.Wait(1);
+                _host.Do(() => keys.Add(Keys.Left));
+                _host.Wait(0.5);
+                Assert.True(_host.Do(() => scene.Boat.AngularVelocity.Y) > 0);
+                _host.Touch(TouchLocationState.Released, accelerate);
+            }
+            finally
+            {
+                _host.Do(() =>
+                {
+                    keys.Remove(Keys.Left);
+                    Settings.GetSettings().ControlSettings.UseAccelerometer = false;
+                });
+            }
+        }
+
+        private void PlaceBoat(GameScene scene, Vector3 position)
+        {
+            _host.Do(() =>
+            {
+                scene.Boat.WorldTransform = Matrix.CreateWorld(position, Vector3.Forward, Vector3.Up);
+                scene.Boat.LinearVelocity = Vector3.Zero;
+            });
+            _host.Frames(2);
+        }
+
+        [Fact]
+        public void CameraButtonPickupsMinesAndResetActOnTheRace()
+        {
+            // Only one track has mines.
+            var scene = StartRace(GameMode.CLASSIC, 1, Constants.GetAllTracks().FindIndex(track => track.MinePositions.Count > 0));
+            _host.Tap(new Vector2(400, 240), 0.2);
+            _host.WaitFor(() => scene.Boat.InputActive);
+            _host.Wait(1);
+            var profile = Profile.GetProfile();
+
+            // The camera button turns to the next view and keeps it for the next race.
+            int view = profile.PreferedCameraViewIndex;
+            _host.TapControl(scene.ViewButton);
+            Assert.NotEqual(view, profile.PreferedCameraViewIndex);
+
+            // An XP pickup pays 250 XP once and hides until it comes back.
+            var xpPickup = _host.Do(() => scene.Space.Entities.OfType<XPPickup>().First());
+            int xp = _host.Do(() => scene.XP);
+            PlaceBoat(scene, xpPickup.Position);
+            Assert.Equal(xp + 250, _host.Do(() => scene.XP));
+            Assert.False(_host.Do(() => xpPickup.Model.Visible));
+            PlaceBoat(scene, xpPickup.Position + new Vector3(50, 0, 0));
+            PlaceBoat(scene, xpPickup.Position);
+            Assert.Equal(xp + 250, _host.Do(() => scene.XP));
+
+            // A mine goes off when the boat runs into it, and is counted.
+            var mine = _host.Do(() => scene.Space.Entities.First(entity => entity.GetType().Name == "Mine"));
+            var mineModel = (XModel)mine.GetType().GetField("Model").GetValue(mine);
+            uint mines = profile.MineItems;
+            PlaceBoat(scene, mine.Position + new Vector3(0, 0, 3));
+            Assert.Equal(mines + 1, profile.MineItems);
+            Assert.False(_host.Do(() => mineModel.Visible));
+
+            // Reset puts the boat back on the last gate passed, for 250 XP.
+            PassTargetGate(_host, scene);
+            var lastGate = _host.Do(() => scene.Boat.TargetGate.Previous.Value);
+            PlaceBoat(scene, lastGate.Position + new Vector3(200, 0, 0));
+            xp = _host.Do(() => scene.XP);
+            _host.TapControl(scene.ResetButton, 0);
+            Assert.InRange(_host.Do(() => Vector3.Distance(scene.Boat.Position, scene.GetTrackPosition(lastGate.TrackPosition))), 0f, 5f);
+            Assert.Equal(xp - 250, _host.Do(() => scene.XP));
+        }
+
+        [Fact]
         public void RaceModeHasThreeOpponentsAndThePauseScreenResumesRestartsAndQuits()
         {
             var scene = StartRace(GameMode.RACE, 1);
             Assert.Equal(3, _host.Do(() => scene.Opponents.Count));
 
-            _host.Back();
+            // After the start the AI drivers race off.
+            _host.Tap(new Vector2(400, 240), 0.2);
+            _host.WaitFor(() => scene.Boat.InputActive);
+            var start = _host.Do(() => scene.Opponents.Select(opponent => opponent.Position).ToList());
+            _host.Wait(2);
+            Assert.All(_host.Do(() => scene.Opponents.Select((opponent, i) => Vector3.Distance(opponent.Position, start[i])).ToList()), distance => Assert.True(distance > 1));
+
+            _host.TapControl(scene.PauseButton);
             _host.WaitForScreen<PauseScreen>();
             _host.TapText("RESUME");
             Assert.Same(scene, _host.WaitForScreen<GameScene>());
