@@ -105,6 +105,23 @@ namespace Wavecraft.Tests
 
             _host.TapText(" ENGINE POWER +25%");
             Assert.Contains(Store.MERCURY_ENGINE_POWER_25, Profile.DeserializeOrSetDefaults().BoatActiveModifiers[Store.MERCURY]);
+
+            // The slot that holds it offers to remove it.
+            var firstSlot = slots.Keys.Cast<XFrameTextureButton>().First(button => (int)slots[button].GetType().GetField("SlotIndex").GetValue(slots[button]) == 0);
+            _host.TapControl(firstSlot);
+            _host.WaitForScreen<SimpleMessageScreen>();
+            _host.TapText("REMOVE");
+            _host.WaitFor(() => !Profile.DeserializeOrSetDefaults().BoatActiveModifiers[Store.MERCURY].Contains(Store.MERCURY_ENGINE_POWER_25));
+
+            // Put back, it drives the boat of the next race.
+            _host.WaitForScreen<BoatTuneScreen>();
+            _host.TapText(" ENGINE POWER +25%");
+            _host.Do(() => Settings.GetSettings().VideoSettings.SetLowDefaults());
+            _host.TapText("BACK");
+            _host.WaitForScreen<BoatScreen>();
+            _host.TapText("PLAY");
+            var scene = _host.WaitForScreen<GameScene>();
+            Assert.Equal(1.25f, _host.Do(() => scene.Boat.Data.MaxForceMultiplicator));
         }
     }
 }

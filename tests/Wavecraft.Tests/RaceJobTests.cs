@@ -201,6 +201,37 @@ namespace Wavecraft.Tests
         }
 
         [Fact]
+        public void RaceRewardsFollowThePlaceAndTheLapsAreSavedAndRetryRacesAgain()
+        {
+            _host.Home();
+            _host.Do(() => Settings.GetSettings().VideoSettings.SetLowDefaults());
+            var track = Constants.GetAllTracks()[0];
+            track.GameMode = GameMode.RACE;
+            track.LapCount = 3;
+            var boat = Constants.GetAllBoats()[0];
+            var profile = Profile.GetProfile();
+
+            // Last place: half the bronze reward a lap, half the XP, then 5 % more of each for every lap after the first.
+            uint credits = profile.Credits, xp = profile.XP;
+            _host.Do(() => new DetailedResultScreen(boat, track, TimeSpan.FromMinutes(5), 1000, 0, TimeSpan.Zero, false, 4));
+            Assert.Equal(credits + 825, profile.Credits);
+            Assert.Equal(xp + 550, profile.XP);
+
+            // First place: the gold reward a lap and 10 % more XP, the race's bonus credits too; all saved.
+            credits = profile.Credits;
+            xp = profile.XP;
+            _host.Do(() => _host.Game.AddScreen(new DetailedResultScreen(boat, track, TimeSpan.FromMinutes(5), 1000, 100, TimeSpan.Zero, false, 1)));
+            _host.WaitForScreen<DetailedResultScreen>();
+            Assert.Equal(credits + 3410, profile.Credits);
+            Assert.Equal(xp + 1210, profile.XP);
+            Assert.Equal(profile.Credits, Profile.DeserializeOrSetDefaults().Credits);
+
+            _host.TapText("RETRY");
+            var scene = _host.WaitForScreen<GameScene>();
+            Assert.Equal(3, scene.Data.LapCount);
+        }
+
+        [Fact]
         public void RaceModeHasThreeOpponentsAndThePauseScreenResumesRestartsAndQuits()
         {
             var scene = StartRace(GameMode.RACE, 1);
