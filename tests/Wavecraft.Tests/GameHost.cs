@@ -186,7 +186,13 @@ namespace Wavecraft.Tests
         /// <summary>Taps the middle of a control of the top screen.</summary>
         public void TapControl(IXFrameControl control, double secondsAfter = 1)
         {
-            Tap(Do(() => new Vector2(control.BoundingBox.Center.X, control.BoundingBox.Center.Y)), secondsAfter);
+            Tap(CenterOf(control), secondsAfter);
+        }
+
+        /// <summary>The middle of a control on the screen, where a finger touches it.</summary>
+        public Vector2 CenterOf(IXFrameControl control)
+        {
+            return Do(() => new Vector2(control.BoundingBox.Center.X, control.BoundingBox.Center.Y));
         }
 
         /// <summary>The visible text controls of the top screen.</summary>

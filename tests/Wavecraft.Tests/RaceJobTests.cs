@@ -35,13 +35,24 @@ namespace Wavecraft.Tests
         /// <summary>Puts the player's boat on its target gate and lets the physics see it pass.</summary>
         internal static void PassTargetGate(GameHost host, GameScene scene)
         {
+            var gate = host.Do(() => (scene.Boat.TargetGate.Value.Position, scene.Boat.TargetGate.Value.WorldTransform.Forward));
+            PlaceBoat(host, scene, gate.Position, gate.Forward);
+        }
+
+        /// <summary>Puts the player's boat, at rest, at the position and lets the physics see it there.</summary>
+        private static void PlaceBoat(GameHost host, GameScene scene, Vector3 position, Vector3 forward)
+        {
             host.Do(() =>
             {
-                var gate = scene.Boat.TargetGate.Value;
-                scene.Boat.WorldTransform = Matrix.CreateWorld(gate.Position, gate.WorldTransform.Forward, Vector3.Up);
+                scene.Boat.WorldTransform = Matrix.CreateWorld(position, forward, Vector3.Up);
                 scene.Boat.LinearVelocity = Vector3.Zero;
             });
             host.Frames(2);
+        }
+
+        private void PlaceBoat(GameScene scene, Vector3 position)
+        {
+            PlaceBoat(_host, scene, position, Vector3.Forward);
         }
 
         [Fact]
@@ -85,10 +96,9 @@ namespace Wavecraft.Tests
             _host.WaitFor(() => scene.Boat.InputActive);
             _host.Wait(1);
             var boat = scene.Boat;
-            Func<Vector2> center = () => new Vector2(scene.AccelerateButton.BoundingBox.Center.X, scene.AccelerateButton.BoundingBox.Center.Y);
 
             // The accelerate button, held, drives the boat forward.
-            var accelerate = _host.Do(center);
+            var accelerate = _host.CenterOf(scene.AccelerateButton);
             _host.Touch(TouchLocationState.Pressed, accelerate, 8);
             _host.Wait(2);
             Assert.True(_host.Do(() => Vector3.Dot(boat.LinearVelocity, boat.WorldTransform.Forward)) > 1);
@@ -110,7 +120,7 @@ namespace Wavecraft.Tests
             PlaceBoat(scene, nitroPickup.Position);
             Assert.Equal(0.5f, _host.Do(() => boat.Nitro), 3);
             _host.Wait(1);
-            _host.Touch(TouchLocationState.Pressed, _host.Do(() => new Vector2(scene.NitroButton.BoundingBox.Center.X, scene.NitroButton.BoundingBox.Center.Y)), 8);
+            _host.Touch(TouchLocationState.Pressed, _host.CenterOf(scene.NitroButton), 8);
             _host.Wait(1);
             Assert.InRange(_host.Do(() => boat.Nitro), 0.01f, 0.49f);
             _host.Touch(TouchLocationState.Released, Vector2.Zero, 8);
@@ -129,7 +139,7 @@ namespace Wavecraft.Tests
                 _host.Tap(new Vector2(400, 240), 0.2);
                 _host.WaitFor(() => scene.Boat.InputActive);
                 _host.Wait(1);
-                var accelerate = _host.Do(() => new Vector2(scene.AccelerateButton.BoundingBox.Center.X, scene.AccelerateButton.BoundingBox.Center.Y));
+                var accelerate = _host.CenterOf(scene.AccelerateButton);
                 _host.Touch(TouchLocationState.Pressed, accelerate);
                 _host.Wait(1);
                 _host.Do(() => keys.Add(Keys.Left));
@@ -145,16 +155,6 @@ namespace Wavecraft.Tests
                     Settings.GetSettings().ControlSettings.UseAccelerometer = false;
                 });
             }
-        }
-
-        private void PlaceBoat(GameScene scene, Vector3 position)
-        {
-            _host.Do(() =>
-            {
-                scene.Boat.WorldTransform = Matrix.CreateWorld(position, Vector3.Forward, Vector3.Up);
-                scene.Boat.LinearVelocity = Vector3.Zero;
-            });
-            _host.Frames(2);
         }
 
         [Fact]

@@ -52,10 +52,9 @@ namespace Wavecraft.Tests
         [Fact]
         public void LeaderboardShowsTwentyRowsAPageAndTurnsThePages()
         {
-            var client = ProSpeed_Wavecraft.Game.PridavexClient;
             // 25 slower players on the overall list: the local player's 2-hour start score and 25 more make two pages.
-            var users = (List<User>)typeof(PridavexClient).GetProperty("Users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
-            var scores = (List<Score>)typeof(PridavexClient).GetProperty("Scores", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+            var users = ServiceList<User>("Users");
+            var scores = ServiceList<Score>("Scores");
             _host.Do(() =>
             {
                 for (int i = users.Any(user => user.Login == "Rider 1") ? 26 : 1; i <= 25; i++)
@@ -102,7 +101,7 @@ namespace Wavecraft.Tests
                 .First(each => GetPreview(each).Visible && new Microsoft.Xna.Framework.Rectangle(0, 0, 800, 480).Contains(GetPreview(each).BoundingBox.Center)));
             // Nobody has a score on this track's leaderboard.
             var mode = _host.Do(() => tab.TrackData.GetMode());
-            var scores = (List<Score>)typeof(PridavexClient).GetProperty("Scores", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ProSpeed_Wavecraft.Game.PridavexClient);
+            var scores = ServiceList<Score>("Scores");
             _host.Do(() => scores.RemoveAll(score => score.Mode == mode));
 
             var console = new StringWriter();
@@ -112,6 +111,12 @@ namespace Wavecraft.Tests
             _host.WaitFor(() => _host.Game.GetScreens().OfType<LeaderboardScreen>().Any(board => (int)typeof(LeaderboardScreen).GetField("_mode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board) == mode));
             _host.WaitFor(() => console.ToString().Contains("No entries"));
             _host.WaitFor(() => _host.Game.GetScreens().Last() == tracks);
+        }
+
+        /// <summary>The social stand-in's own list of the service's users or scores.</summary>
+        private static List<T> ServiceList<T>(string name)
+        {
+            return (List<T>)typeof(PridavexClient).GetProperty(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ProSpeed_Wavecraft.Game.PridavexClient);
         }
 
         private static IXFrameControl GetPreview(TrackTab tab)
@@ -124,7 +129,7 @@ namespace Wavecraft.Tests
         {
             var client = ProSpeed_Wavecraft.Game.PridavexClient;
             // Another player of the service goes by "Rival".
-            var users = (List<User>)typeof(PridavexClient).GetProperty("Users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+            var users = ServiceList<User>("Users");
             _host.Do(() => { if (!users.Any(user => user.Login == "Rival")) users.Add(new User { Login = "Rival" }); });
 
             _host.Home();
