@@ -19,6 +19,7 @@ namespace Dalderel.Animation.Listeners
         {
             StartColor = startColor;
             EndColor = endColor;
+            AnimateColor = true;
         }
 
         public XFrameControlAnimationListener(IXFrameControl control, Vector2 startPosition, Vector2 endPosition)
