@@ -169,19 +169,24 @@ namespace Wavecraft.Tests
             // The language list lies below the screen's edge: the panel is scrolled up to it.
             _host.Swipe(new Vector2(400, 420), new Vector2(400, 170));
             var list = _host.Do(() => GameHost.Controls(screen).OfType<XFrameListBox>().Single());
-            var before = _host.Do(() => (Culture)list.SelectedItem);
-            bool last = _host.Do(() => list.ItemIndex == 2);
-            var toggle = (XFrameTextureButton)typeof(XFrameListBox).GetField(last ? "_leftToggle" : "_rightToggle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+            Assert.Equal(Culture.DEFAULT, _host.Do(() => (Culture)list.SelectedItem));
+            // DEUTSCH is two steps to the right.
+            var toggle = (XFrameTextureButton)typeof(XFrameListBox).GetField("_rightToggle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
             var panel = _host.Do(() => GameHost.Controls(screen).OfType<XFrameScrollPanel>().Single());
-            _host.Tap(_host.Do(() => new Vector2(toggle.BoundingBox.Center.X, toggle.BoundingBox.Center.Y) + panel.ScrollOffset));
+            for (int i = 0; i < 2; i++)
+                _host.Tap(_host.Do(() => new Vector2(toggle.BoundingBox.Center.X, toggle.BoundingBox.Center.Y) + panel.ScrollOffset));
             var after = _host.Do(() => (Culture)list.SelectedItem);
-            Assert.NotEqual(before, after);
+            Assert.Equal(Culture.DEUTSCH, after);
 
             var console = new StringWriter();
             Console.SetOut(console);
             _host.Back();
             Assert.Contains("[message] Please restart the game", console.ToString());
             Assert.Equal(after, Settings.DeserializeOrSetDefaults().UISettings.Culture);
+            // After the restart the game reads its texts in the culture the setting names.
+            var culture = new System.Globalization.CultureInfo(UISettings.GetCulture(after));
+            var strings = new System.Resources.ResourceManager("ProSpeed_Wavecraft.Resources.Strings", typeof(ProSpeed_Wavecraft.Game).Assembly);
+            Assert.Equal("ZURÜCK", strings.GetString("BACK", culture));
         }
 
         [Fact]
