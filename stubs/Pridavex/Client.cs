@@ -1,10 +1,14 @@
 // Plain stand-in for the Pridavex social-service client SDK, with no server: the session
-// authenticates the player as a local user, submitted scores are kept for the running program and
-// ranked per mode, friends added are kept, and the news feed is empty. Each request completes
-// through its event in the game's next frame, on the game's thread.
+// authenticates the player as a local user. The service's data (other users, scores, the player's
+// friends, news items) is read from the XML file that PRIDAVEX_DATA names, and what the game
+// changes is written back to it, as a server keeps it; without the variable the player is alone
+// and the data lasts for the running program. Each request completes through its event on the
+// game's thread, a second of game time later, as an answer over the network would.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Microsoft.Xna.Framework.Graphics;
 using Pridavex.CoreSocial.API.Model;
 
@@ -108,10 +112,20 @@ namespace Pridavex.CoreSocial.API
         public PridavexClient(Version appVersion, string gameId, string gameSecret, string region)
         {
             Version = typeof(PridavexClient).Assembly.GetName().Version;
-            Session = new Session { User = new User { Login = Environment.UserName, OwnsCurrentSession = true } };
-            Users = new List<User> { Session.User };
+            Users = new List<User>();
             Scores = new List<Score>();
             Friends = new List<User>();
+            News = new List<NewsFeedItem>();
+            DataPath = Environment.GetEnvironmentVariable("PRIDAVEX_DATA");
+            var player = string.IsNullOrEmpty(DataPath) || !File.Exists(DataPath) ? null : Load(XDocument.Load(DataPath).Root);
+            if (player == null)
+            {
+                player = new User { Login = Environment.UserName };
+                Users.Add(player);
+            }
+            player.OwnsCurrentSession = true;
+            player.Counters.Friends = Friends.Count;
+            Session = new Session { User = player };
         }
 
         public event EventHandler<UnexpectedExceptionEventArgs> UnexpectedExceptionUnhandled;
@@ -126,6 +140,62 @@ namespace Pridavex.CoreSocial.API
         internal List<User> Users { get; private set; }
         internal List<Score> Scores { get; private set; }
         internal List<User> Friends { get; private set; }
+        internal List<NewsFeedItem> News { get; private set; }
+
+        /// <summary>The service's data file, or null or empty when the service keeps its data in memory.</summary>
+        internal string DataPath { get; private set; }
+
+        /// <summary>
+        /// Reads the users, their scores, the player's friends and the news items; returns the player:
+        /// the user of this OS account, else the user whose login is the OS user name.
+        /// </summary>
+        private User Load(XElement data)
+        {
+            User player = null;
+            foreach (var element in data.Elements("User"))
+            {
+                var user = new User { Login = (string)element.Attribute("Login"), Nationality = (string)element.Attribute("Nationality"),
+                                      ImageURL = (string)element.Attribute("ImageURL") };
+                Users.Add(user);
+                if ((bool?)element.Attribute("Friend") == true) Friends.Add(user);
+                if ((string)element.Attribute("Account") == Environment.UserName) player = user;
+            }
+            player = player ?? Users.FirstOrDefault(user => user.Login == Environment.UserName);
+            foreach (var element in data.Elements("Score"))
+            {
+                var user = Users.FirstOrDefault(each => each.Login == (string)element.Attribute("User"));
+                if (user != null)
+                    Scores.Add(new Score { User = user, Mode = (int)element.Attribute("Mode"), ResultAsTimeSpan = (TimeSpan)element.Attribute("Time"),
+                                           Date = (DateTime)element.Attribute("Date") });
+            }
+            foreach (var element in data.Elements("News"))
+                News.Add(new NewsFeedItem { Title = (string)element.Attribute("Title"), Description = (string)element.Attribute("Description"),
+                                            Date = (DateTime)element.Attribute("Date"), LinkURL = (string)element.Attribute("Link"),
+                                            IsRead = (bool?)element.Attribute("Read") == true });
+            Friends.Remove(player);
+            return player;
+        }
+
+        /// <summary>
+        /// Writes the service's data back to its file, if it has one.
+        /// </summary>
+        internal void Save()
+        {
+            if (string.IsNullOrEmpty(DataPath))
+                return;
+            var data = new XElement("PridavexData",
+                Users.Select(user => new XElement("User", new XAttribute("Login", user.Login ?? ""),
+                    user.Nationality == null ? null : new XAttribute("Nationality", user.Nationality),
+                    user.ImageURL == null ? null : new XAttribute("ImageURL", user.ImageURL),
+                    Friends.Contains(user) ? new XAttribute("Friend", true) : null,
+                    user == Session.User ? new XAttribute("Account", Environment.UserName) : null)),
+                Scores.Select(score => new XElement("Score", new XAttribute("User", score.User.Login ?? ""), new XAttribute("Mode", score.Mode),
+                    new XAttribute("Time", score.ResultAsTimeSpan), new XAttribute("Date", score.Date))),
+                News.Select(item => new XElement("News", new XAttribute("Title", item.Title ?? ""), new XAttribute("Description", item.Description ?? ""),
+                    new XAttribute("Date", item.Date), item.LinkURL == null ? null : new XAttribute("Link", item.LinkURL),
+                    new XAttribute("Read", item.IsRead))));
+            data.Save(DataPath);
+        }
 
         public ISessionController CreateSessionController() { return new Controllers.SessionController(this); }
         public INewsFeedController CreateNewsFeedController() { return new Controllers.NewsFeedController(this); }

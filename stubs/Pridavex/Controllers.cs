@@ -1,8 +1,10 @@
 // Plain stand-in for the request controllers of the Pridavex social-service client SDK: each
-// request is answered from the client's in-process data and completes through its event in the
-// game's next frame, on the game's thread.
+// request is answered from the client's data and completes through its event on the game's thread,
+// a second of game time later (longer than a screen's transition: screens start requests in their
+// constructors and show the answer once they are up); what changes the data is written back.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework.Graphics;
 using Pridavex.CoreSocial.API.Model;
@@ -28,7 +30,7 @@ namespace Pridavex.CoreSocial.API.Controllers
         }
 
         /// <summary>
-        /// Answers a request in the game's next frame: the work gives the error, or null, and then
+        /// Answers a request after the latency, in game time: the work gives the error, or null, and then
         /// the request's event is raised, or RequestFailed with the error. A cancelled request
         /// raises nothing.
         /// </summary>
@@ -51,8 +53,10 @@ namespace Pridavex.CoreSocial.API.Controllers
                 {
                     completed()(this, new RequestControllerEventArgs<T>(controller, null));
                 }
-            });
+            }, Latency);
         }
+
+        private static readonly TimeSpan Latency = TimeSpan.FromSeconds(1);
     }
 
     internal class SessionController : RequestController, ISessionController
@@ -85,12 +89,17 @@ namespace Pridavex.CoreSocial.API.Controllers
 
         public void LoadNews()
         {
-            Request(() => null, () => NewsLoaded, (INewsFeedController)this);
+            Request(() =>
+            {
+                NewsItems = Client.News.ToArray();
+                return null;
+            }, () => NewsLoaded, (INewsFeedController)this);
         }
 
         public void MarkAsRead(NewsFeedItem item)
         {
             item.IsRead = true;
+            Client.Save();
         }
     }
 
@@ -135,6 +144,7 @@ namespace Pridavex.CoreSocial.API.Controllers
             {
                 score.Date = DateTime.UtcNow;
                 Client.Scores.Add(score);
+                Client.Save();
                 return null;
             }, () => ScoreSubmitted, (IScoreController)this);
         }
@@ -245,31 +255,51 @@ namespace Pridavex.CoreSocial.API.Controllers
         {
             if (!Client.Friends.Contains(user) && user != Client.Session.User) Client.Friends.Add(user);
             Client.Session.User.Counters.Friends = Client.Friends.Count;
+            Client.Save();
         }
 
         public void RemoveFriend(User user)
         {
             Client.Friends.Remove(user);
             Client.Session.User.Counters.Friends = Client.Friends.Count;
+            Client.Save();
         }
 
         /// <summary>
-        /// Renames the player; a login that another user has is refused (error detail 4).
+        /// Renames the player; an empty login (error detail 3) and a login that another user has
+        /// (error detail 4) are refused.
         /// </summary>
         public void Update(string login, string email)
         {
             Request<IUserController>(() =>
             {
+                if (string.IsNullOrWhiteSpace(login))
+                    return new RequestError(3, "the nickname is empty");
                 if (Client.Users.Any(u => u != Client.Session.User && u.Login == login))
                     return new RequestError(4, "the nickname is taken");
                 Client.Session.User.Login = login;
                 Client.Session.User.Email = email;
+                Client.Save();
                 return null;
             }, () => null, this);
         }
 
+        /// <summary>
+        /// Keeps the picture as a PNG beside the data file (in the temp folder without one) and gives
+        /// the player its file address.
+        /// </summary>
         public void UpdateProfileImage(Texture2D image)
         {
+            Request<IUserController>(() =>
+            {
+                var folder = string.IsNullOrEmpty(Client.DataPath) ? Path.GetTempPath() : Path.GetDirectoryName(Path.GetFullPath(Client.DataPath));
+                var file = Path.Combine(folder, "avatar_" + Environment.UserName + ".png");
+                using (var stream = File.Create(file))
+                    image.SaveAsPng(stream, image.Width, image.Height);
+                Client.Session.User.ImageURL = new Uri(file).AbsoluteUri;
+                Client.Save();
+                return null;
+            }, () => null, this);
         }
     }
 

@@ -83,12 +83,79 @@ namespace Wavecraft.Tests
         }
 
         [Fact]
-        public void EmptyNewsFeedOpensTheMessagesScreen()
+        public void MessagesListTheNewsAndAnOpenedItemIsRead()
         {
-            _host.Home();
-            _host.TapText("EXTRAS");
-            _host.Tap(Microsoft.Xna.Framework.Vector2.Lerp(new Microsoft.Xna.Framework.Vector2(0, 275), new Microsoft.Xna.Framework.Vector2(800, 205), 1 / 6f) + new Microsoft.Xna.Framework.Vector2(5, 60));
-            _host.WaitForScreen<MessagesScreen>();
+            var item = new NewsFeedItem { Title = "Harbour race", Description = "A new race.", Date = DateTime.UtcNow };
+            var news = ServiceList<NewsFeedItem>("News");
+            _host.Do(() => news.Add(item));
+            try
+            {
+                _host.Home();
+                _host.TapText("EXTRAS");
+                _host.Tap(Microsoft.Xna.Framework.Vector2.Lerp(new Microsoft.Xna.Framework.Vector2(0, 275), new Microsoft.Xna.Framework.Vector2(800, 205), 1 / 6f) + new Microsoft.Xna.Framework.Vector2(5, 60));
+                var messages = _host.WaitForScreen<MessagesScreen>();
+                ListItem row = null;
+                _host.WaitFor(() => (row = GameHost.Controls(messages).OfType<ListItem>().FirstOrDefault(each => each.Visible && each.RightText == "Harbour race")) != null);
+                _host.Wait(1);
+                _host.TapControl(row);
+                _host.WaitForScreen<NewsScreen>();
+                Assert.True(item.IsRead);
+            }
+            finally
+            {
+                _host.Do(() => news.Remove(item));
+            }
+        }
+
+        [Fact]
+        public void AnotherPlayerIsAddedAsFriendAndRemoved()
+        {
+            var client = ProSpeed_Wavecraft.Game.PridavexClient;
+            var rival = new User { Login = "Harbour Pilot" };
+            var users = ServiceList<User>("Users");
+            var scores = ServiceList<Score>("Scores");
+            _host.Do(() =>
+            {
+                users.Add(rival);
+                scores.Add(new Score { User = rival, Mode = 0, ResultAsTimeSpan = TimeSpan.FromMinutes(1), Date = DateTime.UtcNow });
+            });
+            try
+            {
+                Func<PlayerScreen> openRival = () =>
+                {
+                    _host.Home();
+                    _host.TapText("LEADERBOARDS");
+                    _host.WaitForScreen<LeaderboardOptionsScreen>();
+                    _host.TapText("VIEW");
+                    var board = _host.WaitForScreen<LeaderboardScreen>();
+                    ListItem row = null;
+                    _host.WaitFor(() => (row = GameHost.Controls(board).OfType<ListItem>().FirstOrDefault(item => item.Visible && item.Tag == rival)) != null);
+                    _host.Wait(1);
+                    _host.TapControl(row);
+                    var player = _host.WaitForScreen<PlayerScreen>();
+                    // The friendship button slides in once the friends are loaded.
+                    _host.WaitForText(text => text == "    ADD" || text == "REMOVE");
+                    _host.Wait(1);
+                    return player;
+                };
+                openRival();
+                _host.TapText("    ADD");
+                Assert.Contains(rival, _host.Do(() => ServiceList<User>("Friends").ToList()));
+
+                openRival();
+                _host.TapText("REMOVE");
+                Assert.DoesNotContain(rival, _host.Do(() => ServiceList<User>("Friends").ToList()));
+            }
+            finally
+            {
+                _host.Do(() =>
+                {
+                    scores.RemoveAll(score => score.User == rival);
+                    users.Remove(rival);
+                    ServiceList<User>("Friends").Remove(rival);
+                    client.Session.User.Counters.Friends = 0;
+                });
+            }
         }
 
         [Fact]

@@ -290,6 +290,7 @@ namespace ProSpeed_Wavecraft.Screens
             {
                 _player.Text = Game.PridavexClient.Session.User.Login;
                 _player.Visible = true;
+                _player.InputActive = true;
                 _player.StartAppearAnimation();
                 StartDownloadingAvatar();
             }
