@@ -121,7 +121,7 @@ namespace Wavecraft.Tests
             });
             try
             {
-                Func<PlayerScreen> openRival = () =>
+                Action openRival = () =>
                 {
                     _host.Home();
                     _host.TapText("LEADERBOARDS");
@@ -132,11 +132,10 @@ namespace Wavecraft.Tests
                     _host.WaitFor(() => (row = GameHost.Controls(board).OfType<ListItem>().FirstOrDefault(item => item.Visible && item.Tag == rival)) != null);
                     _host.Wait(1);
                     _host.TapControl(row);
-                    var player = _host.WaitForScreen<PlayerScreen>();
+                    _host.WaitForScreen<PlayerScreen>();
                     // The friendship button slides in once the friends are loaded.
                     _host.WaitForText(text => text == "    ADD" || text == "REMOVE");
                     _host.Wait(1);
-                    return player;
                 };
                 openRival();
                 _host.TapText("    ADD");
@@ -152,8 +151,9 @@ namespace Wavecraft.Tests
                 {
                     scores.RemoveAll(score => score.User == rival);
                     users.Remove(rival);
-                    ServiceList<User>("Friends").Remove(rival);
-                    client.Session.User.Counters.Friends = 0;
+                    var friends = ServiceList<User>("Friends");
+                    friends.Remove(rival);
+                    client.Session.User.Counters.Friends = friends.Count;
                 });
             }
         }
