@@ -149,13 +149,13 @@ namespace ProSpeed_Wavecraft.Screens
 				gic.NameText = new XFrameText(name,
 				                              Vector2.Lerp(ProSpeed_Wavecraft.Game.P1 + new Vector2(0f, lineTop - 15f),
 				                                           ProSpeed_Wavecraft.Game.P2 + new Vector2(0f, lineTop - 15f), 0.105f))
-				               	{Alignment = XFrameAlignment.Center, Rotation = Rotation};
+				               	{Alignment = XFrameAlignment.CenterLeft, Rotation = Rotation};
 				_scrollPanel.Add(gic.NameText, new XSpriteBatchTextLoadingParameters("UI//minifont"));
 
 				gic.DescriptionText = new XFrameText("-",
 				                                     Vector2.Lerp(ProSpeed_Wavecraft.Game.P1 + new Vector2(0f, lineTop + 15f),
 				                                                  ProSpeed_Wavecraft.Game.P2 + new Vector2(0f, lineTop + 15f), 0.1575f))
-				                      	{Alignment = XFrameAlignment.Center, Rotation = Rotation, Color = Color.White*0.85f};
+				                      	{Alignment = XFrameAlignment.CenterLeft, Rotation = Rotation, Color = Color.White*0.85f};
 				_scrollPanel.Add(gic.DescriptionText, new XSpriteBatchTextLoadingParameters("welmevia//menufont"));
 
 				gic.InformationButton =

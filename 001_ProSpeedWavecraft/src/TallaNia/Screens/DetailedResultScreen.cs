@@ -152,7 +152,7 @@ namespace TallaNia.Screens
             _timeText = new XFrameText(Strings.TIME, Vector2.Lerp((startPos + new Vector2(0, -80)), (endPos + new Vector2(0, -80)), 0.95f))
                             {
                                 Rotation = Rotation,
-                                Alignment = XFrameAlignment.Left
+                                Alignment = XFrameAlignment.Right
                             };
             Add(_timeText, new XSpriteBatchTextLoadingParameters("UI//SmallFont"));
             AppearanceAnimator.AddListener(new XFrameControlAnimationListener(_timeText, Color.Transparent, Color.White)
@@ -165,7 +165,7 @@ namespace TallaNia.Screens
             _creditsText = new XFrameText("$", Vector2.Lerp((startPos + new Vector2(0, -27)), (endPos + new Vector2(0, -27)), 0.95f))
             {
                 Rotation = Rotation,
-                Alignment = XFrameAlignment.Left
+                Alignment = XFrameAlignment.Right
             };
             Add(_creditsText, new XSpriteBatchTextLoadingParameters("UI//SmallFont"));
             AppearanceAnimator.AddListener(new XFrameControlAnimationListener(_creditsText, Color.Transparent, Color.White)
@@ -178,7 +178,7 @@ namespace TallaNia.Screens
             _xpText = new XFrameText("XP", Vector2.Lerp((startPos + new Vector2(0, 27)), (endPos + new Vector2(0, 27)), 0.95f))
                           {
                               Rotation = Rotation,
-                              Alignment = XFrameAlignment.Left
+                              Alignment = XFrameAlignment.Right
                           };
             Add(_xpText, new XSpriteBatchTextLoadingParameters("UI//SmallFont"));
             AppearanceAnimator.AddListener(new XFrameControlAnimationListener(_xpText, Color.Transparent, Color.White)
@@ -191,7 +191,7 @@ namespace TallaNia.Screens
             _rankText = new XFrameText("", Vector2.Lerp((startPos + new Vector2(0, 80)), (endPos + new Vector2(0, 80)), 0.95f))
             {
                 Rotation = Rotation,
-                Alignment = XFrameAlignment.Left
+                Alignment = XFrameAlignment.Right
             };
             Add(_rankText, new XSpriteBatchTextLoadingParameters("UI//SmallFont"));
             AppearanceAnimator.AddListener(new XFrameControlAnimationListener(_rankText, Color.Transparent, Color.White)

@@ -81,7 +81,7 @@ namespace TallaNia.Screens
             for (var i = 0; i < parts.Length; i++)
             {
                 var part = parts[i];
-                var label = new XFrameText(part, new Vector2(0, k))
+                var label = new XFrameText(part, new Vector2((WINDOW_WIDTH - SCROLLPANEL_MARGIN * 2) / 2f, k))
                                 {
                                     Alignment = XFrameAlignment.Center,
                                     Rotation = Rotation
