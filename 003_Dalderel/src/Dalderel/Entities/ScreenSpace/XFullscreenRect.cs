@@ -1,6 +1,6 @@
 /*
- * Covers the whole viewport with a texture, for example a render target holding the finished
- * frame for post-processing; nothing is drawn until a texture is set.
+ * Covers the whole viewport with a texture, for example a post-processing render target, combined with
+ * the frame beneath it; nothing is drawn until a texture is set.
  */
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -42,7 +42,7 @@ namespace Dalderel.Entities.ScreenSpace
         {
             if (Texture == null)
                 return;
-            Scene.Game.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+            Scene.Game.SpriteBatch.Begin(SpriteSortMode.Deferred, XBlendStates.combineFinalResult);
             Scene.Game.SpriteBatch.Draw(Texture, Scene.Game.GraphicsDevice.Viewport.Bounds, Color.White);
             Scene.Game.SpriteBatch.End();
         }
