@@ -69,7 +69,7 @@ namespace ProSpeed_Wavecraft.Elements
         }
 
         public bool InputActive { get; set; }
-        private float _nitro; public float Nitro { get { return _nitro; } set { if (!IsOpponent) { if (_nitro <= 0 && value > 0) { if (Scene.Active) GameScene.NitroButton.StartAppearAnimation(); } else if (_nitro > 0 && value <= 0) { GameScene.NitroButton.StartDisappearAnimation(); if (GameScene.Vibrate) VibrateController.Default.Start(Constants.VIBRATE_TIME); } GameScene.UpdateNitro(_nitro); } _nitro = MathHelper.Clamp(value, 0, 1); } }
+        private float _nitro; public float Nitro { get { return _nitro; } set { if (!IsOpponent) { if (_nitro <= 0 && value > 0) { if (Scene.Active) GameScene.NitroButton.StartAppearAnimation(); } else if (_nitro > 0 && value <= 0) { GameScene.NitroButton.StartDisappearAnimation(); if (GameScene.Vibrate) VibrateController.Default.Start(Constants.VIBRATE_TIME); } GameScene.UpdateNitro(MathHelper.Clamp(value, 0, 1)); } _nitro = MathHelper.Clamp(value, 0, 1); } }
 
         #region IXEntityFactory Members
         public XScene Scene { get; set; }
@@ -385,7 +385,7 @@ namespace ProSpeed_Wavecraft.Elements
             {
                 return yTargetIndex - xTargetIndex;
             }
-            return (int)(y.TrackPosition - x.TrackPosition);
+            return y.TrackPosition.CompareTo(x.TrackPosition);
         }
 
         #endregion
