@@ -134,6 +134,21 @@ namespace ProSpeed_Wavecraft.Elements
 
         public void Unload()
         {
+            if (BasicEffect != null)
+            {
+                BasicEffect.Dispose();
+                BasicEffect = null;
+            }
+            if (_vertexBuffer != null)
+            {
+                _vertexBuffer.Dispose();
+                _vertexBuffer = null;
+            }
+            if (_indexBuffer != null)
+            {
+                _indexBuffer.Dispose();
+                _indexBuffer = null;
+            }
         }
 
         public void Draw(GameTime gameTime)
