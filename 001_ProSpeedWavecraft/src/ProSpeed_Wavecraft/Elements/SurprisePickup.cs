@@ -166,7 +166,7 @@ namespace ProSpeed_Wavecraft.Elements
                             (Scene as GameScene).AwardBonusTime(TimeSpan.FromSeconds(Game.Random.Next(1, 3)), Game.Random.Next(2) == 0);
                             break;
                         case 3:
-                            boat.Nitro += Game.Random.Next(-1, 1) * 0.25f;
+                            boat.Nitro += Game.Random.Next(-1, 2) * 0.25f;
                             break;
                         default:
                             (Scene as GameScene).XP += 500;
