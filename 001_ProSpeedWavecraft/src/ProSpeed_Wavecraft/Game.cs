@@ -97,7 +97,10 @@ namespace ProSpeed_Wavecraft
                 try
                 {
                     var serializer = new XmlSerializer(typeof(RemoteSettings));
-                    RemoteSettings = (RemoteSettings) serializer.Deserialize(e.Result);
+                    using (var stream = e.Result)
+                    {
+                        RemoteSettings = (RemoteSettings) serializer.Deserialize(stream);
+                    }
                     RemoteSettings.Serialize();
                 }
                 catch (Exception ex)
@@ -350,6 +353,10 @@ namespace ProSpeed_Wavecraft
                 {
                     XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
                 }
+            }
+            else
+            {
+                AdGameComponent.Current.Enabled = true;
             }
         }
 
