@@ -355,23 +355,23 @@ namespace ProSpeed_Wavecraft
             {
                 using (var storage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    if (storage.DirectoryExists(Constants.DirectoryName))
-                    {
-                        if (storage.FileExists(Constants.DirectoryName + "\\" + FILENAME))
-                        {
-                            storage.DeleteFile(Constants.DirectoryName + "\\" + FILENAME);
-                        }
-                    }
-                    else
+                    if (!storage.DirectoryExists(Constants.DirectoryName))
                     {
                         storage.CreateDirectory(Constants.DirectoryName);
                     }
 
-                    using (IsolatedStorageFileStream stream = storage.CreateFile(Constants.DirectoryName + "\\" + FILENAME))
+                    string tempPath = Constants.DirectoryName + "\\" + FILENAME + ".tmp";
+                    using (IsolatedStorageFileStream stream = storage.CreateFile(tempPath))
                     {
                         var serializer = new XmlSerializer(GetType());
                         serializer.Serialize(stream, this);
                     }
+
+                    if (storage.FileExists(Constants.DirectoryName + "\\" + FILENAME))
+                    {
+                        storage.DeleteFile(Constants.DirectoryName + "\\" + FILENAME);
+                    }
+                    storage.MoveFile(tempPath, Constants.DirectoryName + "\\" + FILENAME);
                 }
             }
             catch (Exception)
