@@ -145,16 +145,19 @@ namespace ProSpeed_Wavecraft.Screens
                     _gameItemContainers.Add(gmc);
 
 
-                    _model = new XModel { DrawOderIndex = 50 };
-                    Add(_model, new XModelLoadingParameters(_boatData.ModelName));
-
-                    Add(new ModelAnimator(_model)
+                    if (_model == null)
                     {
-                        Translation = Matrix.CreateTranslation(new Vector3(5, 0, 0))
-                    });
+                        _model = new XModel { DrawOderIndex = 50 };
+                        Add(_model, new XModelLoadingParameters(_boatData.ModelName));
 
-                    Add(new XRenderStateGuard { DrawOderIndex = 40 });
-                    Add(new XRenderStateGuard { DrawOderIndex = 60, BlendState = BlendState.AlphaBlend });
+                        Add(new ModelAnimator(_model)
+                        {
+                            Translation = Matrix.CreateTranslation(new Vector3(5, 0, 0))
+                        });
+
+                        Add(new XRenderStateGuard { DrawOderIndex = 40 });
+                        Add(new XRenderStateGuard { DrawOderIndex = 60, BlendState = BlendState.AlphaBlend });
+                    }
 
                     y += 85;
                 }
@@ -185,6 +188,9 @@ namespace ProSpeed_Wavecraft.Screens
 
         void SetModel()
         {
+            if (_model == null)
+                return;
+
             if (Profile.GetProfile().IsItemUnlocked(_boatData.ItemID))
             {
                 var effect = new BasicEffect(Game.GraphicsDevice)
