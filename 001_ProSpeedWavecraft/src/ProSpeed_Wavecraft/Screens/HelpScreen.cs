@@ -183,7 +183,7 @@ namespace ProSpeed_Wavecraft.Screens
 
         void GameScene_OnScreenFinishedUncovering(XGameScreen screen)
         {
-            Active = false;
+            Active = true;
         }
 
         void GameScene_OnScreenFinishedEnabling(XGameScreen screen)
