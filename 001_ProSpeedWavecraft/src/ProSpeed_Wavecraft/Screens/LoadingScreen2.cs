@@ -68,7 +68,7 @@ namespace ProSpeed_Wavecraft.Screens
         public override void DrawLoadingIndicator(GameTime gameTime)
         {
 
-            position = Vector2.Lerp(p1, p2, (float)Math.Pow(TransitionAlpha - relativeTextHalfLength, 0.5));
+            position = Vector2.Lerp(p1, p2, (float)Math.Pow(Math.Max(0f, TransitionAlpha - relativeTextHalfLength), 0.5));
 
             Game.SpriteBatch.Begin();
 
