@@ -378,6 +378,10 @@ namespace ProSpeed_Wavecraft.Screens
                 {
                     XConsole.GetConsoleInstance().WriteLine(exception.Message, Color.Red);
                 }
+                finally
+                {
+                    e.Result.Dispose();
+                }
             }
         }
 
