@@ -107,10 +107,10 @@ namespace ProSpeed_Wavecraft.Screens
                 {
                     var dataString = "";
 
-                    TextReader reader = new StreamReader(e.Result);
-                            
-                    dataString = reader.ReadToEnd();
-                    reader.Dispose();
+                    using (TextReader reader = new StreamReader(e.Result))
+                    {
+                        dataString = reader.ReadToEnd();
+                    }
 
                     var split = dataString.Split('\n');
                             
@@ -126,8 +126,23 @@ namespace ProSpeed_Wavecraft.Screens
                 catch (Exception ex)
                 {
                     XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
+                    ShowError(ex.Message);
                 }
             }
+            else
+            {
+                ShowError(e.Error != null ? e.Error.Message : string.Empty);
+            }
+
+            ((WebClient) sender).Dispose();
+        }
+
+        private void ShowError(string message)
+        {
+            _items[0].Text = message;
+            _items[0].Visible = true;
+            _loadingIndicator.Visible = false;
+            _loadingIndicator.Active = false;
         }
     }
 }
