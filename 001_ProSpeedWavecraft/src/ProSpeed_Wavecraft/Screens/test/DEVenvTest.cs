@@ -111,7 +111,7 @@ namespace ProSpeed_Wavecraft.Screens.test
                     {
                         case GestureType.FreeDrag:
                             _yaw -= gesture.Delta.X*-0.5f;
-                            _pitch += gesture.Delta.Y;
+                            _pitch = MathHelper.Clamp(_pitch + gesture.Delta.Y, -89.0f, 89.0f);
                             Vector3 offset = new Vector3(0, 0, 1);
                             offset = Vector3.Normalize(Vector3.Transform(offset,
                                                                          Matrix.CreateRotationY(
