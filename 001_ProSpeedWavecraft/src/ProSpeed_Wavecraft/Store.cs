@@ -815,8 +815,8 @@ namespace ProSpeed_Wavecraft {
         /// <summary>
         /// Lists items that are out of reach now but would come within reach after gaining
         /// additionalCredits and additionalXP. The outer test skips anything the profile can
-        /// already both afford and qualify for. The inner test keeps an item if its cost or its XP
-        /// requirement is met once the extra amounts are added. Example: a profile with 1000
+        /// already both afford and qualify for. The inner test keeps an item if its cost and its XP
+        /// requirement are both met once the extra amounts are added. Example: a profile with 1000
         /// credits and 1200 XP gains 500 credits and 300 XP. SHARKOON (1500 and 1500) fails both
         /// tests now and passes both afterwards, so it is listed.
         /// </summary>
@@ -824,7 +824,7 @@ namespace ProSpeed_Wavecraft {
             var retVal = new List<GameItem>();
             foreach (var it in GetAllItems()) {
                 if (it.Cost > Profile.GetProfile().Credits || it.RequiredXP > Profile.GetProfile().XP) {
-                    if (it.Cost <= Profile.GetProfile().Credits + additionalCredits ||
+                    if (it.Cost <= Profile.GetProfile().Credits + additionalCredits &&
                         it.RequiredXP <= Profile.GetProfile().XP + additionalXP) {
                         retVal.Add(it);
                     }
@@ -877,7 +877,7 @@ namespace ProSpeed_Wavecraft {
         public List<GameItem> GetAllUpgradeItems(uint gameItemId) {
             var retVal = new List<GameItem>();
             foreach (var it in _items) {
-                if (it.Value.Type == GameItemType.Upgrade) {
+                if (it.Value.Type == GameItemType.Upgrade && it.Value.ParentID == gameItemId) {
                     retVal.Add(it.Value);
                 }
             }
