@@ -41,6 +41,7 @@ namespace ProSpeed_Wavecraft.UI.Controls
         private readonly XFrameText _xpText;
         private BoatData _boatData;
         private XModel _model;
+        private BasicEffect _effect;
 
         public BoatTab(int width, int height, BoatData data, float rotation, XFrameTabbedPanel owner)
             : base(width, height)
@@ -350,6 +351,7 @@ namespace ProSpeed_Wavecraft.UI.Controls
                 effect.TextureEnabled = true;
                 _model.Model.SetEffect(effect);
                 _alphaAnimator.Effect = effect;
+                ReplaceEffect(effect);
             }
             else
             {
@@ -357,7 +359,17 @@ namespace ProSpeed_Wavecraft.UI.Controls
                 effect.DiffuseColor = new Vector3(0);
                 _model.Model.SetEffect(effect);
                 _alphaAnimator.Effect = effect;
+                ReplaceEffect(effect);
             }
+        }
+
+        private void ReplaceEffect(BasicEffect effect)
+        {
+            if (_effect != null && _effect != effect)
+            {
+                _effect.Dispose();
+            }
+            _effect = effect;
         }
 
         private void Tracker_OnFlipEnded(PageFlipTracker tracker)
