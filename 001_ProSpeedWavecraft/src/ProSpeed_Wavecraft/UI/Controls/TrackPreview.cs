@@ -82,9 +82,9 @@ namespace ProSpeed_Wavecraft.UI.Controls
 
 			float maxLength = 0;
 			var aspectRatio = new Vector2(width, height).Length();
-			foreach (var z in data.GatePositions)
+			foreach (var key in data.TrackKeys)
 			{
-				float r = (float) z;
+				float r = key.Position1D;
 				pos.Add(new Vector2(xCurve.Evaluate(r), yCurve.Evaluate(r)));
 			}
 			foreach (var p in pos)
@@ -141,9 +141,9 @@ namespace ProSpeed_Wavecraft.UI.Controls
 
 			float maxLength = 0;
 			var aspectRatio = new Vector2(width, height).Length();
-			foreach (var z in data.GatePositions)
+			foreach (var key in data.TrackKeys)
 			{
-				float r = (float)z;
+				float r = key.Position1D;
 				pos.Add(new Vector2(xCurve.Evaluate(r), yCurve.Evaluate(r)));
 			}
 			foreach (var p in pos)
