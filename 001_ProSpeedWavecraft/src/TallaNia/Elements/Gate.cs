@@ -72,13 +72,10 @@ namespace TallaNia.Elements
             Cone2.Material.KineticFriction *= .25f;
             Cone2.Material.StaticFriction *= .25f;
 
-            if(Settings.GetSettings().ControlSettings.Vibrate || Settings.GetSettings().AudioSettings.SFXVolume > 0)
-            {
-                Cone1.CollisionInformation.Events.InitialCollisionDetected +=
-                    new BEPUphysics.Collidables.Events.InitialCollisionDetectedEventHandler<BEPUphysics.Collidables.MobileCollidables.EntityCollidable>(Cone_InitialCollisionDetected);
-                Cone2.CollisionInformation.Events.InitialCollisionDetected +=
-                    new BEPUphysics.Collidables.Events.InitialCollisionDetectedEventHandler<BEPUphysics.Collidables.MobileCollidables.EntityCollidable>(Cone_InitialCollisionDetected);
-            }
+            Cone1.CollisionInformation.Events.InitialCollisionDetected +=
+                new BEPUphysics.Collidables.Events.InitialCollisionDetectedEventHandler<BEPUphysics.Collidables.MobileCollidables.EntityCollidable>(Cone_InitialCollisionDetected);
+            Cone2.CollisionInformation.Events.InitialCollisionDetected +=
+                new BEPUphysics.Collidables.Events.InitialCollisionDetectedEventHandler<BEPUphysics.Collidables.MobileCollidables.EntityCollidable>(Cone_InitialCollisionDetected);
                 
             scene.Space.Add(Cone1);
             scene.Space.Add(Cone2);
