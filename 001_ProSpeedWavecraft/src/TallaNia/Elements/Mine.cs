@@ -156,6 +156,7 @@ namespace TallaNia.Elements
                                 else
                                 {
                                     var maywayDirection = new Vector3(Game.Random.Next(), Game.Random.Next(), Game.Random.Next());
+                                    maywayDirection.Normalize();
                                     maywayDirection *= 0.01f;
 
                                     var impulseLocation = (direction + new Vector3(0, 1, 0)) *
@@ -176,6 +177,7 @@ namespace TallaNia.Elements
                             {
 
                                 var maywayDirection = new Vector3(Game.Random.Next(),Game.Random.Next(),Game.Random.Next());
+                                maywayDirection.Normalize();
                                 maywayDirection *= 0.01f;
 
                                 var impulseLocation = (
@@ -199,7 +201,7 @@ namespace TallaNia.Elements
                         }
                     }
                 }
-                if ((other as EntityCollidable).Entity == GameScene.Boat)
+                if (other is EntityCollidable && (other as EntityCollidable).Entity == GameScene.Boat)
                     GameScene.PerfectRace = false;
 
                 if (OnBoatEnteredMine != null && other.Tag is Boat)
