@@ -209,6 +209,7 @@ namespace TallaNia
                     }
                 }
             }
+            trackData = Data;
             boatData.ApplyUpgrades();
             SoundEffect.MasterVolume = 0;
             Opponents = new List<Boat>();
@@ -1045,7 +1046,7 @@ namespace TallaNia
 
             if (CheckpointSoundEffect != null && !CheckpointSoundEffect.IsDisposed)
             {
-                CheckpointSoundEffect.CreateInstance().Play();
+                CheckpointSoundEffect.Play();
             }
         }
 
@@ -1192,7 +1193,7 @@ namespace TallaNia
 
         private void GameScene_OnScreenFinishedUncovering(XGameScreen screen)
         {
-            Active = false;
+            Active = true;
         }
 
         private void GameScene_OnScreenFinishedEnabling(XGameScreen screen)
@@ -1212,7 +1213,8 @@ namespace TallaNia
         #region Boat handling
         public void ResetBoat(Boat boat)
         {
-            if (boat.TargetGate.Previous != null)
+            LinkedListNode<Gate> previousGate = boat.TargetGate.Previous ?? _gates.Last;
+            if (previousGate != null)
             {
 
                 boat.Autoreset = true;
@@ -1222,8 +1224,8 @@ namespace TallaNia
                 boat.AngularMomentum = Vector3.Zero;
                 boat.AngularVelocity = Vector3.Zero;
                 boat.WorldTransform = Matrix.CreateWorld(
-                    GetTrackPosition(boat.TargetGate.Previous.Value.TrackPosition) + new Vector3(0, 1.75f, 0),
-                    Vector3.Normalize(GetTrackPosition(boat.TargetGate.Previous.Value.TrackPosition + 1) - GetTrackPosition(boat.TargetGate.Previous.Value.TrackPosition)),
+                    GetTrackPosition(previousGate.Value.TrackPosition) + new Vector3(0, 1.75f, 0),
+                    Vector3.Normalize(GetTrackPosition(previousGate.Value.TrackPosition + 1) - GetTrackPosition(previousGate.Value.TrackPosition)),
                     Vector3.Up);
                 Space.Update();
                 boat.LinearMomentum = Vector3.Zero;
@@ -1231,8 +1233,8 @@ namespace TallaNia
                 boat.AngularMomentum = Vector3.Zero;
                 boat.AngularVelocity = Vector3.Zero;
                 boat.WorldTransform = Matrix.CreateWorld(
-                    GetTrackPosition(boat.TargetGate.Previous.Value.TrackPosition) + new Vector3(0, 1.75f, 0),
-                    Vector3.Normalize(GetTrackPosition(boat.TargetGate.Previous.Value.TrackPosition + 1) - GetTrackPosition(boat.TargetGate.Previous.Value.TrackPosition)),
+                    GetTrackPosition(previousGate.Value.TrackPosition) + new Vector3(0, 1.75f, 0),
+                    Vector3.Normalize(GetTrackPosition(previousGate.Value.TrackPosition + 1) - GetTrackPosition(previousGate.Value.TrackPosition)),
                     Vector3.Up);
                 if (boat == Boat)
                 {
@@ -1267,7 +1269,7 @@ namespace TallaNia
                 UpdateCurrentGate();
                 if (CheckpointSoundEffect != null && !CheckpointSoundEffect.IsDisposed)
                 {
-                    CheckpointSoundEffect.CreateInstance().Play();
+                    CheckpointSoundEffect.Play();
                 }
             }
         }
