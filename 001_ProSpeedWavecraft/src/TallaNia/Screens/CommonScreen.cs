@@ -184,13 +184,13 @@ namespace TallaNia.Screens
         void _languageList_OnPreviousButtonTapped(IXFrameInteractiveControl sender)
         {
             if (MenuSound01 != null)
-                MenuSound01.CreateInstance().Play();
+                MenuSound01.Play();
         }
 
         void _languageList_OnNextButtonTapped(IXFrameInteractiveControl sender)
         {
             if (MenuSound01 != null)
-                MenuSound01.CreateInstance().Play();
+                MenuSound01.Play();
         }
 
         private void labelOpponentsSwitch_OnSwitchTriggered(XFrameSwitch sender)
