@@ -192,7 +192,7 @@ namespace TallaNia.Screens
         {
             if (MenuBaseScreen.MenuSound01 != null)
             {
-                MenuBaseScreen.MenuSound01.CreateInstance().Play();
+                MenuBaseScreen.MenuSound01.Play();
             }
         }
 
@@ -200,7 +200,7 @@ namespace TallaNia.Screens
         {
             if (MenuBaseScreen.MenuSound01 != null)
             {
-                MenuBaseScreen.MenuSound01.CreateInstance().Play();
+                MenuBaseScreen.MenuSound01.Play();
             }
         }
 
