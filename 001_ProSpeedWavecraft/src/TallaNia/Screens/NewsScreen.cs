@@ -126,8 +126,19 @@ namespace TallaNia.Screens
                 catch (Exception exception)
                 {
                     XConsole.GetConsoleInstance().WriteLine(exception.Message, Color.Red);
+                    _items[0].Text = exception.Message;
+                    _items[0].Visible = true;
                 }
             }
+            else if (e.Error != null)
+            {
+                XConsole.GetConsoleInstance().WriteLine(e.Error.Message, Color.Red);
+                _items[0].Text = e.Error.Message;
+                _items[0].Visible = true;
+            }
+
+            _loadingIndicator.Visible = false;
+            _loadingIndicator.Active = false;
         }
 
         private void NewsScreen_OnSceneInitialized(XScene scene)
