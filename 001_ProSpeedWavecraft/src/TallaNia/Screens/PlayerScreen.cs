@@ -214,6 +214,11 @@ namespace TallaNia.Screens
                     XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
                 }
             }
+            if (!e.Cancelled)
+            {
+                _imageIndicator.Active = false;
+                _imageIndicator.Visible = false;
+            }
         }
 
         #region Unload/Load
@@ -322,7 +327,7 @@ namespace TallaNia.Screens
             _profileImage.Blink = _profileImage.InputActive;
 
             _profileFrame.Visible = _logon.Visible;
-            _profileImage.InputActive = _profileFrame.Visible;
+            _profileImage.InputActive = _profileImage.InputActive && _profileFrame.Visible;
 
 
             _imageIndicator.Visible = _profileImageDownloader.IsBusy;
@@ -431,6 +436,7 @@ namespace TallaNia.Screens
                         {
                             _profileImageDownloader.CancelAsync();
                             _profileImageDownloader = new WebClient();
+                            _profileImageDownloader.OpenReadCompleted += new OpenReadCompletedEventHandler(_profileImageDownloader_OpenReadCompleted);
                         }
                         _profileImageDownloader.OpenReadAsync(new Uri(_user.ImageURL));
                         _imageIndicator.Visible = true;
@@ -573,6 +579,11 @@ namespace TallaNia.Screens
 
         void CaptureTaskCompleted(object sender, PhotoResult e)
         {
+            if (e.TaskResult != TaskResult.OK || e.ChosenPhoto == null)
+            {
+                return;
+            }
+
             try
             {
                 _profileImage.Texture = Microsoft.Xna.Framework.Graphics.Texture2D.FromStream(
@@ -587,6 +598,10 @@ namespace TallaNia.Screens
             {
                 XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
                 Guide.BeginShowMessageBox("Ooops!", "The profile image could not be uploaded, please try again later!", new string[] { "ok" }, 0, MessageBoxIcon.Error, null, null);
+            }
+            finally
+            {
+                e.ChosenPhoto.Dispose();
             }
         }
 
