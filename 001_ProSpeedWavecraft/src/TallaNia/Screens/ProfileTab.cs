@@ -106,7 +106,10 @@ namespace TallaNia.Screens
         {
             if (result.IsCompleted)
             {
-                _logon.Text = Tools.GetDrawableString(Guide.EndShowKeyboardInput(result), _logon.Font);
+                string name = Guide.EndShowKeyboardInput(result);
+                if (name == null)
+                    return;
+                _logon.Text = Tools.GetDrawableString(name, _logon.Font);
 
                 IUserController controller = Game.PridavexClient.CreateUserController();
                 controller.RequestFailed += controller_RequestFailed;
@@ -132,6 +135,8 @@ namespace TallaNia.Screens
 
         private void PridavexSessionController_SessionAuthenticated(object sender, SessionEventArgs e)
         {
+            Game.PridavexSessionController.RequestFailed -= PridavexSessionController_RequestFailed;
+            Game.PridavexSessionController.SessionAuthenticated -= PridavexSessionController_SessionAuthenticated;
             _loadingIndicator.Visible = false;
             _loadingIndicator.Active = false;
             try
@@ -183,6 +188,8 @@ namespace TallaNia.Screens
 
         private void PridavexSessionController_RequestFailed(object sender, RequestControllerEventArgs<IRequestController> e)
         {
+            Game.PridavexSessionController.RequestFailed -= PridavexSessionController_RequestFailed;
+            Game.PridavexSessionController.SessionAuthenticated -= PridavexSessionController_SessionAuthenticated;
             _loadingIndicator.Visible = false;
             _loadingIndicator.Active = false;
             _profileImage.Visible = false;
