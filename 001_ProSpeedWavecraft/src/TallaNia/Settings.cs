@@ -25,6 +25,7 @@ namespace TallaNia
         private SettingsChanged m_SettingsChanged;
 
         private bool _liveTile = true;
+        private static bool _deserializing;
 
         public const int SETTINGS_VERSION = 18;
         public const string FILENAME = "settings.xml";
@@ -149,7 +150,20 @@ namespace TallaNia
 
         void Settings_OnSettingsChanged(Settings settings)
         {
-            Serialize();
+            if (!_deserializing)
+                Serialize();
+        }
+
+        private void AttachHandlers()
+        {
+            VideoSettings.OnVideoSettingsChanged -= VideoSettings_OnVideoSettingsChanged;
+            VideoSettings.OnVideoSettingsChanged += VideoSettings_OnVideoSettingsChanged;
+            AudioSettings.OnAudioSettingsChanged -= AudioSettings_OnAudioSettingsChanged;
+            AudioSettings.OnAudioSettingsChanged += AudioSettings_OnAudioSettingsChanged;
+            UISettings.OnUISettingsChanged -= UISettings_OnUISettingsChanged;
+            UISettings.OnUISettingsChanged += UISettings_OnUISettingsChanged;
+            ControlSettings.OnControlSettingsChanged -= ControlSettings_OnControlSettingsChanged;
+            ControlSettings.OnControlSettingsChanged += ControlSettings_OnControlSettingsChanged;
         }
 
 
@@ -227,7 +241,16 @@ namespace TallaNia
                             IsolatedStorageFileStream fileStream = myIsolatedStorage.OpenFile(Constants.DirectoryName + @"\" + FILENAME, FileMode.Open, FileAccess.Read))
                         {
                             var ser = new XmlSerializer(typeof(Settings));
-                            var settings = (Settings)ser.Deserialize(fileStream);
+                            Settings settings;
+                            _deserializing = true;
+                            try
+                            {
+                                settings = (Settings)ser.Deserialize(fileStream);
+                            }
+                            finally
+                            {
+                                _deserializing = false;
+                            }
 
                             if (settings.Version < 14)
                             {
@@ -255,6 +278,7 @@ namespace TallaNia
                                 }
                             }
 
+                            settings.AttachHandlers();
                             return settings;
                         }
                     }
