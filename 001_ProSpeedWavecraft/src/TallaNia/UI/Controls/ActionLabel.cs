@@ -74,7 +74,7 @@ namespace TallaNia.UI.Controls
 
         public void SetDrawOrderIndex(int drawOrderIndex)
         {
-            foreach (var actionLabel in _items)
+            foreach (var actionLabel in _curveAnimators.Keys)
             {
                 actionLabel.DrawOderIndex = drawOrderIndex;
                 actionLabel.Scene.SortEntities();
