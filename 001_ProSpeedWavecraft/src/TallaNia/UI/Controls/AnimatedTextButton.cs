@@ -256,7 +256,7 @@ namespace TallaNia.UI.Controls
 
         public void StartDisappearAnimation()
         {
-            if (!Visible && _isPlayingSelectingAnimation && !DisappearAfterSelection)
+            if (!Visible || (_isPlayingSelectingAnimation && !DisappearAfterSelection))
             {
                 return;
             }
