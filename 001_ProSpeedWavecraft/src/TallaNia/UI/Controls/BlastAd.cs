@@ -55,9 +55,9 @@ namespace TallaNia.UI.Controls
             _text.Position = Position;
             _text.Scale = (((float)Math.Sin(_loadingIndicatorRotation * 1.25f) + 2) / 2) * Scale;
             _text.Color = Color.Lerp(Color.Red, Color.OrangeRed,
-                ((float)Math.Sin(gameTime.TotalGameTime.Seconds) + 1) * 0.5f);
+                ((float)Math.Sin(gameTime.TotalGameTime.TotalSeconds) + 1) * 0.5f);
             Color = Color.Lerp(Color.White, Color.PeachPuff,
-                ((float)Math.Sin(gameTime.TotalGameTime.Seconds * 0.5f) + 1) * 0.5f);
+                ((float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * 0.5f) + 1) * 0.5f);
         }
 
         public override void Draw(GameTime gameTime)
