@@ -66,7 +66,7 @@ namespace TallaNia.UI.Controls
 
                 List<TrackData> tracks = Constants.GetAllTracks();
                 if (trackData.LevelIndex < tracks.Count - 1 &&
-                    tracks[trackData.LevelIndex].RequiredXP <= Profile.GetProfile().XP)
+                    tracks[trackData.LevelIndex + 1].RequiredXP <= Profile.GetProfile().XP)
                 {
                     if (!Profile.GetProfile().PlayedTracks.ContainsKey(trackData.LevelIndex + 1) ||
                         Profile.GetProfile().PlayedTracks[trackData.LevelIndex + 1] == 0)
