@@ -118,7 +118,7 @@ namespace Dalderel.Beta
 
         #region Public Methods (1)
 
-        public new void Initialize(XScene scene)
+        public override void Initialize(XScene scene)
         {
             base.Initialize(scene);
             if (Entity != null)
