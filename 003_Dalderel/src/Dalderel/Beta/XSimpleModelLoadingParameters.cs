@@ -47,6 +47,7 @@ namespace Dalderel.Beta
             catch (Exception e)
             {
                 XConsole.GetConsoleInstance().WriteLine(e.Message, Color.Red);
+                throw;
             }
         }
 
