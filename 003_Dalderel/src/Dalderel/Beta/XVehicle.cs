@@ -61,6 +61,7 @@ namespace Dalderel.Beta
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
         }
 
