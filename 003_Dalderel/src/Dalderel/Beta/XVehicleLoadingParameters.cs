@@ -168,6 +168,7 @@ namespace Dalderel.Beta
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
         }
 
