@@ -77,13 +77,14 @@ namespace Dalderel.Core.Camera
 
             set
             {
-                // The mode is stored even when ChaseEntity is null, with only a console warning,
-                // yet Update reads ChaseEntity.World in every mode except Simple.
-                if (value == XSmartCameraMode.SimpleChase || value == XSmartCameraMode.AdvancedChase)
+                // A mode other than Simple is refused with a console warning while ChaseEntity is
+                // null, because Update reads ChaseEntity.World in every mode except Simple.
+                if (value == XSmartCameraMode.SimpleChase || value == XSmartCameraMode.AdvancedChase || value == XSmartCameraMode.Fixed)
                 {
                     if (ChaseEntity == null)
                     {
                         XConsole.GetConsoleInstance().WriteLine("the chase entity cannot be null in the simple chase mode!", Color.Red);
+                        return;
                     }
                 }
                 _mode = value;
