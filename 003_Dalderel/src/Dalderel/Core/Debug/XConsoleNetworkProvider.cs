@@ -33,7 +33,14 @@ namespace Dalderel.Core.Debug
         {
             if(Client != null)
             {
-                Client.Add(1234, 6543);
+                try
+                {
+                    Client.Add(1234, 6543);
+                }
+                catch (Exception)
+                {
+                    // Writing to the console here would raise this handler again, so the error is dropped.
+                }
             }
         }
     }
