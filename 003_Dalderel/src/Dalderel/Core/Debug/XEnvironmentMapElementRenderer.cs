@@ -65,6 +65,12 @@ namespace Dalderel.Core.Debug
 
         public void Unload()
         {
+            _facePositiveX.Dispose();
+            _facePositiveY.Dispose();
+            _facePositiveZ.Dispose();
+            _faceNegativeX.Dispose();
+            _faceNegativeY.Dispose();
+            _faceNegativeZ.Dispose();
         }
         #endregion
 
