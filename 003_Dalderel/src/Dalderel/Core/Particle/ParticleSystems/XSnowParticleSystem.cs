@@ -32,7 +32,7 @@ namespace Dalderel.Core.Particle.ParticleSystems
 
         public override void AutoInitialize(GraphicsDevice graphicsDevice, ContentManager content, SpriteBatch spriteBatch)
         {
-            InitializeSpriteParticleSystem(graphicsDevice, content, _particlesMax, _particlesToAllocate, _textureName);
+            InitializeSpriteParticleSystem(graphicsDevice, content, _particlesToAllocate, _particlesMax, _textureName);
             LoadSnowEvents();
 
             Emitter.ParticlesPerSecond = _particlesPerSecond;
