@@ -27,6 +27,7 @@ namespace Dalderel.Core.Particle
 
         public void Draw(GameTime gameTime)
         {
+            if (ParticleSystem == null) return;
             ParticleSystem.Draw();
         }
 
@@ -53,11 +54,13 @@ namespace Dalderel.Core.Particle
             catch (Exception e)
             {
                 XConsole.GetConsoleInstance().WriteLine(e.Message, Color.Red);
+                ParticleSystem = null;
             }
         }
 
         public void Unload()
         {
+            if (ParticleSystem == null) return;
             ParticleSystem.Destroy();
         }
 
@@ -69,6 +72,7 @@ namespace Dalderel.Core.Particle
 
         public void Update(GameTime gameTime)
         {
+            if (ParticleSystem == null) return;
             ParticleSystem.SetCameraPosition(Scene.Camera.Position);
             ParticleSystem.SetWorldViewProjectionMatrices(Matrix.Identity, Scene.Camera.World, Scene.Camera.Projection);
             ParticleSystem.Update((float) gameTime.ElapsedGameTime.TotalSeconds);
