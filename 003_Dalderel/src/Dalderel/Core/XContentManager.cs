@@ -82,13 +82,14 @@ namespace Dalderel.Core
 
             // Check for existing entires
             assetName = assetName.ToLower();
-            if (!_assetNames.Contains(assetName))
+            var isNewAsset = !_assetNames.Contains(assetName);
+            if (isNewAsset)
             {
                 _assetNames.Add(assetName);
             }
 
             // in case of first loaded model invoke events
-            if (OnLoadedFirstAsset != null && _assetNames.Count == 1)
+            if (OnLoadedFirstAsset != null && isNewAsset && _assetNames.Count == 1)
             {
                 OnLoadedFirstAsset(this);
             }
