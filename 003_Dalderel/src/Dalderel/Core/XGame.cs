@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
@@ -182,7 +183,7 @@ namespace Dalderel.Core
                     GraphicsDevice.PresentationParameters.BackBufferWidth,
                     GraphicsDevice.PresentationParameters.BackBufferHeight,
                     false,
-                    GraphicsDevice.PresentationParameters.BackBufferFormat);
+                    SurfaceFormat.Color);
             }
 
             for (int index = _screens.Count - 1; index >= 0; index--)
@@ -416,7 +417,15 @@ namespace Dalderel.Core
             try
             {
                 var colors = new Color[GraphicsDevice.PresentationParameters.BackBufferWidth * GraphicsDevice.PresentationParameters.BackBufferHeight];
-                GraphicsDevice.GetBackBufferData(colors);
+                if (GraphicsDevice.PresentationParameters.BackBufferFormat == SurfaceFormat.Bgr565)
+                {
+                    var packed = new Bgr565[colors.Length];
+                    GraphicsDevice.GetBackBufferData(packed);
+                    for (int i = 0; i < packed.Length; i++)
+                        colors[i] = new Color(packed[i].ToVector3());
+                }
+                else
+                    GraphicsDevice.GetBackBufferData(colors);
                 _backBuffer.SetData(colors);
 
                 var stream = new MemoryStream();
