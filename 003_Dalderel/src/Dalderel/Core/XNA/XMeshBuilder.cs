@@ -113,7 +113,7 @@ namespace Dalderel.Core.XNA
             VertexBuffer texture1Buffer = GetVertexBuffer(graphicsDevice, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, textureCoordinates1.Length);
             texture1Buffer.SetData(textureCoordinates1);
 
-            VertexBuffer texture2Buffer = GetVertexBuffer(graphicsDevice, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, textureCoordinates2.Length);
+            VertexBuffer texture2Buffer = new VertexBuffer(graphicsDevice, new VertexDeclaration(new[] { new VertexElement(0, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 1) }), textureCoordinates2.Length, BufferUsage.WriteOnly);
             texture2Buffer.SetData(textureCoordinates2);
 
             var vertexBufferBinding = new[] { new VertexBufferBinding(positionBuffer), new VertexBufferBinding(texture1Buffer), new VertexBufferBinding(texture2Buffer) };
@@ -128,7 +128,7 @@ namespace Dalderel.Core.XNA
             VertexBuffer texture1Buffer = GetVertexBuffer(graphicsDevice, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, textureCoordinates1.Length);
             texture1Buffer.SetData(textureCoordinates1);
 
-            VertexBuffer texture2Buffer = GetVertexBuffer(graphicsDevice, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, textureCoordinates2.Length);
+            VertexBuffer texture2Buffer = new VertexBuffer(graphicsDevice, new VertexDeclaration(new[] { new VertexElement(0, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 1) }), textureCoordinates2.Length, BufferUsage.WriteOnly);
             texture2Buffer.SetData(textureCoordinates2);
 
             var vertexBufferBinding = new[] { new VertexBufferBinding(positionBuffer), new VertexBufferBinding(texture1Buffer), new VertexBufferBinding(texture2Buffer) };
