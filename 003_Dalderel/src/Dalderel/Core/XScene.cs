@@ -298,7 +298,11 @@ namespace  Dalderel.Core
 
         public virtual void Add(IXEntity entity, IXLoadingParameters parameters)
         {
-            _loadingParameters.Add(entity, parameters);
+            if (_loadingParameters != null)
+            {
+                _loadingParameters.Add(entity, parameters);
+            }
+
             Add(entity);
         }
 
@@ -323,7 +327,10 @@ namespace  Dalderel.Core
 
         internal void AddFactoryDirectly(IXEntityFactory factory)
         {
-            Factories.Add(factory);
+            if (Factories != null)
+            {
+                Factories.Add(factory);
+            }
         }
 
         #endregion
