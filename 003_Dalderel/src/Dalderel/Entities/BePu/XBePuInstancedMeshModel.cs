@@ -64,7 +64,7 @@ namespace Dalderel.Entities.BePu
             catch (System.Exception ex)
             {
                 XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
-
+                throw;
             }
         }
 
