@@ -42,8 +42,8 @@ namespace Dalderel.Entities.BePu
 
             try
             {
-                // Missing or mistyped parameters end in the catch and are logged, leaving no
-                // entity bound.
+                // Missing or mistyped parameters end in the catch, are logged and rethrown,
+                // since no entity is bound.
                 XBePuModelLoadingParameters parameters = loadingParameters[this] as XBePuModelLoadingParameters;
 
                 if (parameters == null)
@@ -56,7 +56,7 @@ namespace Dalderel.Entities.BePu
             catch (System.Exception ex)
             {
                 XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
-
+                throw;
             }
 
         }
