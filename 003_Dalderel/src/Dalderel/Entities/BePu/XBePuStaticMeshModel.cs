@@ -51,7 +51,7 @@ namespace Dalderel.Entities.BePu
             try
             {
                 // A missing key or a parameter object of another type both end in the catch, which
-                // only logs the message.
+                // logs the message and rethrows.
                 XBePuStaticMeshModelLoadingParameters parameters = loadingParameters[this] as XBePuStaticMeshModelLoadingParameters;
                 if (parameters == null)
                     throw new System.Exception("no or invalid loading parameters");
@@ -65,6 +65,7 @@ namespace Dalderel.Entities.BePu
             catch (System.Exception ex)
             {
                 XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
+                throw;
 
             }
         }
