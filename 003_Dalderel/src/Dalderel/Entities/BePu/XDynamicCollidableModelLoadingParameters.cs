@@ -66,6 +66,7 @@ namespace Dalderel.Entities.BePu
             catch (Exception e)
             {
                 XConsole.GetConsoleInstance().WriteLine(e.Message, Color.Red);
+                throw;
             }
         }
 
