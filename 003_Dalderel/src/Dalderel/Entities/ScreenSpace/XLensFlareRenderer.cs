@@ -179,14 +179,14 @@ namespace Dalderel.Entities.ScreenSpace
                 case OcclusionTestState.Simple:
                     var direction = Scene.Camera.Position - Position;
                     RayCastResult result;
-                    Visible = !Scene.Space.RayCast(new Ray(Position, direction),
+                    Visible = !Scene.Space.RayCast(new Ray(Position, Vector3.Normalize(direction)),
                                                    direction.Length() - distanceCorrection, OcclusionTestFilter,
                                                    out result);
                     break;
                 case OcclusionTestState.Adaptive:
                     var direction2 = Scene.Camera.Position - Position;
                     RayCastResult result2;
-                    if (Scene.Space.RayCast(new Ray(Position, direction2),
+                    if (Scene.Space.RayCast(new Ray(Position, Vector3.Normalize(direction2)),
                                             direction2.Length() - distanceCorrection, OcclusionTestFilter,
                                             out result2))
                     {
