@@ -105,6 +105,10 @@ namespace Dalderel.Entities.ScreenSpace
                 VertexCount = parameters.VertexCount;
 
                 World = parameters.Transformation;
+                if (Effect != null)
+                {
+                    Effect.Dispose();
+                }
                 Effect = new BasicEffect(scene.Game.GraphicsDevice);
                 // A new effect is made on each Initialize and is drawn solid red by default.
                 Effect.DiffuseColor = new Vector3(1f, 0, 0);
@@ -118,7 +122,11 @@ namespace Dalderel.Entities.ScreenSpace
 
         public void Unload()
         {
-            
+            if (Effect != null)
+            {
+                Effect.Dispose();
+                Effect = null;
+            }
         }
 
         #endregion
