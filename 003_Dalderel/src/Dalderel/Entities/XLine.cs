@@ -148,6 +148,10 @@ namespace Dalderel.Entities
 
         public void Unload()
         {
+			if (_vertexBuffer != null)
+				_vertexBuffer.Dispose();
+			if (_effect != null)
+				_effect.Dispose();
         }
 
         public int DrawOderIndex
@@ -158,9 +162,9 @@ namespace Dalderel.Entities
 
 		public void Draw(GameTime gameTime)
 		{
-			_effect.CurrentTechnique.Passes[0].Apply();
 			_effect.Projection = Scene.Camera.Projection;
 			_effect.View = Scene.Camera.World;
+			_effect.CurrentTechnique.Passes[0].Apply();
 			Scene.Game.GraphicsDevice.SetVertexBuffer(_vertexBuffer);
 			Scene.Game.GraphicsDevice.DrawPrimitives(PrimitiveType.LineList, 0, ElementCount);
 		}
