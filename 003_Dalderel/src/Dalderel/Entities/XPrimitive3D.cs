@@ -48,6 +48,7 @@ namespace Dalderel.Entities {
 		}
 
 		public void Draw(GameTime gameTime) {
+			if (Effect == null) return;
 			Effect.World = World;
 			Effect.Projection = Scene.Camera.Projection;
 			Effect.View = Scene.Camera.World;
@@ -94,6 +95,10 @@ namespace Dalderel.Entities {
 		}
 
 		public void Unload() {
+			if (Effect != null) {
+				Effect.Dispose();
+				Effect = null;
+			}
 		}
 
 		#endregion
