@@ -55,6 +55,8 @@ namespace Dalderel.Entities {
 		/// the Camera that should be used to cache the objects on the Rendertarget
 		/// </summary>
 		public IXCamera Camera { get; set; }
+
+		private XScene _initializedScene;
 		
 		/// <summary>
 		/// initializes the RenderTarget. See <see cref="XLoadingParameters"/> for details on LoadingParameters.
@@ -73,6 +75,7 @@ namespace Dalderel.Entities {
 				throw new Exception("no or invalid loading parameters");
 			}
 			scene.OnSceneInitialized += new XScene.SceneInitialized(scene_OnSceneInitialized);
+			_initializedScene = scene;
 		}
 
 		#endregion
@@ -82,6 +85,10 @@ namespace Dalderel.Entities {
 		/// disposes the Rendertarget and sets the reference RenderTarget to null
 		/// </summary>
 		public void Unload() {
+			if (_initializedScene != null) {
+				_initializedScene.OnSceneInitialized -= new XScene.SceneInitialized(scene_OnSceneInitialized);
+				_initializedScene = null;
+			}
 			RenderTarget.Dispose();
 			RenderTarget = null;
 		}
