@@ -375,27 +375,44 @@ namespace Dalderel.Entities
             Color[] data = new Color[size * size];
 
             positiveX.GetData(data);
-            RenderTarget.SetData(CubeMapFace.PositiveX, data);
+            SetFaceData(CubeMapFace.PositiveX, data);
 
             data = new Color[size * size];
             positiveY.GetData(data);
-            RenderTarget.SetData(CubeMapFace.PositiveY, data);
+            SetFaceData(CubeMapFace.PositiveY, data);
 
             data = new Color[size * size];
             positiveZ.GetData(data);
-            RenderTarget.SetData(CubeMapFace.PositiveZ, data);
+            SetFaceData(CubeMapFace.PositiveZ, data);
 
             data = new Color[size * size];
             negativeX.GetData(data);
-            RenderTarget.SetData(CubeMapFace.NegativeX, data);
+            SetFaceData(CubeMapFace.NegativeX, data);
 
             data = new Color[size * size];
             negativeY.GetData(data);
-            RenderTarget.SetData(CubeMapFace.NegativeY, data);
+            SetFaceData(CubeMapFace.NegativeY, data);
 
             data = new Color[size * size];
             negativeZ.GetData(data);
-            RenderTarget.SetData(CubeMapFace.NegativeZ, data);
+            SetFaceData(CubeMapFace.NegativeZ, data);
+        }
+
+        private void SetFaceData(CubeMapFace face, Color[] data)
+        {
+            if (RenderTarget.Format == SurfaceFormat.Bgr565)
+            {
+                Bgr565[] data565 = new Bgr565[data.Length];
+                for (int i = 0; i < data.Length; i++)
+                {
+                    data565[i] = new Bgr565(data[i].ToVector3());
+                }
+                RenderTarget.SetData(face, data565);
+            }
+            else
+            {
+                RenderTarget.SetData(face, data);
+            }
         }
     }
 }
