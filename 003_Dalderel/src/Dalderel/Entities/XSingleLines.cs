@@ -14,6 +14,7 @@ namespace Dalderel.Entities
 		#region Declarations
 
 		private bool _visible = true;
+		private bool _ownsEffect;
 		public BasicEffect Effect;
 		public int PrimitiveCount;
 		public VertexPositionColor[] VertexData;
@@ -32,10 +33,13 @@ namespace Dalderel.Entities
 			try
 			{
 				Effect = new BasicEffect(scene.Game.GraphicsDevice);
+				_ownsEffect = true;
 				Effect.LightingEnabled = false;
 				Effect.DiffuseColor = new Vector3(1f, 0, 0);
 				if (loadingParameters.ContainsKey(this) && (loadingParameters[this]) is WelmeVia.BETA.XContiniousLineLoadingParameters)
 				{
+					Effect.Dispose();
+					_ownsEffect = false;
 					Effect = (BasicEffect)(loadingParameters[this] as WelmeVia.BETA.XContiniousLineLoadingParameters).Effect;
 				}
                 Effect.VertexColorEnabled = false;
@@ -49,6 +53,11 @@ namespace Dalderel.Entities
 
 		public void Unload()
 		{
+			if (_ownsEffect && Effect != null)
+			{
+				Effect.Dispose();
+				_ownsEffect = false;
+			}
 		}
 
 		public void Draw(GameTime gameTime)
