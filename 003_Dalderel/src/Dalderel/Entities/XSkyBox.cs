@@ -138,6 +138,14 @@ namespace Dalderel.Entities
 
         public void Unload()
         {
+            foreach (BasicEffect effect in new[] { FrontEffect, BackEffect, LeftEffect, RightEffect, UpEffect, DownEffect })
+                if (effect != null)
+                    effect.Dispose();
+
+            if (VertexBufferBindings != null)
+                foreach (VertexBufferBinding binding in VertexBufferBindings)
+                    if (binding.VertexBuffer != null)
+                        binding.VertexBuffer.Dispose();
         }
 
         #endregion
