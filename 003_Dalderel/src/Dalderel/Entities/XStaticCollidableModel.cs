@@ -25,7 +25,11 @@ namespace Dalderel.Entities
             }
         }
 
-        public override void Unload() { }
+        public override void Unload()
+        {
+            if (BePuBinding != null && BePuBinding.Space != null)
+                BePuBinding.Space.Remove(BePuBinding);
+        }
 
         #region IXBePuEntity<StaticMesh> Members
 
