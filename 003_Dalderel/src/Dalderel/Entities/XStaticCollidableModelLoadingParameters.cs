@@ -85,6 +85,7 @@ namespace Dalderel.Entities
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
         }
     }
