@@ -97,12 +97,15 @@ namespace Dalderel.Input
                     if (IsDragging)
                     {
                         // Begin Spin
-                        Vector3 vec3Default = ScreenToVector(240, 400);
+                        Vector3 vec3Default = ScreenToVector(_vec2Offset.X + _vec2Size.X / 2.0f, _vec2Offset.Y + _vec2Size.Y / 2.0f);
 
                         _spinAxis = Vector3.Cross(vec3Default, _vec3CurrentPt);
                         _spinAngle = 0.75f * (vec3Default - _vec3CurrentPt).LengthSquared();
 
-                        _spinAxis.Normalize();
+                        if (_spinAxis.LengthSquared() > 0.0f)
+                            _spinAxis.Normalize();
+                        else
+                            _spinAngle = 0.0f;
 
                         if (OnStoppedDragging != null)
                             OnStoppedDragging(this);
