@@ -162,6 +162,7 @@ namespace Dalderel.LoadingParameters
             catch (Exception ex)
             {
                 XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
+                throw;
             }
         }
 
