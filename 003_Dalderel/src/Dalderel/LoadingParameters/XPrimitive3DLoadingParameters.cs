@@ -191,7 +191,7 @@ namespace Dalderel.LoadingParameters
 
                 if (Indices != null)
                 {
-                    IndexBuffer = XMeshBuilder.GetIndexBuffer(scene.Game.GraphicsDevice, Indices);
+                    IndexBuffer = IndexBuffer ?? XMeshBuilder.GetIndexBuffer(scene.Game.GraphicsDevice, Indices);
                     ElementCount = IndexBuffer.IndexCount / 3;
                     VertexCount = IndexBuffer.IndexCount;
                     PrimitiveType = PrimitiveType.TriangleList;
