@@ -52,6 +52,14 @@ namespace Dalderel.LoadingParameters
             catch (Exception ex)
             {
                 XConsole.GetConsoleInstance().WriteLine(ex.Message, Microsoft.Xna.Framework.Color.Red);
+                if (SpriteFont == null)
+                {
+                    SpriteFont = scene.Game.Font;
+                }
+                if (SpriteBatch == null)
+                {
+                    SpriteBatch = scene.Game.SpriteBatch;
+                }
             }
         }
 
