@@ -200,7 +200,7 @@ namespace Dalderel.ScreenManagement
 
 				case XScreenState.Uncovering:
 					if (UpdateTransition(gameTime, TransitionOnTime))
-						Enabled();
+						Uncovered();
 					break;
 
 				case XScreenState.Closing:
@@ -234,9 +234,9 @@ namespace Dalderel.ScreenManagement
 					Game.CoverScreens();
 				else
 					Game.DisableScreens();
-
-				DoNotChangeOtherScreens = false;
 			}
+
+			DoNotChangeOtherScreens = false;
 			if (OnScreenStartedEnabling != null)
 				OnScreenStartedEnabling(this);
 		}
