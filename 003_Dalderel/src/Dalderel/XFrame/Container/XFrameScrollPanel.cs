@@ -66,8 +66,8 @@ namespace Dalderel.XFrame.Container
             set
             {
                 _autoScroll = value;
-                ScrollHorizontal = ((this.maxX - this.minX) > this.Rectangle.Width);
-                ScrollVertical = ((this.maxY - this.minY) > this.Rectangle.Height);
+                ScrollHorizontal = ((this.maxX - this.minX) > 0);
+                ScrollVertical = ((this.maxY - this.minY) > 0);
             }
         }
 
@@ -235,6 +235,12 @@ namespace Dalderel.XFrame.Container
                 float minX = rectangle.X;
                 float maxX = rectangle.X + rectangle.Width;
 
+                this.minY = -maxY + (Crop ? 0 : Rectangle.Top) + Rectangle.Height;
+                this.maxY = -minY + (Crop ? 0 : Rectangle.Top);
+
+                this.minX = -maxX + (Crop ? 0 : Rectangle.Left) + Rectangle.Width;
+                this.maxX = -minX + (Crop ? 0 : Rectangle.Left);
+
                 if (AutoScroll)
                 {
                     ScrollHorizontal = ((maxX - minX) > this.Rectangle.Width);
@@ -308,6 +314,11 @@ namespace Dalderel.XFrame.Container
             int heightCrop = Crop? CropViewPort.Height : 480;
             //calculate max bar length
             float scrollableHeight = maxY - minY;
+            if (scrollableHeight <= 0)
+            {
+                _scrollbarRectangle = _scrollbarUpperCornerRectangle = _scrollbarLowerCornerRectangle = Rectangle.Empty;
+                return;
+            }
             int barLength = System.Math.Max((int)(heightCrop / (scrollableHeight / heightCrop)), ScrollbarCornerTexture.Height * 2 + 1);
             //calculate offset for center
             float barTopDistance = 1 / scrollableHeight * (ScrollOffset.Y * -1);
