@@ -183,12 +183,12 @@ namespace Dalderel.XFrame.Controls.Interactive
             get { return _items[ItemIndex]; }
             set
             {
-                // A new value is appended first, then found by reference and selected.
+                // A new value is appended first, then found by Equals and selected.
                 if (!ContainsItem(value)) { Add(value); }
 
                 for (int i = 0; i < _items.Count; i++)
                 {
-                    if (_items[i] == value)
+                    if (Equals(_items[i], value))
                     {
                         ItemIndex = i;
                         return;
