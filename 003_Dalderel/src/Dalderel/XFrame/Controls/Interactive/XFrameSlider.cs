@@ -29,10 +29,10 @@ namespace Dalderel.XFrame.Controls.Interactive
         public int InputUpdateOderIndex { get; set; }
 
         /// <summary>
-        /// Static, so a single tracked touch Id is shared by every slider instance, not kept per
-        /// slider; -1 while no drag is under way.
+        /// Kept per slider instance, so each slider tracks its own touch Id; -1 while no drag is
+        /// under way.
         /// </summary>
-        private static int _touchId = -1;//-1 Means no dragging
+        private int _touchId = -1;//-1 Means no dragging
 
         private bool _inputActive = true;
 
@@ -159,8 +159,8 @@ namespace Dalderel.XFrame.Controls.Interactive
 
 
         /// <summary>
-        /// The offset is added to the touch point only for the hit test against BoundingBox; the
-        /// slider value is still computed from the raw touch X.
+        /// The offset is added to the touch point both for the hit test against BoundingBox and
+        /// for computing the slider value.
         /// </summary>
         public bool HandleInput(Input.XInputState input, Microsoft.Xna.Framework.Vector2 offset)
         {
@@ -173,7 +173,7 @@ namespace Dalderel.XFrame.Controls.Interactive
                     {
                         Dragging = true;
                         _touchId = t.Id;
-                        SliderPosition = (t.Position.X - LeftSliderPosition.X) /
+                        SliderPosition = (t.Position.X + offset.X - LeftSliderPosition.X) /
                                          (RightSliderPosition.X - LeftSliderPosition.X);
 
                         if (OnDraggingStarted != null) OnDraggingStarted(this);
@@ -188,7 +188,7 @@ namespace Dalderel.XFrame.Controls.Interactive
                 {
                     if (t.Id == _touchId)
                     {
-                        SliderPosition = (t.Position.X - LeftSliderPosition.X) /
+                        SliderPosition = (t.Position.X + offset.X - LeftSliderPosition.X) /
                                          (RightSliderPosition.X - LeftSliderPosition.X);
 
                         return StopFurtherInputHandling;
