@@ -82,7 +82,7 @@ namespace Dalderel.XFrame.Controls
         {
             // Order matters: parameters are initialized before children use them and disposed
             // after all children have initialized. Any exception skips the remaining steps,
-            // including sorting and gesture collection, and is only written to the console.
+            // including sorting and gesture collection, is written to the console and rethrown.
             try
             {
                 if (SpriteBatch == null)
@@ -116,9 +116,10 @@ namespace Dalderel.XFrame.Controls
             }
             catch (System.Exception e)
             {
-                // The exception is reported in red on the in-game console and not rethrown, so the
-                // caller continues.
+                // The exception is reported in red on the in-game console and then rethrown to the
+                // caller.
                 XConsole.GetConsoleInstance().WriteLine(e.Message, Color.Red);
+                throw;
             }
         }
 
