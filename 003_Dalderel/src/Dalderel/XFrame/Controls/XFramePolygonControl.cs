@@ -132,8 +132,9 @@ namespace Dalderel.XFrame.Controls
                 ElementCount = parameters.ElementCount;
                 VertexCount = parameters.VertexCount;
                 Effect = new BasicEffect(scene.Game.GraphicsDevice);
-                // Red is the diffuse colour until Color is assigned after this point.
+                // Red is the diffuse colour until the stored Color is applied just below.
                 Effect.DiffuseColor = new Vector3(1f, 0f, 0f);
+                Color = base.Color;
             }
             catch (System.Exception ex)
             {
