@@ -181,9 +181,10 @@ namespace Dalderel.XFrame.Controls
                                                           (float)(RightSliderBackgroundPosition.Y * Math.Cos(Rotation) + RightSliderBackgroundPosition.X * Math.Sin(Rotation)));
             }
 
-            // Places the marker for the stored fraction, e.g. 0.25 puts it a quarter of the way
-            // from left to right.
-            AbsoluteSliderPosition = RightSliderPosition * _sliderPosition + LeftSliderPosition * (1 - _sliderPosition);
+            // Places the marker for the stored fraction, scaled by the right-margin factor as in
+            // SliderPosition; with no margin, 0.25 puts it a quarter of the way from left to right.
+            float rightMarginFactor = RightMargin == 0 ? 1 : (1 - (float)RightMargin/(float)BoundingBox.Width);
+            AbsoluteSliderPosition = Vector2.Lerp(LeftSliderPosition, RightSliderPosition, _sliderPosition * rightMarginFactor);
         }
 
         /// <summary>
@@ -319,7 +320,7 @@ namespace Dalderel.XFrame.Controls
                        FillTexture.Bounds,
                        FillColor,
                        Rotation,
-                       new Vector2(0.5f, FillTexture.Height / 2),
+                       new Vector2(FillTexture.Width / 2, FillTexture.Height / 2),
                        SpriteEffects.None,
                        0.0f
                        );
