@@ -36,8 +36,7 @@ namespace Dalderel.XFrame.Core
             set
             {
                 _font = value;
-                _size = Font.MeasureString(Text);
-                _origin = _size * 0.5f;
+                Text = Text;
 
                 
             }
