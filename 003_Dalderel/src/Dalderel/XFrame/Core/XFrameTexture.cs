@@ -92,9 +92,9 @@ namespace Dalderel.XFrame.Core
                 _origin = new Vector2(Texture.Width * .5f, Texture.Height * .5f);
             }
 
-            Vector2 scaledOrigin = new Vector2(Origin.X / Texture.Width * Size.X, Origin.Y / Texture.Height * Size.Y);
+            Vector2 scaledOrigin = new Vector2(Origin.X / Texture.Width * Size.X * Scale, Origin.Y / Texture.Height * Size.Y * Scale);
 
-            BoundingBox = new Rectangle((int)(Position.X - scaledOrigin.X), (int)(Position.Y - scaledOrigin.Y), (int)Size.X, (int)Size.Y);
+            BoundingBox = new Rectangle((int)(Position.X - scaledOrigin.X), (int)(Position.Y - scaledOrigin.Y), (int)(Size.X * Scale), (int)(Size.Y * Scale));
         }
 
         public override void Initialize(Dalderel.Core.XScene scene, System.Collections.Generic.Dictionary<IXEntity, Dalderel.LoadingParameters.IXLoadingParameters> loadingParameters)
