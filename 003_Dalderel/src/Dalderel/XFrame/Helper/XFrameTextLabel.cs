@@ -173,6 +173,8 @@ namespace Dalderel.XFrame.Helper
 
 		private void UpdateFont()
 		{
+			if (Font == null)
+				return;
 			Vector2 size = Font.MeasureString(Text);
 			Origin = size/2.0f;
 		}
