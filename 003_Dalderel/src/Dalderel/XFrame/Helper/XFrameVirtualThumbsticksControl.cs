@@ -65,7 +65,7 @@ namespace Dalderel.XFrame.Helper
             if (LeftThumbstickCenter != null)
             {
                 Scene.Game.SpriteBatch.Draw(ThumbstickCenterTexture, _centerOffset + LeftThumbstickCenter.Value, _backgroundColor);
-                Scene.Game.SpriteBatch.Draw(LeftThumbstickTexture, _centerOffset + LeftThumbstickCenter.Value + LeftThumbstick + LeftThumbstick * (float)LeftThumbstickTexture.Width / 2f, _fordergroundColor);
+                Scene.Game.SpriteBatch.Draw(LeftThumbstickTexture, _centerOffset + LeftThumbstickCenter.Value + LeftThumbstick * (float)LeftThumbstickTexture.Width / 2f, _fordergroundColor);
             }
 
             Scene.Game.SpriteBatch.End();
