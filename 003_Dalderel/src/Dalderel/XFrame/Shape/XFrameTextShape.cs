@@ -179,7 +179,7 @@ namespace Dalderel.XFrame.Shape
                     break;
                 case XFrameAlignment.TopRight:
                     Rectangle = new Rectangle(
-                        r.Right - textDimension.X + 1,
+                        r.Right - textDimension.X,
                         0,
                         textDimension.X,
                         textDimension.Y);
@@ -200,7 +200,7 @@ namespace Dalderel.XFrame.Shape
                     break;
                 case XFrameAlignment.MiddleRight:
                     Rectangle = new Rectangle(
-                        r.Right - textDimension.X + 1,
+                        r.Right - textDimension.X,
                         r.Top + (r.Height / 2) - (textDimension.Y / 2),
                         textDimension.X,
                         textDimension.Y);
@@ -208,21 +208,21 @@ namespace Dalderel.XFrame.Shape
                 case XFrameAlignment.BottomLeft:
                     Rectangle = new Rectangle(
                         0,
-                        r.Bottom - textDimension.Y + 1,
+                        r.Bottom - textDimension.Y,
                         textDimension.X,
                         textDimension.Y);
                     break;
                 case XFrameAlignment.BottomCenter:
                     Rectangle = new Rectangle(
                         r.Left + (r.Width / 2) - (textDimension.X / 2),
-                        r.Bottom - textDimension.Y + 1,
+                        r.Bottom - textDimension.Y,
                         textDimension.X,
                         textDimension.Y);
                     break;
                 case XFrameAlignment.BottomRight:
                     Rectangle = new Rectangle(
-                        r.Right - textDimension.X + 1,
-                        r.Bottom - textDimension.Y + 1,
+                        r.Right - textDimension.X,
+                        r.Bottom - textDimension.Y,
                         textDimension.X,
                         textDimension.Y);
                     break;
