@@ -259,10 +259,10 @@ namespace Dalderel.XFrame.Shape
             if (overrideBoundings)
             {
                 Rectangle = new Rectangle(
-                    r.X + PaddingLeft, 
-                    r.Y + PaddingTop, 
-                    r.Width - PaddingLeft - PaddingRight, 
-                    r.Height - PaddingBottom - PaddingTop);
+                    r.X, 
+                    r.Y, 
+                    r.Width, 
+                    r.Height);
             }
 
             switch (Alignment)
