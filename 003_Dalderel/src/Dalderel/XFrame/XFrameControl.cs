@@ -178,8 +178,23 @@ namespace Dalderel.XFrame
                 case XFrameAlignment.TopRight:
                     Rectangle = new Rectangle((int)origin.X - _rectangle.Width, (int)origin.Y, _rectangle.Width, _rectangle.Height);
                     break;
+                case XFrameAlignment.MiddleLeft:
+                    Rectangle = new Rectangle((int)origin.X, (int)origin.Y - _rectangle.Height / 2, _rectangle.Width, _rectangle.Height);
+                    break;
                 case XFrameAlignment.MiddleCenter:
                     Rectangle = new Rectangle((int)origin.X - _rectangle.Width / 2, (int)origin.Y - _rectangle.Height / 2, _rectangle.Width, _rectangle.Height);
+                    break;
+                case XFrameAlignment.MiddleRight:
+                    Rectangle = new Rectangle((int)origin.X - _rectangle.Width, (int)origin.Y - _rectangle.Height / 2, _rectangle.Width, _rectangle.Height);
+                    break;
+                case XFrameAlignment.BottomLeft:
+                    Rectangle = new Rectangle((int)origin.X, (int)origin.Y - _rectangle.Height, _rectangle.Width, _rectangle.Height);
+                    break;
+                case XFrameAlignment.BottomCenter:
+                    Rectangle = new Rectangle((int)origin.X - _rectangle.Width / 2, (int)origin.Y - _rectangle.Height, _rectangle.Width, _rectangle.Height);
+                    break;
+                case XFrameAlignment.BottomRight:
+                    Rectangle = new Rectangle((int)origin.X - _rectangle.Width, (int)origin.Y - _rectangle.Height, _rectangle.Width, _rectangle.Height);
                     break;
             }
          }
