@@ -64,8 +64,11 @@ namespace Dalderel.XFrame
 			set
 			{
 				_autoScroll = value;
-				ScrollHorizontal = maxX - minX > Rectangle.Width;
-				ScrollVertical = maxY - minY > Rectangle.Height;
+				if (value)
+				{
+					ScrollHorizontal = maxX - minX > 0;
+					ScrollVertical = maxY - minY > 0;
+				}
 			}
 		}
 
