@@ -68,11 +68,14 @@ namespace Dalderel.XTend
 
         public Effect GetInstance(GraphicsDevice graphicsDevice, ContentManager content)
         {
+            Effect created = null;
+
             try
             {
                 if (TypeName == typeof(SkinnedEffect).AssemblyQualifiedName || TypeName == typeof(SkinnedEffect).FullName)
                 {
                     SkinnedEffect result = new SkinnedEffect(graphicsDevice);
+                    created = result;
 
                     if (Alpha != null)
                     {
@@ -198,6 +201,7 @@ namespace Dalderel.XTend
                 if (TypeName == typeof(EnvironmentMapEffect).AssemblyQualifiedName || TypeName == typeof(EnvironmentMapEffect).FullName)
                 {
                     EnvironmentMapEffect result = new EnvironmentMapEffect(graphicsDevice);
+                    created = result;
 
                     if (Alpha != null)
                     {
@@ -322,6 +326,7 @@ namespace Dalderel.XTend
                 if (TypeName == typeof(DualTextureEffect).AssemblyQualifiedName || TypeName == typeof(DualTextureEffect).FullName)
                 {
                     DualTextureEffect result = new DualTextureEffect(graphicsDevice);
+                    created = result;
 
                     if (Alpha != null)
                     {
@@ -377,6 +382,7 @@ namespace Dalderel.XTend
                 if (TypeName == typeof(AlphaTestEffect).AssemblyQualifiedName || TypeName == typeof(AlphaTestEffect).FullName)
                 {
                     AlphaTestEffect result = new AlphaTestEffect(graphicsDevice);
+                    created = result;
 
                     if (Alpha != null)
                     {
@@ -438,6 +444,12 @@ namespace Dalderel.XTend
                 if (TypeName == typeof(BasicEffect).AssemblyQualifiedName || TypeName == typeof(BasicEffect).FullName)
                 {
                     BasicEffect result = new BasicEffect(graphicsDevice);
+                    created = result;
+
+                    if (DirectionalLight0 != null || DirectionalLight1 != null || DirectionalLight2 != null || SpecularColor != null || SpecularPower != null)
+                    {
+                        result.LightingEnabled = true;
+                    }
 
                     if (Alpha != null)
                     {
@@ -562,6 +574,11 @@ namespace Dalderel.XTend
             }
             catch (Exception ex)
             {
+                if (created != null)
+                {
+                    created.Dispose();
+                }
+
                 XConsole.GetConsoleInstance().WriteLine(ex.Message, Color.Red);
 
                 return new BasicEffect(graphicsDevice) { DiffuseColor = new Vector3(0, 0, 1) };
