@@ -29,6 +29,7 @@ namespace Dalderel.Xparc
 
         public void Initialize(XScene scene, Dictionary<IXEntity, IXLoadingParameters> loadingParameters)
         {
+            Scene = scene;
             AutoInitialize(scene.Game.GraphicsDevice, scene.Content, scene.Game.SpriteBatch);
             if (loadingParameters.ContainsKey(this) && loadingParameters[this] is XparcLoadingParameters)
             {
