@@ -73,6 +73,7 @@ namespace WelmeVia.BETA.Environment
 
             public void Draw(GameTime gameTime)
         {
+            if (_texture == null || _data == null) return;
             ((TextureCube)_environmentRenderer.EnvironmentMap).GetData(Face, _data);
             _texture.SetData(_data);
             Scene.Game.SpriteBatch.Begin();
@@ -90,13 +91,17 @@ namespace WelmeVia.BETA.Environment
                 }
                 catch (Exception e)
                 {
-
+                    System.Diagnostics.Debug.WriteLine("XCubeFaceRenderer initialization failed: " + e);
+                    if (_texture != null) _texture.Dispose();
+                    _texture = null;
+                    _data = null;
                 }
             }
 
             public void Unload()
             {
-                
+                if (_texture != null) _texture.Dispose();
+                _texture = null;
             }
 
         #endregion Public Methods 
