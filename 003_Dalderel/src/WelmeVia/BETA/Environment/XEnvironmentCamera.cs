@@ -17,10 +17,10 @@ namespace WelmeVia.BETA.Environment
 	internal class XEnvironmentCamera : IXCamera
 	{
 		/// <summary>
-		/// A 60-degree, square-aspect perspective shared by every instance, with near plane 0.01
+		/// A 90-degree, square-aspect perspective shared by every instance, with near plane 0.01
 		/// and far plane 1000.
 		/// </summary>
-		private static readonly Matrix _projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(60), 1, .01f, 1000);
+		private static readonly Matrix _projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(90), 1, .01f, 1000);
 		private readonly Vector3 _forward;
 		private readonly Vector3 _up;
 		private Vector3 _position;
