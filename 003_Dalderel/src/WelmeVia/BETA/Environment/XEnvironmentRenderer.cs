@@ -41,8 +41,8 @@ namespace WelmeVia.BETA.Environment
 				// The setter dereferences every camera, so it must not run before Initialize has
 				// created them.
 				_position = value;
-				_cameraUp.World = Matrix.CreateLookAt(_position, _position + Vector3.Up, Vector3.Up);
-				_cameraDown.World = Matrix.CreateLookAt(_position, _position + Vector3.Down, Vector3.Up);
+				_cameraUp.World = Matrix.CreateLookAt(_position, _position + Vector3.Up, Vector3.Right);
+				_cameraDown.World = Matrix.CreateLookAt(_position, _position + Vector3.Down, Vector3.Right);
 				_cameraForward.World = Matrix.CreateLookAt(_position, _position + Vector3.Forward, Vector3.Up);
 				_cameraBackward.World = Matrix.CreateLookAt(_position, _position + Vector3.Backward, Vector3.Up);
 				_cameraLeft.World = Matrix.CreateLookAt(_position, _position + Vector3.Left, Vector3.Up);
@@ -87,7 +87,14 @@ namespace WelmeVia.BETA.Environment
 			}
 		}
 
-		public void Unload() {}
+		public void Unload()
+		{
+			if (EnvironmentMap != null)
+			{
+				EnvironmentMap.Dispose();
+				EnvironmentMap = null;
+			}
+		}
 
 		public int DrawOderIndex { get; set; }
 
