@@ -63,6 +63,7 @@ namespace WelmeVia.Effects
         {
             try
             {
+                Texture2D texture = scene.Game.Content.Load<Texture2D>(Texture);
                 Effect = new AlphaTestEffect(scene.Game.GraphicsDevice)
                 {
                     Alpha = Alpha,
@@ -73,7 +74,7 @@ namespace WelmeVia.Effects
                     FogEnd = FogEnd,
                     FogStart = FogStart,
                     ReferenceAlpha = ReferenceAlpha,
-                    Texture = scene.Game.Content.Load<Texture2D>(Texture),
+                    Texture = texture,
                     VertexColorEnabled = VertexColorEnabled,
                 };
             }
