@@ -71,8 +71,8 @@ namespace WelmeVia.Effects
                              FogEnabled = FogEnabled,
                              FogEnd = FogEnd,
                              FogStart = FogStart,
-                             Texture = scene.Game.Content.Load<Texture2D>(Texture),
-                             Texture2 = scene.Game.Content.Load<Texture2D>(Texture2),
+                             Texture = string.IsNullOrEmpty(Texture) ? null : scene.Game.Content.Load<Texture2D>(Texture),
+                             Texture2 = string.IsNullOrEmpty(Texture2) ? null : scene.Game.Content.Load<Texture2D>(Texture2),
                              VertexColorEnabled = VertexColorEnabled
                 };
             }
