@@ -33,7 +33,9 @@ namespace WelmeVia.Effects
             
             foreach(var mesh in model.Meshes)
             { 
-                var effect = resource[mesh.Name.ToLower()];
+                Effect effect;
+                if (!resource.TryGetValue(mesh.Name.ToLower(), out effect))
+                    continue;
                 foreach(var part in mesh.MeshParts)
                 {
                     part.Effect = effect;
