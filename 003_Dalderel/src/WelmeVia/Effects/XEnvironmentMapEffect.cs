@@ -123,8 +123,10 @@ namespace WelmeVia.Effects
                 envEffect.DirectionalLight2.Direction = DirectionalLight2.Direction;
                 envEffect.DirectionalLight2.Enabled = DirectionalLight2.Enabled;
                 envEffect.DirectionalLight2.SpecularColor = DirectionalLight2.SpecularColor;
-                envEffect.EnvironmentMap = scene.Game.Content.Load<TextureCube>(EnvironmentMap);
-                envEffect.Texture = scene.Game.Content.Load<Texture2D>(Texture);
+                if (!string.IsNullOrEmpty(EnvironmentMap))
+                    envEffect.EnvironmentMap = scene.Game.Content.Load<TextureCube>(EnvironmentMap);
+                if (!string.IsNullOrEmpty(Texture))
+                    envEffect.Texture = scene.Game.Content.Load<Texture2D>(Texture);
             }
             catch (Exception e)
             {
