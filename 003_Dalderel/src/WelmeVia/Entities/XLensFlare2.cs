@@ -77,8 +77,7 @@ namespace WelmeVia.Entities
 		{
 			if (IsInitialized)
 			{
-				// Thrown before the try block, so this exception reaches the caller instead of
-				// being swallowed by the empty catch.
+				// Thrown before the try block, so this exception reaches the caller directly.
 				throw new XAlreadyInitializedException(this);
 			}
 			try
@@ -98,13 +97,15 @@ namespace WelmeVia.Entities
 					flare.Texture = Scene.Content.Load<Texture2D>(flare.TextureName);
 				}
 
-				// Set last, so any load failure above leaves it false. The empty catch then
-				// swallows the exception and a later call passes the guard, while any flares added
+				// Set last, so any load failure above leaves it false. The catch then
+				// rethrows the exception and a later call passes the guard, while any flares added
 				// before the failure remain in the list.
 				IsInitialized = true;
 			}
-			catch (Exception e)
-			{}
+			catch (Exception)
+			{
+				throw;
+			}
 		}
 
 		/// <summary>
