@@ -92,6 +92,11 @@ namespace WelmeVia.Entities
 
         public void Draw(GameTime gameTime)
         {
+            if (_texture == null || _flare1 == null || _flare2 == null || _flare3 == null)
+            {
+                return;
+            }
+
             var pos = Scene.Game.GraphicsDevice.Viewport.Project(_position, Scene.Camera.Projection, Scene.Camera.World, Matrix.Identity);
             if (pos.Z > 0 /* in front of the camera. */
              && pos.Z < 1 /* not behind the horizon of world(?) */)
