@@ -34,6 +34,7 @@ namespace WelmeVia.Lighting
                         _defaultBasicEffect.EnableDefaultLighting();
                         _defaultBasicEffect.DiffuseColor = new Vector3(0.5f);
 
+                        _createdEffects.Add(_defaultBasicEffect);
                         Dalderel.Tools.SetEffect((entity as IXModel).Model, _defaultBasicEffect);
                     }
                 }
@@ -42,12 +43,18 @@ namespace WelmeVia.Lighting
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
         public void Unload()
         {
-            // NOTE: Content manager will automatically dispose all the stuffs.
+            // NOTE: Content manager will automatically dispose loaded content; effects created here are disposed below.
+            foreach (var effect in _createdEffects)
+            {
+                effect.Dispose();
+            }
+            _createdEffects.Clear();
         }
 
         #endregion IXEntity Members
@@ -81,6 +88,8 @@ namespace WelmeVia.Lighting
         }
 
         private readonly List<XVirtualOmniLight> _virtualLights = new List<XVirtualOmniLight>();
+
+        private readonly List<BasicEffect> _createdEffects = new List<BasicEffect>();
 
         public void Add(XVirtualOmniLight virtualOmniLight)
         {
