@@ -61,7 +61,9 @@ namespace WelmeVia.Particles
 				IsInitialized = true;
 			}
 			catch (Exception e)
-			{}
+			{
+				throw new InvalidOperationException("Particle system initialization failed.", e);
+			}
 		}
 
 		/// <summary>
