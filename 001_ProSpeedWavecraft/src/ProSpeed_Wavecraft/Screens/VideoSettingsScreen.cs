@@ -249,13 +249,13 @@ namespace ProSpeed_Wavecraft.Screens
         private void _textureList_OnPreviousButtonTapped(IXFrameInteractiveControl sender)
         {
             if(MenuSound01!=null)
-                MenuSound01.CreateInstance().Play();
+                MenuSound01.Play();
         }
 
         private void _textureList_OnNextButtonTapped(IXFrameInteractiveControl sender)
         {
             if (MenuSound01 != null)
-                MenuSound01.CreateInstance().Play();
+                MenuSound01.Play();
         }
 
         private void help_OnSelected(AnimatedTextButton button)
