@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using Dalderel.Entities;
 using Dalderel.XFrame.Controls.Interactive;
 using Microsoft.Xna.Framework;
 using ProSpeed_Wavecraft;
@@ -73,8 +74,11 @@ namespace Wavecraft.Tests
             Assert.True(profile.IsItemUnlocked(Store.SHARKOON));
             Assert.Equal(500u, profile.Credits);
 
+            // With two skins in reach the screen still shows the one boat.
+            profile.XP = 3000;
             _host.TapText("SKINS");
-            _host.WaitForScreen<BoatSkinScreen>();
+            var skinScreen = _host.WaitForScreen<BoatSkinScreen>();
+            Assert.Single(GameHost.Controls(skinScreen).OfType<XModel>());
             profile.BoatActiveSkins.Remove(Store.SHARKOON);
             _host.TapText(" FIRE SKIN");
             Assert.Equal(0, Profile.DeserializeOrSetDefaults().BoatActiveSkins[Store.SHARKOON]);

@@ -212,9 +212,10 @@ namespace Wavecraft.Tests
             OpenTile(8);
             _host.WaitForScreen<UnlockScreen>();
             _host.TapText("HELP");
-            _host.WaitForScreen<RedeemCodeHelpScreen>();
-            // downloads.example does not answer: the screen keeps waiting, and Back still leaves it.
-            _host.Wait(3);
+            var help = _host.WaitForScreen<RedeemCodeHelpScreen>();
+            // downloads.example does not answer: the screen stops waiting and shows why, and Back still leaves it.
+            _host.WaitFor(() => !GameHost.Controls(help).OfType<TallaNia.UI.Controls.LoadingIndicator>().Single().Visible);
+            Assert.Contains(_host.Texts(), text => text.Text.Length > 0 && text.Text != "BACK");
             _host.TapText("BACK");
             _host.WaitForScreen<UnlockScreen>();
         }

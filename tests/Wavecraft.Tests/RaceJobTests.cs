@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Dalderel.Core;
 using Dalderel.ScreenManagement;
 using Microsoft.Xna.Framework;
@@ -69,6 +70,14 @@ namespace Wavecraft.Tests
             var profile = Profile.GetProfile();
             uint xpBefore = profile.XP, gamesBefore = profile.PlayedGames;
             int gates = 0;
+            // On the last leg the boat heads for the first gate again, and reset puts it back on the lap's last gate.
+            do
+                PassTargetGate(_host, scene);
+            while (_host.Do(() => scene.Boat.TargetGate.Previous) != null && gates++ < 200);
+            var finalGate = _host.Do(() => scene.Boat.TargetGate.List.Last.Value);
+            PlaceBoat(scene, finalGate.Position + new Vector3(200, 0, 0));
+            _host.TapControl(scene.ResetButton, 0);
+            Assert.InRange(_host.Do(() => Vector3.Distance(scene.Boat.Position, scene.GetTrackPosition(finalGate.TrackPosition))), 0f, 5f);
             while (!(_host.TopScreen is ResultScreen) && gates++ < 200)
                 PassTargetGate(_host, scene);
             _host.WaitForScreen<ResultScreen>();
@@ -212,14 +221,16 @@ namespace Wavecraft.Tests
             var profile = Profile.GetProfile();
 
             // Last place: half the bronze reward a lap, half the XP, then 5 % more of each for every lap after the first.
-            uint credits = profile.Credits, xp = profile.XP;
-            _host.Do(() => new DetailedResultScreen(boat, track, TimeSpan.FromMinutes(5), 1000, 0, TimeSpan.Zero, false, 4));
-            Assert.Equal(credits + 825, profile.Credits);
-            Assert.Equal(xp + 550, profile.XP);
+            // A new player comes within reach of nothing with that, so no new items are announced.
+            profile.Credits = 0;
+            profile.XP = 0;
+            var lastPlace = _host.Do(() => new DetailedResultScreen(boat, track, TimeSpan.FromMinutes(5), 1000, 0, TimeSpan.Zero, false, 4));
+            Assert.Equal(825u, profile.Credits);
+            Assert.Equal(550u, profile.XP);
+            Assert.Null(typeof(DetailedResultScreen).GetField("_ray", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lastPlace));
 
             // First place: the gold reward a lap and 10 % more XP, the race's bonus credits too; all saved.
-            credits = profile.Credits;
-            xp = profile.XP;
+            uint credits = profile.Credits, xp = profile.XP;
             _host.Do(() => _host.Game.AddScreen(new DetailedResultScreen(boat, track, TimeSpan.FromMinutes(5), 1000, 100, TimeSpan.Zero, false, 1)));
             _host.WaitForScreen<DetailedResultScreen>();
             Assert.Equal(credits + 3410, profile.Credits);
