@@ -43,10 +43,7 @@ namespace TallaNia
 
             SetDefaults();
 
-            VideoSettings.OnVideoSettingsChanged += VideoSettings_OnVideoSettingsChanged;
-            AudioSettings.OnAudioSettingsChanged += AudioSettings_OnAudioSettingsChanged;
-            UISettings.OnUISettingsChanged += UISettings_OnUISettingsChanged;
-            ControlSettings.OnControlSettingsChanged += ControlSettings_OnControlSettingsChanged;
+            AttachHandlers();
 
             OnSettingsChanged += Settings_OnSettingsChanged;
         }

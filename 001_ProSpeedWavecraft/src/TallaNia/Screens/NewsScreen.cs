@@ -118,10 +118,6 @@ namespace TallaNia.Screens
                         _items[i].Text = items[i];
                         _items[i].Visible = true;
                     }
-
-                    _loadingIndicator.Visible = false;
-                    _loadingIndicator.Active = false;
-
                 }
                 catch (Exception exception)
                 {

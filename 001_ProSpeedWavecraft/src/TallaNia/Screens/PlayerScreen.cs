@@ -206,8 +206,6 @@ namespace TallaNia.Screens
                     {
                         _profileImage.Texture = textureDecoded;
                     }
-                    _imageIndicator.Active = false;
-                    _imageIndicator.Visible = false;
                 }
                 catch (Exception ex)
                 {
