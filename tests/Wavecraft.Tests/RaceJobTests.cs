@@ -111,6 +111,8 @@ namespace Wavecraft.Tests
             _host.Touch(TouchLocationState.Pressed, accelerate, 8);
             _host.Wait(2);
             Assert.True(_host.Do(() => Vector3.Dot(boat.LinearVelocity, boat.WorldTransform.Forward)) > 1);
+            // The velocity needle has left its rest position on the gauge.
+            Assert.InRange(_host.Do(() => scene.VelocityGaugeNeedleButton.Rotation), MathHelper.ToRadians(-134), MathHelper.ToRadians(135));
 
             // A second finger drags the thumbstick to the left: the boat turns left.
             _host.Touch(TouchLocationState.Pressed, new Vector2(200, 300), 9);
@@ -128,6 +130,8 @@ namespace Wavecraft.Tests
             var nitroPickup = _host.Do(() => scene.Space.Entities.OfType<TallaNia.Elements.NitroPickup>().First());
             PlaceBoat(scene, nitroPickup.Position);
             Assert.Equal(0.5f, _host.Do(() => boat.Nitro), 3);
+            var nitroGauge = (Dalderel.XFrame.Core.XFrameTexture)typeof(GameScene).GetProperty("_nitroGauge", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+            Assert.InRange(_host.Do(() => nitroGauge.Color.R), (byte)100, (byte)255);
             _host.Wait(1);
             _host.Touch(TouchLocationState.Pressed, _host.CenterOf(scene.NitroButton), 8);
             _host.Wait(1);

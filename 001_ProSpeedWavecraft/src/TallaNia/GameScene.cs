@@ -56,9 +56,9 @@ namespace TallaNia
         public const Int32 TRACK_SAMPLES_PER_ITERATION = 20;
         public const Single MaxAllowedDistanceFromCenterSquared = 640000f;
 
-        private readonly float GaugeMaxVelocity;
-        private readonly float GaugeNeedleMaxRotation;
-        private readonly float GaugeNeedleMinRotation;
+        private readonly float GaugeMaxVelocity = 100f;
+        private readonly float GaugeNeedleMaxRotation = MathHelper.ToRadians(135);
+        private readonly float GaugeNeedleMinRotation = MathHelper.ToRadians(-135);
 
         private readonly LinkedList<Gate> _gates = new LinkedList<Gate>();
 
@@ -85,8 +85,8 @@ namespace TallaNia
         public Boolean PerfectRace;
 
         private readonly XModel[] _directionIndicators;
-        private readonly Color _nitroColorEmpty;
-        private readonly Color _nitroColorFull;
+        private readonly Color _nitroColorEmpty = Color.Black * 0.75f;
+        private readonly Color _nitroColorFull = Color.OrangeRed;
         private LinkedList<CameraView> _cameraViews;
         private LinkedListNode<CameraView> _currentCameraView;
         private Curve _fovyCurve;
