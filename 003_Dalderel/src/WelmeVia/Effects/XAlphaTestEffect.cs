@@ -55,15 +55,16 @@ namespace WelmeVia.Effects
         #region IXFixView Members
 
         /// <summary>
-        /// Any exception, such as a failed texture load, is swallowed. Because the initializer
-        /// finishes before the assignment, Effect then stays null after the internal constructor,
-        /// or stays the original effect after the copying constructor.
+        /// An empty texture name (the source effect had no texture) rebuilds the effect without a
+        /// texture. Any other exception, such as a failed texture load, is swallowed. Because the
+        /// initializer finishes before the assignment, Effect then stays null after the internal
+        /// constructor, or stays the original effect after the copying constructor.
         /// </summary>
         public void Initialize(XScene scene)
         {
             try
             {
-                Texture2D texture = scene.Game.Content.Load<Texture2D>(Texture);
+                Texture2D texture = string.IsNullOrEmpty(Texture) ? null : scene.Game.Content.Load<Texture2D>(Texture);
                 Effect = new AlphaTestEffect(scene.Game.GraphicsDevice)
                 {
                     Alpha = Alpha,
